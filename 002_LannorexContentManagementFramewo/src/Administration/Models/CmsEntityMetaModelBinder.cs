@@ -1,0 +1,51 @@
+using System;
+using System.Web.Mvc;
+
+namespace Lannorex.ContentManagementFramework.Administration.Models
+{
+	/// <summary>
+	/// Загрузчик модели свойства
+	/// </summary>
+	public class CmsEntityMetaModelBinder : IModelBinder
+	{
+		/// <summary>
+		/// Form fields are read under the model's prefix. An absent IsRequired field yields false.
+		/// </summary>
+		public object BindModel(ControllerContext controllerContext, ModelBindingContext bindingContext)
+		{
+			// Создаем экземпляр сущности
+			var entity = new CmsEntityMetaModel
+				             {
+					             Type = controllerContext.HttpContext.Request.Form[bindingContext.ModelName + ".Type"],
+					             Name = controllerContext.HttpContext.Request.Form[bindingContext.ModelName + ".Name"],
+					             IsRequired = Convert.ToBoolean(controllerContext.HttpContext.Request.Form[bindingContext.ModelName + ".IsRequired"])
+				             };
+
+			// Type must hold a name that Type.GetType resolves. Types outside mscorlib and this
+			// assembly need the assembly-qualified form.
+			var type = Type.GetType(entity.Type);
+			var binder = ModelBinders.Binders.GetBinder(type);
+
+			// Если загрузчик был найден - работаем
+			if (binder != null)
+			{
+				// Создаем новый контекст данных
+				var bindingInfo = new ModelBindingContext
+					                  {
+						                  ModelName = bindingContext.ModelName + ".Value",
+						                  ModelMetadata = ModelMetadataProviders.Current.GetMetadataForType(() => entity.Value, type),
+						                  ValueProvider = bindingContext.ValueProvider,
+						                  ModelState = bindingContext.ModelState
+					                  };
+
+				// Set before binding so the inner binder applies the required check to Value.
+				bindingInfo.ModelMetadata.IsRequired = entity.IsRequired;
+				
+				// Errors land in the shared ModelState under the ".Value" key.
+				entity.Value = binder.BindModel(controllerContext, bindingInfo);
+			}
+
+			return entity;
+		}
+	}
+}

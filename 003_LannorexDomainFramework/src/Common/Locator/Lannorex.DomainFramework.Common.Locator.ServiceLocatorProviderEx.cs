@@ -1,0 +1,7 @@
+namespace Lannorex.DomainFramework.Common.Locator
+{
+    /// <summary>
+    /// Делегат метода инициализации локатора сервисов
+    /// </summary>
+    public delegate IServiceLocatorEx ServiceLocatorProviderEx();
+}

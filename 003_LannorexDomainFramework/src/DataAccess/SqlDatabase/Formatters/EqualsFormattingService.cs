@@ -1,0 +1,51 @@
+namespace Lannorex.DomainFramework.DataAccess.SqlDatabase.Formatters
+{
+	using System.Text.RegularExpressions;
+	using System.Linq.Expressions;
+
+	using Lannorex.DomainFramework.Domain;
+	
+	/// <summary>
+	/// Обрабатывает выражения с присутствием оператора равенства.
+	/// </summary>
+	internal class EqualsFormattingService : IFormattingService
+	{
+		#region IFormattingService Members
+
+		/// <summary>
+		/// Форматирует объект.
+		/// </summary>
+		/// <param name="obj">Объект.</param>
+		/// <returns>Отформатированный объект.</returns>
+		public object FormatObject(object obj, ExpressionType? parentExpressionType)
+		{
+			// Если объект не является строкой, то его не трогаем.
+			object expression = obj;
+
+			// Изменяем значение если это строка. Если будут возникать проблемы с точностью обнаружения,
+			// можно указывать данный форматер после форматера констант.
+			if (expression is string)
+			{
+				// Делаем то что нам необходимо, то есть изменяем правую сторону выражения при наличии в ней
+				// значения NULL.
+				expression = Regex.Replace((string)expression, @"=\s*[(]?\s*NULL\s*[)]?", "IS NULL");
+			}
+			// The text is matched anywhere in the fragment, for example "a = (NULL)" becomes "a IS
+			// NULL". A literal containing "= NULL" would also match.
+			return expression;
+		}
+
+		/// <summary>
+		/// Создает <see cref="Expression"/>.
+		/// </summary>
+		/// <param name="expression">Выражение доступа к заначению.</param>
+		/// <returns>Результат создания <see cref="Expression"/>.</returns>
+		public Expression CreateFormatDelegate(Expression expression, ExpressionType? parentExpressionType)
+		{
+			// Parameter values pass through this formatter unchanged.
+			return expression;
+		}
+
+		#endregion
+	}
+}
