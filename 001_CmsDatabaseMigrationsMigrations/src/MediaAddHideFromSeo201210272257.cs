@@ -1,5 +1,4 @@
 using System.Data;
-using CmsDatabaseMigrations.Base;
 using MigSharp;
 
 namespace CmsDatabaseMigrations.Migrations

@@ -1,5 +1,4 @@
 using System;
-using CmsDatabaseMigrations.Base;
 using MigSharp;
 using System.Data;
 

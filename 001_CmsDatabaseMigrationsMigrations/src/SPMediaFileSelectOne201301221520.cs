@@ -1,4 +1,3 @@
-using CmsDatabaseMigrations.Base;
 using MigSharp;
 
 namespace CmsDatabaseMigrations.Migrations

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using MigSharp;
-using CmsDatabaseMigrations.Base;
 
 namespace CmsDatabaseMigrations.Migrations
 {

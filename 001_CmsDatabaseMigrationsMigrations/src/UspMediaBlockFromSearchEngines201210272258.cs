@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CmsDatabaseMigrations.Base;
 using MigSharp;
 
 namespace CmsDatabaseMigrations.Migrations

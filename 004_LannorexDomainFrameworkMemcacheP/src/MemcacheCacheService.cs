@@ -8,7 +8,6 @@ using Lannorex.DomainFramework.Common;
 using Lannorex.DomainFramework.Domain;
 using Lannorex.DomainFramework.Exceptions;
 
-using Enyim.Caching.Configuration;
 
 namespace Lannorex.DomainFramework.MemcacheProvider
 {

@@ -1,7 +1,7 @@
 using System;
-using Microsoft.Practices.Unity;
+using Unity;
 using Lannorex.DomainFramework.Common.Locator;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace Lannorex.DomainFramework.UnityLocator
 {

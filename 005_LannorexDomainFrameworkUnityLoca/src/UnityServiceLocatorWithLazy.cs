@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Lannorex.DomainFramework.Common.Locator;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Lannorex.DomainFramework.UnityLocator
 {

@@ -1,5 +1,5 @@
 using Lannorex.DomainFramework.Common.Locator;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 

@@ -13,7 +13,6 @@ using Lannorex.ContentManagementFramework.DataAccess.SqlAccess.Commands.CmsUser;
 using Lannorex.ContentManagementFramework.DataAccess.SqlAccess.Mappers;
 using Lannorex.ContentManagementFramework.DataAccess.Contents;
 using Lannorex.ContentManagementFramework.SystemFacade.Contents;
-using Microsoft.Practices.ServiceLocation;
 
 namespace Lannorex.ContentManagementFramework.DataAccess
 {

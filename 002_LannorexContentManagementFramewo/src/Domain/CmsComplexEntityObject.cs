@@ -11,7 +11,6 @@ using Lannorex.DomainFramework.BusinessService;
 using Lannorex.DomainFramework.Common;
 using Lannorex.DomainFramework.Common.Locator;
 using Lannorex.DomainFramework.Domain;
-using Microsoft.Practices.ServiceLocation;
 
 namespace Lannorex.ContentManagementFramework.Domain
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-namespace Lannorex.ContentManagementFramework.Domain;
+namespace Lannorex.ContentManagementFramework.Domain {
 
 /// <summary>
 /// Dashboard widget definition. LoadUrl and AdminUrl are kept as unchecked strings.
@@ -94,4 +94,5 @@ public class CmsDashboard : CmsTrackingEntityObject
 
 	#endregion
 
+}
 }

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using Lannorex.DomainFramework;
 using Lannorex.DomainFramework.Domain;
-namespace Lannorex.ContentManagementFramework.Domain;
+namespace Lannorex.ContentManagementFramework.Domain {
 
 /// <summary>
 /// File content type record.
@@ -70,4 +70,5 @@ public class CmsMimeType : Int32EntityObject
 
 
 	#endregion
+}
 }

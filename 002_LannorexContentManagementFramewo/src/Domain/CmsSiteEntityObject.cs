@@ -1,7 +1,5 @@
 using Lannorex.ContentManagementFramework.Domain.Bases;
 using Lannorex.ContentManagementFramework.SystemFacade;
-using Lannorex.ContentManagementFramework.SystemFacade.UserDefined;
-using Lannorex.ContentManagementFramework.SystemFacade.UserDefined.UserDefinedRules;
 using Lannorex.DomainFramework.BusinessService;
 using Lannorex.DomainFramework.Domain;
 using System;

@@ -8,7 +8,6 @@ using Lannorex.ContentManagementFramework.SystemFacade.Utilities;
 using Lannorex.DomainFramework.BusinessService;
 using Lannorex.DomainFramework.Common;
 using Lannorex.DomainFramework.Domain;
-using Microsoft.Practices.ServiceLocation;
 
 namespace Lannorex.ContentManagementFramework.Domain
 {

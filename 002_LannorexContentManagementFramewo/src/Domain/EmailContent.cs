@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 
 using Lannorex.DomainFramework.Domain;
-namespace Lannorex.ContentManagementFramework.Domain;
+namespace Lannorex.ContentManagementFramework.Domain {
 
 /// <summary>
 /// Stored e-mail message. All five values are plain strings with no format checks, so addresses and
@@ -92,4 +92,5 @@ public class EmailContent : StringEntityObject
 
 
 	#endregion
+}
 }

@@ -20,7 +20,6 @@ namespace Lannorex.ContentManagementFramework.Domain
 		/// Values is assigned only here because its setter is private, so it is never null after
 		/// construction.
 		/// </summary>
-		[ComVisible(false)]
 		public GenericCmsEntity()
         {
             // The default comparer is used, so keys are case-sensitive.

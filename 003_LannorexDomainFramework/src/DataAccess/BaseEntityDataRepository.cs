@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using System.Linq.Dynamic;
+using System.Linq.Dynamic.Core;
 using System.Linq.Expressions;
 using Lannorex.DomainFramework.CacheService;
 using Lannorex.DomainFramework.Common;

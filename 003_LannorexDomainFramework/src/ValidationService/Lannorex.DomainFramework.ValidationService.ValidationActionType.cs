@@ -18,6 +18,11 @@ namespace Lannorex.DomainFramework.ValidationService
         /// <summary>
         /// Удаление 
         /// </summary>
-        Delete 
+        Delete,
+
+        /// <summary>
+        /// Сохранение (создание или изменение)
+        /// </summary>
+        Save
     }
 }

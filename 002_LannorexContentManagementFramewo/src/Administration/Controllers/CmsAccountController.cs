@@ -8,7 +8,6 @@ using System.Web.Mvc;
 using System.Web.Routing;
 using Lannorex.ContentManagementFramework.Administration.Controls;
 using Lannorex.ContentManagementFramework.Administration.Models;
-using Lannorex.ContentManagementFramework.BusinessService;
 using Lannorex.ContentManagementFramework.Domain;
 using Lannorex.DomainFramework.BusinessService;
 

@@ -110,7 +110,7 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
                         })
                     .OrderBy(e => e.SiteName);
             // The query is deferred; Any() runs it once and rendering the view runs it again.
-            return model.Any() ? PartialView(model) : Json(1);
+            return model.Any() ? (ActionResult)PartialView(model) : Json(1);
         }
     }
 }

@@ -1,4 +1,3 @@
-using Lannorex.ContentManagementFramework.BizFacade.Services.Abstract.UI;
 
 namespace Lannorex.ContentManagementFramework.Administration.Controllers
 {

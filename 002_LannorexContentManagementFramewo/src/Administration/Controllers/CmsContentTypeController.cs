@@ -3,7 +3,6 @@ using System.Linq;
 using System.Web.Mvc;
 using Lannorex.ContentManagementFramework.Administration.Models;
 using Lannorex.ContentManagementFramework.BizFacade.Services;
-using Lannorex.ContentManagementFramework.BizFacade.Services.Abstract.UI;
 using Lannorex.ContentManagementFramework.BizFacade.Services.Contents;
 using Lannorex.ContentManagementFramework.Domain;
 using Lannorex.ContentManagementFramework.Domain.Special;
@@ -146,7 +145,7 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
 				if( response != null )
 				{
 					// Ajax requests get only the partial view, without the layout.
-					result = isInAjax ? PartialView( response ) : View( response );
+					result = isInAjax ? (ActionResult)PartialView( response ) : View( response );
 				}
 			}
 

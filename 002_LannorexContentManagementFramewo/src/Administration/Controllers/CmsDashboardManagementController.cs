@@ -1,5 +1,4 @@
 using System;
-using Lannorex.ContentManagementFramework.Models;
 using System.Web.Mvc;
 
 using Lannorex.ContentManagementFramework.Administration.Models;

@@ -5,11 +5,9 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
 
     #if !SILVERLIGHT
     using BizFacade.Services;
-    using BusinessService;
     using Domain;
     using Telerik.Web.Mvc;
     using DomainFramework.BusinessService;
-    using Microsoft.Practices.ServiceLocation;
     using DomainFramework.Common.Locator;
 
     public class CmsMediaContentTagController : CmsAdminController<CmsMediaContentTag>

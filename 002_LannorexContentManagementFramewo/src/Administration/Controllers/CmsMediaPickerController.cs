@@ -1,6 +1,4 @@
 using Lannorex.ContentManagementFramework.BizFacade.Services;
-using Lannorex.ContentManagementFramework.BusinessLogic.Util;
-using Lannorex.ContentManagementFramework.Common.Extensions;
 using Lannorex.DomainFramework.BusinessService;
 using Lannorex.DomainFramework.Domain;
 using System;

@@ -9,7 +9,6 @@ using System.Web.Mvc;
 using Lannorex.ContentManagementFramework.Administration.Models;
 using System.Dynamic;
 using Lannorex.ContentManagementFramework.BizFacade.Services;
-using Lannorex.ContentManagementFramework.BizFacade.Services.SiteSearchService;
 using Lannorex.ContentManagementFramework.Domain;
 using Lannorex.ContentManagementFramework.Domain.Special;
 using Lannorex.ContentManagementFramework.SystemFacade;
@@ -19,7 +18,6 @@ using Lannorex.ContentManagementFramework.Web.ApplicationRuntime.ContentModuleMo
 using Lannorex.ContentManagementFramework.Web.Etc;
 using Lannorex.ContentManagementFramework.Web.MvcPowered;
 using Lannorex.DomainFramework.BusinessService;
-using Lannorex.DomainFramework.BusinessService.QueryObject;
 using Lannorex.DomainFramework.Common.Exceptions;
 using Lannorex.DomainFramework.Domain;
 
@@ -391,7 +389,7 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
             var parentPage = PageService.RootPage;
             var page = new CmsPage
             {
-                PageBehaviourTypeKey = (int)CmsPageBehaviourTypeKind.Common,
+                PageBehaviourTypeKey = (int)CmsPageBehaviourTypeKind.Content,
                 PageTypeKey = (int)templateDefault.TemplateType.Convert(),
                 Template = templateDefault,
                 ParentPage = parentPage,

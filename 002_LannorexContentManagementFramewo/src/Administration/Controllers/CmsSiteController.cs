@@ -12,7 +12,6 @@ using Lannorex.ContentManagementFramework.Domain.Bases;
 using Lannorex.ContentManagementFramework.Domain.Special;
 using Lannorex.DomainFramework.Domain;
 using Lannorex.DomainFramework.BusinessService;
-using Nustache.Core;
 using Telerik.Web.Mvc;
 using System.IO;
 using Lannorex.DomainFramework.Common;

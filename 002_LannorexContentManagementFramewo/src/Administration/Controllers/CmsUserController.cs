@@ -15,7 +15,7 @@ using Lannorex.DomainFramework.Common.Exceptions;
 using Lannorex.DomainFramework.Common.Locator;
 using System.Web;
 using Telerik.Web.Mvc;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace Lannorex.ContentManagementFramework.Administration.Controllers
 {

@@ -7,10 +7,8 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
     #if !SILVERLIGHT
     using BizFacade.Services;
     using Domain;
-    using ApplicationRuntime;
     using DomainFramework.Common.Locator;
     using DomainFramework.BusinessService;
-    using Infrastructure.Localization;
     using Models;
     using Telerik.Web.Mvc;
     using Web.MvcPowered;

@@ -6,13 +6,10 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
     using System.Web.Mvc;
 
     using BizFacade.Services;
-    using DomainFramework.Translation;
     using Domain;
     using Domain.Bases;
     using Models;
-    using ApplicationRuntime;
     using Web.ApplicationRuntime;
-    using Microsoft.Practices.ServiceLocation;
     using Lannorex.DomainFramework.Common.Locator;
 
     public class CmsWorkflowController : CmsAdminController

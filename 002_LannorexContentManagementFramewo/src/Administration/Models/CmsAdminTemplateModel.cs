@@ -64,7 +64,7 @@ namespace Lannorex.ContentManagementFramework.Administration.Models
 			TemplateUrl = template.TemplateUrl;
 			IsDefault = template.IsDefault;
 			// The type key is always Template here, whatever the record holds.
-			TemplateTypeKey = (int)CmsTemplateTypeKind.Template;
+			TemplateTypeKey = (int)CmsTemplateTypeKind.MvcRazor;
 			SiteGroupId = template.SiteGroupId;
 			SiteId = template.SiteId;
 			DefaultRegionId = template.DefaultRegionId;

@@ -10,7 +10,6 @@ using Lannorex.ContentManagementFramework.Domain;
 using Lannorex.ContentManagementFramework.Domain.Special;
 using Lannorex.ContentManagementFramework.SystemFacade;
 using Lannorex.ContentManagementFramework.SystemFacade.Extensions;
-using Lannorex.DomainFramework.Base;
 using Lannorex.DomainFramework.Domain;
 using Lannorex.DomainFramework.BusinessService;
 using Lannorex.DomainFramework.Common;

@@ -16,7 +16,7 @@ namespace Lannorex.ContentManagementFramework.BizFacade.Managers
             get
             {
                 if (!_dictionary.ContainsKey(key))
-                    throw new Exception.CmsSiteImportException(String.Format("{0} with Id {1} was not found in the import package", typeof(T).Name, key));
+                    throw new CmsSiteImportException(String.Format("{0} with Id {1} was not found in the import package", typeof(T).Name, key));
                 return _dictionary[key];
             }
             // Setting an existing key overwrites its mapping without error.

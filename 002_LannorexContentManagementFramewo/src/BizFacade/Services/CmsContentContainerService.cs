@@ -7,7 +7,6 @@ using Lannorex.ContentManagementFramework.Domain.Commands.CommandParameters;
 using Lannorex.ContentManagementFramework.Domain.Special;
 using Lannorex.DomainFramework.Common;
 using Lannorex.DomainFramework.Common.Locator;
-using Microsoft.Practices.ServiceLocation;
 
 #endregion
 

@@ -8,7 +8,6 @@ using Lannorex.ContentManagementFramework.Domain.Commands.CommandParameters;
 using Lannorex.DomainFramework.Common;
 using Lannorex.DomainFramework.Common.Locator;
 using Lannorex.DomainFramework.BusinessService;
-using Microsoft.Practices.ServiceLocation;
 
 #endregion
 

@@ -4,7 +4,6 @@ using Lannorex.ContentManagementFramework.Domain;
 using Lannorex.ContentManagementFramework.Domain.Commands;
 using Lannorex.ContentManagementFramework.Domain.Commands.CommandParameters;
 using Lannorex.DomainFramework.Common.Locator;
-using Microsoft.Practices.ServiceLocation;
 
 namespace Lannorex.ContentManagementFramework.BizFacade.Services
 {

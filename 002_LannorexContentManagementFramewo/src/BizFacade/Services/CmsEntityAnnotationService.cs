@@ -2,7 +2,6 @@
 
 using System.Runtime.InteropServices;
 using System.Collections.Generic;
-using Microsoft.Practices.ServiceLocation;
 using Lannorex.ContentManagementFramework.Domain;
 using Lannorex.ContentManagementFramework.Domain.Commands;
 using Lannorex.ContentManagementFramework.Domain.Commands.CommandParameters;

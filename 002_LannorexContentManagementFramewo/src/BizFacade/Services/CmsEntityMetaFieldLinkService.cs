@@ -8,7 +8,6 @@ using Lannorex.ContentManagementFramework.Domain.Commands;
 using Lannorex.ContentManagementFramework.Domain.Commands.CommandParameters;
 using Lannorex.DomainFramework.BusinessService;
 using Lannorex.DomainFramework.Common.Locator;
-using Microsoft.Practices.ServiceLocation;
 
 #endregion
 

@@ -8,7 +8,6 @@ using Lannorex.ContentManagementFramework.Domain.Special;
 using Lannorex.DomainFramework.BusinessService;
 using Lannorex.DomainFramework.Common;
 using Lannorex.DomainFramework.Common.Locator;
-using Microsoft.Practices.ServiceLocation;
 
 #endregion
 

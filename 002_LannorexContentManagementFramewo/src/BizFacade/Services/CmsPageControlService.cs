@@ -1,12 +1,11 @@
 using Lannorex.ContentManagementFramework.Domain;
 using Lannorex.ContentManagementFramework.Domain.Commands;
 using Lannorex.ContentManagementFramework.Domain.Commands.CommandParameters;
-using Lannorex.DomainFramework.BizFacade.Services;
 using Lannorex.DomainFramework.BusinessService;
 using Lannorex.DomainFramework.Common;
 using Lannorex.DomainFramework.Common.Locator;
 using Lannorex.DomainFramework.Domain;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace Lannorex.ContentManagementFramework.BizFacade.Services
 {
@@ -103,7 +102,7 @@ namespace Lannorex.ContentManagementFramework.BizFacade.Services
 									{
 										PageId = pageId,
 										TemplateRegionId = control.TemplateRegionId,
-										PageControlTypeKey = (int)PageControlTypeKind.Module,
+										PageControlTypeKey = (int)PageControlTypeKind.ModulePart,
 										ModuleId = control.ModuleId,
 										PageControlModelValue = control.PageControlModelValue,
 										IsLatestCompletedRevision = !isWorkflowEnabled,

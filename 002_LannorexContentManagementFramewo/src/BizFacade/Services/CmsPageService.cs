@@ -340,7 +340,7 @@ namespace Lannorex.ContentManagementFramework.BizFacade.Services
         {
             // Validation for the Save action runs before the command is resolved and before
             // tracking data is applied.
-            base.Validate(entityObject, Lannorex.DomainFramework.ValidationService.ValidationActionType.Save);
+            base.Validate(entityObject, Lannorex.DomainFramework.ValidationService.ValidationActionType.Update);
             var command = DependencyServiceLocator.Current.GetInstance<CmsPageSaveCommand>();
 
             // Tracking is applied to the page itself, so the save command receives a page that

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Lannorex.ContentManagementFramework.Domain.Services;
 using Lannorex.ContentManagementFramework.SystemFacade;
 
 namespace Lannorex.ContentManagementFramework.Domain.Bases

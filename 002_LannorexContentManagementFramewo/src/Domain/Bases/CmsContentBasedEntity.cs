@@ -3,15 +3,10 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using Lannorex.ContentManagementFramework.Domain.Commands;
 using Lannorex.ContentManagementFramework.Domain.Commands.CommandParameters;
-using Lannorex.ContentManagementFramework.Domain.Services;
 using Lannorex.ContentManagementFramework.SystemFacade;
-using Lannorex.ContentManagementFramework.SystemFacade.MVC;
 using Lannorex.DomainFramework.BusinessService;
 using Lannorex.DomainFramework.Common;
-using Lannorex.DomainFramework.Common.Localization;
 using Lannorex.DomainFramework.Domain;
-using Lannorex.ContentManagementFramework.SystemFacade.Configuration;
-using Microsoft.Practices.ServiceLocation;
 
 namespace Lannorex.ContentManagementFramework.Domain.Bases
 {

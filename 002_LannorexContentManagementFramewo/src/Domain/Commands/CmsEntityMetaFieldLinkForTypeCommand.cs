@@ -1,6 +1,6 @@
 using Lannorex.DomainFramework.Domain;
 
-namespace Lannorex.ContentManagementFramework.Domain.Commands;
+namespace Lannorex.ContentManagementFramework.Domain.Commands {
 public abstract class CmsEntityMetaFieldLinkForTypeCommand : BaseEntityCommand<CmsEntityMetaFieldLink>
 {
     /// <summary>
@@ -11,4 +11,5 @@ public abstract class CmsEntityMetaFieldLinkForTypeCommand : BaseEntityCommand<C
     public override string CommandName => "CmsEntityMetaFieldLinkForTypeCommand";
 
     public string EntityType { get; set; }
+}
 }

@@ -3,7 +3,6 @@
 using System;
 using Lannorex.ContentManagementFramework.Domain.Commands;
 using Lannorex.ContentManagementFramework.Domain.Commands.CommandParameters;
-using Lannorex.ContentManagementFramework.Enums;
 using Lannorex.DomainFramework.Domain;
 
 #endregion

@@ -1,7 +1,6 @@
 #region
 
 using Lannorex.ContentManagementFramework.Domain.Commands.CommandParameters;
-using Lannorex.ContentManagementFramework.Interfaces.UOW;
 using Lannorex.DomainFramework.Domain;
 
 #endregion

@@ -2,7 +2,6 @@
 
 using System;
 using Lannorex.ContentManagementFramework.Domain.Commands.CommandParameters;
-using Lannorex.ContentManagementFramework.Interfaces.UOW;
 using Lannorex.DomainFramework.Domain;
 
 #endregion

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using Microsoft.Practices.ServiceLocation;
 using Lannorex.DomainFramework.Common.Locator;
 
 namespace Lannorex.ContentManagementFramework.SystemFacade.Globalization

@@ -56,7 +56,7 @@ namespace Lannorex.ContentManagementFramework.Web.ApplicationRuntime
 
             foreach (string file in files)
             {
-                File.Delete(file);
+                System.IO.File.Delete(file);
             }
         }
     }

@@ -1,6 +1,5 @@
 using System.Runtime.InteropServices;
 using System.Web;
-using Lannorex.ContentManagementFramework.Localization.Application;
 
 namespace Lannorex.ContentManagementFramework.Web.MvcPowered
 {

@@ -126,7 +126,7 @@ namespace Lannorex.ContentManagementFramework.Web.MvcPowered
 		/// </summary>
 		private void SetDefaultTemplate()
 		{
-			Wrapper(tag: "ul", css: "b-breadcrumb__list");
+			Wrapper(tag: "ul", htmlAttributes: new { @class = "b-breadcrumb__list" });
 
 			InlineTemplate = p =>
 			{

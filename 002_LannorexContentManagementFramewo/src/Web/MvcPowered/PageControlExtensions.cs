@@ -306,7 +306,7 @@ namespace Lannorex.ContentManagementFramework.Web.MvcPowered
 		/// <returns>
 		///   <see cref="ExpandoObject" />
 		/// </returns>
-		public static object MakeItPacked(this CmsMvcPartialModel model)
+		public static dynamic MakeItPacked(this CmsMvcPartialModel model)
 		{
 			return MakeItPacked(model, null);
 		}
@@ -321,7 +321,7 @@ namespace Lannorex.ContentManagementFramework.Web.MvcPowered
 		/// <returns>
 		///   <see cref="ExpandoObject" />
 		/// </returns>
-		public static object MakeItPacked(this CmsMvcPartialModel model, object modelValue)
+		public static dynamic MakeItPacked(this CmsMvcPartialModel model, object modelValue)
 		{
 			Guard.ArgumentNotNull(model, "model");
 

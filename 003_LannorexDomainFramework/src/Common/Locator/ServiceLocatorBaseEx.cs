@@ -2,7 +2,7 @@ namespace Lannorex.DomainFramework.Common.Locator
 {
     using System;
     using System.Collections.Generic;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
 
     /// <summary>
     /// Wraps interface <see cref="IServiceLocatorEx"/>, provides simple implementation of <see cref="IServiceLocator"/>.

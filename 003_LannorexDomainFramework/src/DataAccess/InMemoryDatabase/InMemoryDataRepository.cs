@@ -4,7 +4,6 @@ using System.Linq;
 using Lannorex.DomainFramework.Common;
 using Lannorex.DomainFramework.Domain;
 using Lannorex.DomainFramework.DataAccess.ExpressionSlicers;
-using System.Linq.Dynamic;
 using System.Linq.Expressions;
 using Lannorex.DomainFramework.CacheService;
 

@@ -265,7 +265,7 @@ namespace Lannorex.DomainFramework.DataAccess.SqlDatabase
 			childExpressionAcessor = Expression.Convert(childExpressionAcessor, typeof(ReadOnlyCollection<Expression>));
 			// Reaches the backing array of the read-only collection so that an element can be
 			// indexed with ArrayIndex.
-			childExpressionAcessor = Expression.Property(childExpressionAcessor, "Items");
+			childExpressionAcessor = Expression.Call(typeof(Enumerable), "ToArray", new[] { typeof(Expression) }, childExpressionAcessor); // Items is not an Expression[] on every runtime
 			childExpressionAcessor = Expression.Convert(childExpressionAcessor, typeof(Expression[]));
 
 			// An empty array yields an empty string.
@@ -383,7 +383,7 @@ namespace Lannorex.DomainFramework.DataAccess.SqlDatabase
 			childExpressionAcessor = Expression.Convert(childExpressionAcessor, typeof(ReadOnlyCollection<Expression>));
 			// Reaches the backing array of Arguments, so that each argument can be addressed by
 			// index.
-			childExpressionAcessor = Expression.Property(childExpressionAcessor, "Items");
+			childExpressionAcessor = Expression.Call(typeof(Enumerable), "ToArray", new[] { typeof(Expression) }, childExpressionAcessor); // Items is not an Expression[] on every runtime
 			childExpressionAcessor = Expression.Convert(childExpressionAcessor, typeof(Expression[]));
 			// Обходим элементы массива.
 			for (int counter = 0; counter < expression.Arguments.Count; counter++)

@@ -1,4 +1,3 @@
-using Microsoft.Practices.ServiceLocation;
 
 using Lannorex.DomainFramework.Common.Locator;
 using Lannorex.ContentManagementFramework.SystemFacade.Contents;

@@ -1,7 +1,5 @@
-using Lannorex.ContentManagementFramework.CommonInterfaces;
 using Lannorex.ContentManagementFramework.Domain;
 using Lannorex.ContentManagementFramework.Domain.Commands;
-using Lannorex.ContentManagementFramework.Domain.Services.EntityInformation;
 using Lannorex.DomainFramework.Common.Locator;
 using Lannorex.DomainFramework.DataAccess;
 using Lannorex.DomainFramework.DataAccess.SqlDatabase;

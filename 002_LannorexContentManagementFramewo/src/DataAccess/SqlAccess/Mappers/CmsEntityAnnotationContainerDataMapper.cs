@@ -49,7 +49,7 @@ namespace Lannorex.ContentManagementFramework.DataAccess.SqlAccess.Mappers
 
                     // Each row appends one note, keeping result-set order. The first row creates a
                     // one-element array.
-                    stepEntity.Annotations = stepEntity.Annotations != null ? stepEntity.Annotations.Concat(new[] { annotation }).ToList() : new[] { annotation };
+                    stepEntity.Annotations = stepEntity.Annotations != null ? stepEntity.Annotations.Concat(new[] { annotation }).ToArray() : new[] { annotation };
 
                     break;
                 }
@@ -79,7 +79,7 @@ namespace Lannorex.ContentManagementFramework.DataAccess.SqlAccess.Mappers
                             UserCreatedBy = !reader.IsDBNull(reader.GetOrdinal("UserCreatedBy")) ? reader.GetString(reader.GetOrdinal("UserCreatedBy")) : null,
                         };
 
-                        annotation.Comments = annotation.Comments != null ? annotation.Comments.Concat(new[] { annotationComment }).ToList() : new[] { annotationComment };
+                        annotation.Comments = annotation.Comments != null ? annotation.Comments.Concat(new[] { annotationComment }).ToArray() : new[] { annotationComment };
                     }
                     break;
                 }
@@ -109,7 +109,7 @@ namespace Lannorex.ContentManagementFramework.DataAccess.SqlAccess.Mappers
 
                     if (annotation != null)
                     {
-                        annotation.UserGroups = annotation.UserGroups != null ? annotation.UserGroups.Concat(new[] { userGroup }).ToList() : new[] { userGroup };                        
+                        annotation.UserGroups = annotation.UserGroups != null ? annotation.UserGroups.Concat(new[] { userGroup }).ToArray() : new[] { userGroup };                        
                     }
 
                     break;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
-using Lannorex.ContentManagementFramework.DataAccess.SqlAccess.Mappers.BaseExtensions;
 using Lannorex.ContentManagementFramework.Domain;
 using Lannorex.DomainFramework.Common;
 using Lannorex.DomainFramework.DataAccess.SqlDatabase;

@@ -4,7 +4,6 @@ namespace Lannorex.ContentManagementFramework.DataAccess.SqlAccess.Mappers
     using System.Collections.Generic;
     using System.Linq.Expressions;
 
-    using Lannorex.ContentManagementFramework.Domain.Website;
     using Lannorex.DomainFramework.Domain;
 
     /// <summary>

@@ -5,7 +5,6 @@ namespace Lannorex.ContentManagementFramework.DataAccess.SqlAccess.Mappers
     using System.Linq;
     using System.Linq.Expressions;
 
-    using Lannorex.ContentManagementFramework.Domain.Website;
     using Lannorex.DomainFramework.Domain;
 
     /// <summary>
@@ -21,15 +20,15 @@ namespace Lannorex.ContentManagementFramework.DataAccess.SqlAccess.Mappers
                 () =>
                 new[]
                     {
-                        (Expression<Func<IEntityObject, object>>)(p => p.MultiMap((object x) => new object[] { }, (object x) => new WebsiteInstanceFileEntity(), null)),
+                        (Expression<Func<IEntityObject, object>>)(p => p.MultiMap((object x) => new object[] { }, (object x) => new object(), null)),
 
-                        (Expression<Func<IEntityObject, object>>)(p => p.MultiMap((object x) => new WebsiteInstanceFileEntity(), (object x) => new WebsiteInstanceFileEntity(), null)),
+                        (Expression<Func<IEntityObject, object>>)(p => p.MultiMap((object x) => new object(), (object x) => new object(), null)),
 
                         (Expression<Func<IEntityObject, object>>)(p => p.MultiMap((object x) => new object[] { }, (object x) => new object[] { }, null)),
 
-                        (Expression<Func<IEntityObject, object>>)(p => p.MultiMap((object x) => new WebsiteInstanceFileEntity(), (object x) => new object[] { }, null)),
+                        (Expression<Func<IEntityObject, object>>)(p => p.MultiMap((object x) => new object(), (object x) => new object[] { }, null)),
 
-                        (Expression<Func<IEntityObject, object>>)(p => p.MultiMap<object, object>((object x) => new WebsiteInstanceFileEntity(), null)),
+                        (Expression<Func<IEntityObject, object>>)(p => p.MultiMap<object, object>((object x) => new object(), null)),
 
                         (Expression<Func<IEntityObject, object>>)(p => p.MultiMap<object, object>((object x) => new object[] { }, null))
                     }.Select(expression => ((MethodCallExpression)expression.Body).Method.GetGenericMethodDefinition().MethodHandle.Value).ToArray());

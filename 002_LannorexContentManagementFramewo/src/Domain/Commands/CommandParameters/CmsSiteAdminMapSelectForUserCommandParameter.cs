@@ -2,7 +2,6 @@ namespace Lannorex.ContentManagementFramework.Domain.Commands.CommandParameters
 {
     using System.Runtime.InteropServices;
 
-    using Lannorex.ContentManagementFramework.Domain.Commands.CommandHandlers;
     using Lannorex.DomainFramework.Domain;
 
     /// <summary>

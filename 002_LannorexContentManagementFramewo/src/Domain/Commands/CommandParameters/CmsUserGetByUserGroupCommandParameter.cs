@@ -2,7 +2,7 @@ using System.Runtime.InteropServices;
 
 using Lannorex.ContentManagementFramework.Domain.Bases;
 using Lannorex.DomainFramework.Domain;
-namespace Lannorex.ContentManagementFramework.Domain.Commands.CommandParameters;
+namespace Lannorex.ContentManagementFramework.Domain.Commands.CommandParameters {
 
 /// <summary>
 /// Selects the users of one user group within a site scope. UserGroupId may be null.
@@ -78,4 +78,5 @@ public class CmsUserGetByUserGroupCommandParameter : ISiteAwareEntityObject, IEn
 
 
 	#endregion
+}
 }

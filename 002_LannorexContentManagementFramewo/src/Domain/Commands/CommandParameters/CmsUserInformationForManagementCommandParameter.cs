@@ -2,7 +2,7 @@ using System.Runtime.InteropServices;
 
 using Lannorex.ContentManagementFramework.Domain.Bases;
 using Lannorex.DomainFramework.Domain;
-namespace Lannorex.ContentManagementFramework.Domain.Commands.CommandParameters;
+namespace Lannorex.ContentManagementFramework.Domain.Commands.CommandParameters {
 
 /// <summary>
 /// Query parameters for the user management list: paging, sorting and the site scope the list is
@@ -123,4 +123,5 @@ public class CmsUserInformationForManagementCommandParameter : IEntityCommandPar
 
 
 	#endregion
+}
 }

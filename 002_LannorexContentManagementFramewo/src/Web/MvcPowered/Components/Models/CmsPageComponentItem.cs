@@ -5,8 +5,6 @@ using System.Runtime.InteropServices;
 using Lannorex.ContentManagementFramework.BizFacade;
 using Lannorex.ContentManagementFramework.Domain;
 using Lannorex.ContentManagementFramework.Domain.Special;
-using Lannorex.ContentManagementFramework.Localization.Application;
-using Lannorex.ContentManagementFramework.Xml.Interaction;
 using Lannorex.DomainFramework.Common;
 
 namespace Lannorex.ContentManagementFramework.Web.MvcPowered.Components.Models

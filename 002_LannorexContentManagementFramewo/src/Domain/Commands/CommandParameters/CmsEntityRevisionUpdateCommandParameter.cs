@@ -1,0 +1,21 @@
+using System;
+using Lannorex.DomainFramework.Domain;
+
+namespace Lannorex.ContentManagementFramework.Domain.Commands.CommandParameters
+{
+	/// <summary>
+	/// Updates the revision flags and workflow of one revision of an entity.
+	/// </summary>
+	public class CmsEntityRevisionUpdateCommandParameter : IEntityCommandParameter
+	{
+		public int EntityId { get; set; }
+
+		public string EntityTypeParameter { get; set; }
+
+		public bool? IsLatestRevision { get; set; }
+
+		public bool? IsLatestCompletedRevision { get; set; }
+
+		public Guid? WorkflowId { get; set; }
+	}
+}

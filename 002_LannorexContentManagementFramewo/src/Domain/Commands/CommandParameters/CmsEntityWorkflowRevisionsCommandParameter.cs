@@ -1,0 +1,25 @@
+using Lannorex.ContentManagementFramework.Domain.Bases;
+using Lannorex.DomainFramework.Domain;
+
+namespace Lannorex.ContentManagementFramework.Domain.Commands.CommandParameters
+{
+	/// <summary>
+	/// Selects the revisions of an entity type, or of the entity with Id, within a site scope.
+	/// </summary>
+	public class CmsEntityWorkflowRevisionsCommandParameter : IEntityCommandParameter, ISiteAwareEntityObject
+	{
+		public int Id { get; set; }
+
+		public int? SiteId { get; set; }
+
+		public int? SiteGroupId { get; set; }
+
+		/// <summary>
+		/// Computed from SiteId and SiteGroupId on every read.
+		/// </summary>
+		public SiteAwareCategory SiteCategory
+		{
+			get { return this.GetCategory(); }
+		}
+	}
+}

@@ -1,0 +1,25 @@
+using Lannorex.ContentManagementFramework.Domain.Bases;
+using Lannorex.DomainFramework.Domain;
+
+namespace Lannorex.ContentManagementFramework.Domain.Commands.CommandParameters
+{
+	/// <summary>
+	/// Selects the modules of a site scope.
+	/// </summary>
+	public class CmsModuleSelectAllCommandParameter : IEntityCommandParameter, ISiteAwareEntityObject
+	{
+		public int Id { get; set; }
+
+		public int? SiteId { get; set; }
+
+		public int? SiteGroupId { get; set; }
+
+		/// <summary>
+		/// Computed from SiteId and SiteGroupId on every read.
+		/// </summary>
+		public SiteAwareCategory SiteCategory
+		{
+			get { return this.GetCategory(); }
+		}
+	}
+}

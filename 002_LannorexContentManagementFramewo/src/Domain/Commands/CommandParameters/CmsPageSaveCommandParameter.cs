@@ -1,0 +1,12 @@
+using Lannorex.DomainFramework.Domain;
+
+namespace Lannorex.ContentManagementFramework.Domain.Commands.CommandParameters
+{
+	/// <summary>
+	/// Saves a page.
+	/// </summary>
+	public class CmsPageSaveCommandParameter : IEntityCommandParameter
+	{
+		public CmsPage Page { get; set; }
+	}
+}

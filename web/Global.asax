@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="Lannorex.Web.CmsApplication" Language="C#" %>

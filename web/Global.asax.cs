@@ -1,0 +1,43 @@
+namespace Lannorex.Web
+{
+	using System.Web;
+	using System.Web.Mvc;
+	using System.Web.Routing;
+
+	using Lannorex.ContentManagementFramework.Web.StartUp;
+	using Lannorex.DomainFramework.Common.Locator;
+	using Lannorex.DomainFramework.UnityLocator;
+
+	using Unity;
+
+	/// <summary>
+	/// The program's start: sets the service locator, initialises the CMS and maps the public pages.
+	/// </summary>
+	public class CmsApplication : HttpApplication
+	{
+		/// <summary>
+		/// Name of the front-end area of the public site.
+		/// </summary>
+		public const string FrontEndArea = "FrontEnd";
+
+		/// <summary>
+		/// Runs once when the application starts.
+		/// </summary>
+		protected void Application_Start()
+		{
+			Start(GlobalFilters.Filters, RouteTable.Routes);
+		}
+
+		/// <summary>
+		/// Sets DependencyServiceLocator.Current to the Unity locator and initialises the CMS.
+		/// </summary>
+		/// <param name="filters">Global filters</param>
+		/// <param name="routes">Route table</param>
+		public static void Start(GlobalFilterCollection filters, RouteCollection routes)
+		{
+			DependencyServiceLocator.Current = new UnityServiceLocatorWithLazy(new UnityContainer());
+
+			CmsPolicy.Init(new CmsPolicyOptions { Filters = filters, Routes = routes, FrontEndArea = FrontEndArea });
+		}
+	}
+}
