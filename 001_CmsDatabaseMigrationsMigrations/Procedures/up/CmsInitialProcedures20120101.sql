@@ -1050,7 +1050,7 @@ AS
 BEGIN
 	SET NOCOUNT ON
 	DECLARE @List nvarchar(max), @i int, @n int, @AId int, @NewAId int
-	DECLARE @Annotations TABLE (RowNo int IDENTITY(1,1), Id int, AnnotationText nvarchar(max), X int, Y int, Z int, IsMinimized bit, Comments xml)
+	DECLARE @Annotations TABLE (RowNo int IDENTITY(1,1) PRIMARY KEY, Id int, AnnotationText nvarchar(max), X int, Y int, Z int, IsMinimized bit, Comments xml)
 	DECLARE @Comments TABLE (Id int, CommentText nvarchar(max), OrderIndex int)
 	IF @CommentsForDelete IS NOT NULL
 	BEGIN

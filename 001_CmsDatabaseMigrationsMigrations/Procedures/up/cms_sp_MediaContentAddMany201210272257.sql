@@ -9,7 +9,7 @@ AS
 BEGIN
 	SET NOCOUNT ON
 	DECLARE @i int, @n int, @NewId int, @SiteId int, @SiteGroupId int
-	DECLARE @Items TABLE (RowNo int IDENTITY(1,1), MediaContentName nvarchar(1000), Description nvarchar(max), MetaCode nvarchar(255),
+	DECLARE @Items TABLE (RowNo int IDENTITY(1,1) PRIMARY KEY, MediaContentName nvarchar(1000), Description nvarchar(max), MetaCode nvarchar(255),
 		BlockFromSearchEngines bit, Files xml, Tags xml)
 	SELECT @SiteId = SiteId, @SiteGroupId = SiteGroupId FROM dbo.Media WHERE MediaId = @MediaId
 	INSERT INTO @Items (MediaContentName, Description, MetaCode, BlockFromSearchEngines, Files, Tags)

@@ -2,13 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Linq.Expressions;
 using Lannorex.DomainFramework.Domain;
 
 namespace Lannorex.DomainFramework.CacheService
 {
     /// <summary>
     /// Ключи кэша по умолчанию: части ключа через "_". Сущность дает свой ключ (Id), тип - полное
-    /// имя, команда - свой CacheKey, прочее - строковое представление.
+    /// имя, команда - свой CacheKey, выражение - свой текст и значения захваченных переменных,
+    /// прочее - строковое представление.
     /// </summary>
     public class DefaultCacheKeyService : ICacheKeyService
     {
@@ -51,6 +53,11 @@ namespace Lannorex.DomainFramework.CacheService
             if (part is IEntityObject)
             {
                 return Convert.ToString(part.GetType().GetProperty("Id").GetValue(part, null), CultureInfo.InvariantCulture);
+            }
+            var expression = part as Expression;
+            if (expression != null)
+            {
+                return expression + "[" + string.Join(",", CapturedValuesCollector.Collect(expression).Select(p => Convert.ToString(p, CultureInfo.InvariantCulture)).ToArray()) + "]";
             }
             var cacheKey = part.GetType().GetProperty("CacheKey");
             if (cacheKey != null && cacheKey.PropertyType == typeof(string))

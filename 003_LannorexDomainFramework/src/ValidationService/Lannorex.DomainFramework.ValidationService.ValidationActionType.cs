@@ -18,11 +18,6 @@ namespace Lannorex.DomainFramework.ValidationService
         /// <summary>
         /// Удаление 
         /// </summary>
-        Delete,
-
-        /// <summary>
-        /// Сохранение (создание или изменение)
-        /// </summary>
-        Save
+        Delete 
     }
 }

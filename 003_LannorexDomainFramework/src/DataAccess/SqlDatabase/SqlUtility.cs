@@ -81,8 +81,8 @@ namespace Lannorex.DomainFramework.DataAccess.SqlDatabase
 
         /// <summary>
         /// Выполняет запрос с готовыми параметрами. С <paramref name="returnIdentity"/> возвращает ключ
-        /// новой записи: значение параметра ReturnValue, если он задан, иначе первую колонку первой
-        /// строки результата (например, SELECT SCOPE_IDENTITY()), иначе код возврата процедуры.
+        /// новой записи: код возврата процедуры (RETURN), а если он 0 или его нет - первую колонку
+        /// первой строки результата (например, SELECT SCOPE_IDENTITY()).
         /// </summary>
         public static TKey ExecuteNonQuery(SqlConnection connection, SqlTransaction transaction, string query, IList<SqlParameter> parameters, ISqlEntityDataMapper<TEntity, TKey> mapper, CommandType commandType, bool returnIdentity)
         {
@@ -111,30 +111,30 @@ namespace Lannorex.DomainFramework.DataAccess.SqlDatabase
                 scalar = command.ExecuteScalar();
             }
 
-            if (returnParameter != null)
-            {
-                return ToKey(returnParameter.Value);
-            }
-            return ToKey(scalar != null && scalar != DBNull.Value ? scalar : (ownReturnParameter == null ? null : ownReturnParameter.Value));
+            return ToKey(Returned(returnParameter ?? ownReturnParameter, scalar));
         }
 
         /// <summary>
         /// Выполняет процедуру с параметрами из сущности и переносит в нее выходные значения
-        /// (ReturnValue, Output, InputOutput) через MapFrom(sp, entity, values).
+        /// (ReturnValue, Output, InputOutput) через MapFrom(sp, entity, values). Код возврата 0
+        /// заменяется первой колонкой первой строки результата, если она есть.
         /// </summary>
         public static void ExecuteNonQueryWithMapping(SqlConnection connection, SqlTransaction transaction, string sp, TEntity entity, ISqlEntityDataMapper<TEntity, TKey> mapper, bool isForCreate)
         {
             Guard.ArgumentNotNull(entity, "entity");
             var parameters = MapParameters(connection, transaction, sp, entity, mapper, isForCreate);
+            object scalar;
             using (var command = CreateCommand(connection, transaction, sp, parameters, CommandType.StoredProcedure))
             {
-                command.ExecuteNonQuery();
+                scalar = command.ExecuteScalar();
             }
 
             var values = new Dictionary<string, object>();
             foreach (var parameter in parameters.Where(p => p.Direction != ParameterDirection.Input))
             {
-                values[parameter.ParameterName.TrimStart('@')] = parameter.Value == DBNull.Value ? null : parameter.Value;
+                values[parameter.ParameterName.TrimStart('@')] = parameter.Direction == ParameterDirection.ReturnValue
+                    ? Returned(parameter, scalar)
+                    : (parameter.Value == DBNull.Value ? null : parameter.Value);
             }
             mapper.MapFrom(sp, entity, values);
         }
@@ -172,6 +172,19 @@ namespace Lannorex.DomainFramework.DataAccess.SqlDatabase
                 command.Parameters.Add(parameter);
             }
             return command;
+        }
+
+        /// <summary>
+        /// Код возврата процедуры, а если он 0 или не задан - значение первой колонки первой строки.
+        /// </summary>
+        private static object Returned(SqlParameter returnParameter, object scalar)
+        {
+            var value = returnParameter == null ? null : returnParameter.Value;
+            if (value == null || value == DBNull.Value || (value is int && (int)value == 0))
+            {
+                value = scalar == DBNull.Value ? null : scalar ?? value;
+            }
+            return value == DBNull.Value ? null : value;
         }
 
         private static TKey ToKey(object value)

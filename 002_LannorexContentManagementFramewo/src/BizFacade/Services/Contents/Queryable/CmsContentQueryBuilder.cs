@@ -218,7 +218,7 @@ namespace Lannorex.ContentManagementFramework.BizFacade.Services.Contents.Querya
 					var call = (MethodCallExpression)e;
 					if (call.Method.Name == "PropertyEquals")
 					{
-						return Compare(Quote((string)Evaluate(call.Arguments[1])), ExpressionType.Equal, Evaluate(call.Arguments[2]));
+						return Compare("t." + Quote((string)Evaluate(call.Arguments[1])), ExpressionType.Equal, Evaluate(call.Arguments[2]));
 					}
 					break;
 			}
