@@ -4,6 +4,7 @@ namespace Lannorex.Web
 	using System.Web.Mvc;
 	using System.Web.Routing;
 
+	using Lannorex.ContentManagementFramework.Web.ApplicationRuntime;
 	using Lannorex.ContentManagementFramework.Web.StartUp;
 	using Lannorex.DomainFramework.Common.Locator;
 	using Lannorex.DomainFramework.UnityLocator;
@@ -38,6 +39,9 @@ namespace Lannorex.Web
 			DependencyServiceLocator.Current = new UnityServiceLocatorWithLazy(new UnityContainer());
 
 			CmsPolicy.Init(new CmsPolicyOptions { Filters = filters, Routes = routes, FrontEndArea = FrontEndArea });
+
+			// public pages by their URL
+			routes.Add(new CmsRoute());
 		}
 	}
 }
