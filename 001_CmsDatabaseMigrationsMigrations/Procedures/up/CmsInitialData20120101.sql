@@ -1,6 +1,6 @@
 -- First data of a new install. The administrator logs on as "admin" with the password
 -- "Admin@2012" and is made to change it at the first log-on (IsInitial = 1).
--- PasswordHash = Base64(SHA-256(UTF-8 bytes of password + PasswordSalt)).
+-- PasswordHash = Base64(SHA-256(UTF-8 bytes of PasswordSalt + password)), as CmsUser.Validate checks it.
 INSERT INTO dbo.SiteGroups (SiteGroupName, CreatedBy, DateCreated) VALUES (N'Default site group', 1, GETDATE())
 INSERT INTO dbo.Sites (SiteGroupId, SiteName, CreatedBy, DateCreated) VALUES (1, N'localhost', 1, GETDATE())
 INSERT INTO dbo.Domains (SiteId, Hostname, CreatedBy, DateCreated) VALUES (1, N'localhost', 1, GETDATE())
@@ -9,7 +9,7 @@ INSERT INTO dbo.SystemLanguage (SystemLanguageName, CultureName) VALUES (N'Engli
 INSERT INTO dbo.SystemLanguage (SystemLanguageName, CultureName) VALUES (N'Русский', N'ru-RU')
 go
 INSERT INTO dbo.Users (SiteId, SiteGroupId, LoginName, UserEmail, UserName, PasswordHash, PasswordSalt, IsInitial, IsEnabled, IsSystem, CreatedBy, DateCreated)
-VALUES (NULL, NULL, N'admin', N'admin@localhost', N'Administrator', N'1Xx2/fAuAq8TopsO3knIfvsoOCwTt9SFUMCCdxX9yhY=', N'Xxwqm30+TGqLDx4tPEtaaQ==', 1, 1, 1, 1, GETDATE())
+VALUES (NULL, NULL, N'admin', N'admin@localhost', N'Administrator', N'XUZdkKfBP4LM3lZiZZCvZ+0MgR9uVwWrVNnmknP7jBg=', N'Xxwqm30+TGqLDx4tPEtaaQ==', 1, 1, 1, 1, GETDATE())
 go
 INSERT INTO dbo.UserGroups (SiteId, SiteGroupId, GroupName, IsEnabled, IsSystem, CreatedBy, DateCreated) VALUES (NULL, NULL, N'Administration access', 1, 1, 1, GETDATE())
 INSERT INTO dbo.UserGroups (SiteId, SiteGroupId, GroupName, IsEnabled, IsSystem, CreatedBy, DateCreated) VALUES (NULL, NULL, N'Developers', 1, 1, 1, GETDATE())
@@ -21,6 +21,9 @@ INSERT INTO dbo.UsersInGroups (UserId, UserGroupId)
 SELECT u.UserId, g.UserGroupId
 FROM dbo.Users u, dbo.UserGroups g
 WHERE u.LoginName = N'admin'
+go
+-- The system content type of page contents (CmsContentType.PageContentSystemContentType).
+INSERT INTO dbo.ContentType (SiteId, SiteGroupId, ContentTypeName, IsSystemType, CreatedBy, DateCreated) VALUES (NULL, NULL, N'PageContent', 1, 1, GETDATE())
 go
 INSERT INTO dbo.MimeTypes (MimeTypeName, ContentType, IsImage) VALUES (N'jpg', N'image/jpeg', 1)
 INSERT INTO dbo.MimeTypes (MimeTypeName, ContentType, IsImage) VALUES (N'jpg', N'image/pjpeg', 1)

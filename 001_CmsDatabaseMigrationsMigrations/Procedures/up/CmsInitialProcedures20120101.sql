@@ -826,44 +826,47 @@ BEGIN
 	WHERE er.EntityTypeParameter = @PageTypeParameter AND p.PublicPageId = @PublicPageId
 END
 go
-CREATE PROCEDURE dbo.cms_sp_PageMove
-	@PageId int = NULL,
-	@MoveToPageId int = NULL
-AS
-BEGIN
-	SET NOCOUNT ON
-	DECLARE @PublicPageId int, @ParentPublicId int, @ParentLevel smallint, @OldLevel smallint
-	SELECT @PublicPageId = PublicPageId, @OldLevel = PageLevel FROM dbo.Pages WHERE PageId = @PageId
-	SELECT @ParentPublicId = PublicPageId, @ParentLevel = PageLevel FROM dbo.Pages WHERE PageId = @MoveToPageId
-	IF @PublicPageId IS NULL OR @ParentPublicId IS NULL OR @PublicPageId = @ParentPublicId RETURN
-	UPDATE dbo.Pages
-	SET ParentPageId = @ParentPublicId,
-		PageLevel = @ParentLevel + 1,
-		PageOrder = (SELECT ISNULL(MAX(x.PageOrder), 0) + 1 FROM dbo.Pages x WHERE x.ParentPageId = @ParentPublicId)
-	WHERE PublicPageId = @PublicPageId
-	-- Descendants keep their place under the moved page and shift by the change of level.
-	UPDATE d SET PageLevel = d.PageLevel + (@ParentLevel + 1 - @OldLevel)
-	FROM dbo.Pages d
-	WHERE d.ParentPageId = @PublicPageId
-		OR d.ParentPageId IN (SELECT c.PublicPageId FROM dbo.Pages c WHERE c.ParentPageId = @PublicPageId)
-END
-go
 CREATE PROCEDURE dbo.cms_sp_PageReallocate
 	@PageId int = NULL,
 	@MoveToPageId int = NULL
 AS
 BEGIN
 	SET NOCOUNT ON
-	-- Puts the page just before the sibling @MoveToPageId among the children of the same parent.
-	DECLARE @PublicPageId int, @TargetPublicId int, @ParentPageId int, @TargetOrder int
+	-- Gives the page the new parent @MoveToPageId (the root when there is no such page); it comes
+	-- last among the new parent's children, and its descendants follow its change of level.
+	DECLARE @PublicPageId int, @ParentPublicId int, @NewLevel smallint, @OldLevel smallint
+	SELECT @PublicPageId = PublicPageId, @OldLevel = PageLevel FROM dbo.Pages WHERE PageId = @PageId
+	SELECT @ParentPublicId = PublicPageId, @NewLevel = PageLevel + 1 FROM dbo.Pages WHERE PageId = @MoveToPageId
+	IF @PublicPageId IS NULL OR @ParentPublicId = @PublicPageId RETURN
+	SET @NewLevel = ISNULL(@NewLevel, 0)
+	UPDATE dbo.Pages
+	SET ParentPageId = @ParentPublicId,
+		PageLevel = @NewLevel,
+		PageOrder = (SELECT ISNULL(MAX(x.PageOrder), 0) + 1 FROM dbo.Pages x
+			WHERE ((@ParentPublicId IS NULL AND x.ParentPageId IS NULL) OR x.ParentPageId = @ParentPublicId) AND x.PublicPageId <> @PublicPageId)
+	WHERE PublicPageId = @PublicPageId
+	UPDATE d SET PageLevel = d.PageLevel + (@NewLevel - @OldLevel)
+	FROM dbo.Pages d
+	WHERE d.ParentPageId = @PublicPageId
+		OR d.ParentPageId IN (SELECT c.PublicPageId FROM dbo.Pages c WHERE c.ParentPageId = @PublicPageId)
+END
+go
+CREATE PROCEDURE dbo.cms_sp_PageMove
+	@PageId int = NULL,
+	@MoveToPageId int = NULL
+AS
+BEGIN
+	SET NOCOUNT ON
+	-- Puts the page just before the page @MoveToPageId, among that page's siblings.
+	DECLARE @PublicPageId int, @TargetPublicId int, @ParentPageId int, @TargetOrder int, @TargetLevel smallint
 	SELECT @PublicPageId = PublicPageId FROM dbo.Pages WHERE PageId = @PageId
-	SELECT @TargetPublicId = PublicPageId, @ParentPageId = ParentPageId, @TargetOrder = PageOrder FROM dbo.Pages WHERE PageId = @MoveToPageId
+	SELECT @TargetPublicId = PublicPageId, @ParentPageId = ParentPageId, @TargetOrder = PageOrder, @TargetLevel = PageLevel
+	FROM dbo.Pages WHERE PageId = @MoveToPageId
 	IF @PublicPageId IS NULL OR @TargetPublicId IS NULL OR @PublicPageId = @TargetPublicId RETURN
 	UPDATE dbo.Pages SET PageOrder = PageOrder + 1
 	WHERE ((@ParentPageId IS NULL AND ParentPageId IS NULL) OR ParentPageId = @ParentPageId)
 		AND PageOrder >= @TargetOrder AND PublicPageId <> @PublicPageId
-	UPDATE dbo.Pages SET PageOrder = @TargetOrder, ParentPageId = @ParentPageId,
-		PageLevel = (SELECT TOP 1 t.PageLevel FROM dbo.Pages t WHERE t.PageId = @MoveToPageId)
+	UPDATE dbo.Pages SET PageOrder = @TargetOrder, ParentPageId = @ParentPageId, PageLevel = @TargetLevel
 	WHERE PublicPageId = @PublicPageId
 END
 go

@@ -270,6 +270,7 @@ CREATE TABLE dbo.ContentType (
 	SiteId int NULL,
 	SiteGroupId int NULL,
 	ContentTypeName nvarchar(255) NOT NULL,
+	IsSystemType bit NOT NULL DEFAULT 0,
 	CreatedBy int NOT NULL DEFAULT 0,
 	DateCreated datetime NOT NULL DEFAULT GETDATE(),
 	LastUpdatedBy int NULL,

@@ -73,7 +73,7 @@ namespace Lannorex.ContentManagementFramework.BizFacade.Services
 		}
 
 		/// <summary>
-		/// Stores a new user (cms_sp_CreateUser) in the site place his category names, gives him
+		/// Stores a new user (cms_sp_CreateUser) in the place his site category names, gives him
 		/// the new id and adds him to the groups the information carries.
 		/// </summary>
 		[ComVisible(false)]
