@@ -1,5 +1,8 @@
 using System.Globalization;
 using System.Text;
+using System.Text.Json;
+using System.Xml;
+using System.Xml.XPath;
 using Microsoft.Data.Sqlite;
 using Microsoft.SqlServer.TransactSql.ScriptDom;
 
@@ -67,8 +70,8 @@ UNION ALL SELECT 1000000 + p.rowid, p.name, 1, 0, 'P', 'SQL_STORED_PROCEDURE', p
             @"sys_columns AS SELECT o.object_id, p.name AS name, p.cid + 1 AS column_id, tsql_typeinfo(p.type, 'id') AS system_type_id,
   tsql_typeinfo(p.type, 'id') AS user_type_id, tsql_typeinfo(p.type, 'maxlen') AS max_length, tsql_typeinfo(p.type, 'precision') AS precision,
   tsql_typeinfo(p.type, 'scale') AS scale, CASE WHEN p.""notnull"" OR p.pk > 0 THEN 0 ELSE 1 END AS is_nullable,
-  CASE WHEN p.pk = 1 AND upper(p.type) = 'INTEGER' AND instr(upper(m.sql), 'AUTOINCREMENT') > 0 THEN 1 ELSE 0 END AS is_identity, 0 AS is_computed
- FROM sys_objects o JOIN main.sqlite_master m ON m.name = o.name AND o.type IN ('U','V') JOIN pragma_table_info(m.name) p",
+  CASE WHEN p.pk = 1 AND upper(p.type) = 'INTEGER' AND instr(upper(m.sql), 'AUTOINCREMENT') > 0 THEN 1 ELSE 0 END AS is_identity, CASE WHEN p.hidden IN (2, 3) THEN 1 ELSE 0 END AS is_computed
+ FROM sys_objects o JOIN main.sqlite_master m ON m.name = o.name AND o.type IN ('U','V') JOIN pragma_table_xinfo(m.name) p WHERE p.hidden <> 1",
             @"sys_parameters AS SELECT 1000000 + pr.rowid AS object_id, p.name AS name, p.ordinal AS parameter_id, tsql_typeinfo(p.type, 'id') AS system_type_id,
   tsql_typeinfo(p.type, 'id') AS user_type_id, tsql_typeinfo(p.type, 'maxlen') AS max_length, tsql_typeinfo(p.type, 'precision') AS precision,
   tsql_typeinfo(p.type, 'scale') AS scale, p.is_output AS is_output, p.has_default AS has_default_value, NULL AS default_value, 0 AS is_readonly
@@ -87,7 +90,7 @@ UNION ALL SELECT 1000000 + p.rowid, p.name, 1, 0, 'P', 'SQL_STORED_PROCEDURE', p
   p.cid + 1 AS ORDINAL_POSITION, p.dflt_value AS COLUMN_DEFAULT, CASE WHEN p.""notnull"" OR p.pk > 0 THEN 'NO' ELSE 'YES' END AS IS_NULLABLE,
   tsql_typeinfo(p.type, 'name') AS DATA_TYPE, tsql_typeinfo(p.type, 'chars') AS CHARACTER_MAXIMUM_LENGTH,
   tsql_typeinfo(p.type, 'precision') AS NUMERIC_PRECISION, tsql_typeinfo(p.type, 'scale') AS NUMERIC_SCALE
- FROM main.sqlite_master m JOIN pragma_table_info(m.name) p WHERE m.type IN ('table','view') AND m.name NOT LIKE 'sqlite!_%' ESCAPE '!' AND m.name NOT LIKE '!_!_tsql!_%' ESCAPE '!'",
+ FROM main.sqlite_master m JOIN pragma_table_xinfo(m.name) p WHERE p.hidden <> 1 AND m.type IN ('table','view') AND m.name NOT LIKE 'sqlite!_%' ESCAPE '!' AND m.name NOT LIKE '!_!_tsql!_%' ESCAPE '!'",
             @"information_schema_routines AS SELECT 'cms' AS ROUTINE_CATALOG, 'dbo' AS ROUTINE_SCHEMA, name AS ROUTINE_NAME, 'PROCEDURE' AS ROUTINE_TYPE,
   definition AS ROUTINE_DEFINITION FROM main.__tsql_procs",
         };
@@ -113,7 +116,7 @@ UNION ALL SELECT 1000000 + p.rowid, p.name, 1, 0, 'P', 'SQL_STORED_PROCEDURE', p
             if (a is long la && b is long lb) return la + lb;
             if (a is byte[] || b is byte[]) return (a as byte[] ?? Array.Empty<byte>()).Concat(b as byte[] ?? Array.Empty<byte>()).ToArray();
             return (object)(Convert.ToDouble(a) + Convert.ToDouble(b));
-        });
+        }, isDeterministic: true);
         c.CreateFunction("tsql_sub", (object a, object b) =>
         {
             a = Arg(a); b = Arg(b);
@@ -121,13 +124,13 @@ UNION ALL SELECT 1000000 + p.rowid, p.name, 1, 0, 'P', 'SQL_STORED_PROCEDURE', p
             if (b is long or double && DateDays(a, -Convert.ToDouble(b)) is { } d) return d;
             if (a is long la && b is long lb) return la - lb;
             return (object)(Convert.ToDouble(a, CultureInfo.InvariantCulture) - Convert.ToDouble(b, CultureInfo.InvariantCulture));
-        });
+        }, isDeterministic: true);
         c.CreateFunction("tsql_replace", (object s, object find, object repl) =>
             Arg(s) == null || Arg(find) == null || Arg(repl) == null ? null
             : Convert.ToString(find) == "" ? Convert.ToString(s)
             : System.Text.RegularExpressions.Regex.Replace(Convert.ToString(s, CultureInfo.InvariantCulture), System.Text.RegularExpressions.Regex.Escape(Convert.ToString(find, CultureInfo.InvariantCulture)),
                 Convert.ToString(repl, CultureInfo.InvariantCulture).Replace("$", "$$"), System.Text.RegularExpressions.RegexOptions.IgnoreCase));
-        c.CreateFunction("tsql_cast", (object v, string type, long style) => Values.Canon(Arg(v), SqlType.Parse(type) ?? throw new TsqlError(243, $"Type {type} is not a defined system type."), (int)style));
+        c.CreateFunction("tsql_cast", (object v, string type, long style) => Values.Canon(Arg(v), SqlType.Parse(type) ?? throw new TsqlError(243, $"Type {type} is not a defined system type."), (int)style), isDeterministic: true);
         c.CreateFunction("tsql_getdate", () => DateTime.Now.ToString(Values.DateFormat, CultureInfo.InvariantCulture));
         c.CreateFunction("tsql_getutcdate", () => DateTime.UtcNow.ToString(Values.DateFormat, CultureInfo.InvariantCulture));
         c.CreateFunction("tsql_newid", () => Guid.NewGuid().ToString());
@@ -219,6 +222,22 @@ UNION ALL SELECT 1000000 + p.rowid, p.name, 1, 0, 'P', 'SQL_STORED_PROCEDURE', p
             if (st < 0 || st > str.Length || l < 0) return null;
             return str.Substring(0, st) + Convert.ToString(Arg(repl) ?? "") + str.Substring(Math.Min(str.Length, st + l));
         });
+        // xml methods: .nodes() as a JSON list of the nodes' fragments, .value() converted to its type, .query() as a fragment.
+        c.CreateFunction("tsql_xml_nodes", (object xml, string path) =>
+            Arg(xml) == null ? null : JsonSerializer.Serialize(XmlContext(xml, 0).Select(path).Cast<XPathNavigator>().Select(Outer).ToList()));
+        c.CreateFunction("tsql_xml_value", (object xml, string path, string type, long node) =>
+        {
+            if (Arg(xml) == null) return null;
+            var t = SqlType.Parse(type) ?? throw new TsqlError(243, $"Type {type} is not a defined system type.");
+            var v = XmlContext(xml, node).Evaluate(path) switch
+            {
+                XPathNodeIterator it => it.MoveNext() ? it.Current.Value : null, bool b => b ? "true" : "false",
+                double d => d.ToString(CultureInfo.InvariantCulture), var x => Convert.ToString(x, CultureInfo.InvariantCulture)
+            };
+            return Values.Canon(v, t);
+        });
+        c.CreateFunction("tsql_xml_query", (object xml, string path, long node) =>
+            Arg(xml) == null ? null : string.Concat(XmlContext(xml, node).Select(path).Cast<XPathNavigator>().Select(Outer)));
         c.CreateFunction("tsql_typeinfo", (string decl, string what) =>
         {
             var t = SqlType.Parse(decl) ?? new SqlType("sql_variant");
@@ -229,6 +248,25 @@ UNION ALL SELECT 1000000 + p.rowid, p.name, 1, 0, 'P', 'SQL_STORED_PROCEDURE', p
                 _ => null
             };
         });
+    }
+
+    /// <summary>An xml value (a document or fragments) to run XPath on: its root, or with <paramref name="node"/> the one node that .nodes() gave.</summary>
+    static XPathNavigator XmlContext(object xml, long node)
+    {
+        var s = Convert.ToString(xml);
+        if (s.StartsWith("<?xml", StringComparison.Ordinal)) s = s[(s.IndexOf("?>", StringComparison.Ordinal) + 2)..];
+        XPathNavigator nav;
+        try { nav = new XPathDocument(XmlReader.Create(new StringReader(s), new XmlReaderSettings { ConformanceLevel = ConformanceLevel.Fragment })).CreateNavigator(); }
+        catch (XmlException e) { throw new TsqlError(9400, "XML parsing: " + e.Message); }
+        if (node != 0) nav.MoveToFirstChild();
+        return nav;
+    }
+
+    static string Outer(XPathNavigator n)
+    {
+        var sb = new StringBuilder();
+        using (var w = XmlWriter.Create(sb, new XmlWriterSettings { OmitXmlDeclaration = true, ConformanceLevel = ConformanceLevel.Fragment })) w.WriteNode(n, true);
+        return sb.ToString();
     }
 
     /// <summary>datetime + number: the date moved by that many days (T-SQL's datetime arithmetic).</summary>
@@ -258,6 +296,10 @@ UNION ALL SELECT 1000000 + p.rowid, p.name, 1, 0, 'P', 'SQL_STORED_PROCEDURE', p
     /// <summary>The SQLite column definition of a T-SQL column (collation NOCASE on text; IDENTITY as the rowid).</summary>
     public static string ColumnDef(ColumnDefinition col, Rewriter rw, bool inPk, out bool identity)
     {
+        identity = false;
+        // A computed column becomes a virtual generated column of the same expression.
+        if (col.ComputedColumnExpression != null)
+            return Quote(col.ColumnIdentifier.Value) + " GENERATED ALWAYS AS (" + rw.Render(col.ComputedColumnExpression) + ") VIRTUAL";
         var t = TypeOf(col.DataType);
         identity = col.IdentityOptions != null;
         var sb = new StringBuilder(Quote(col.ColumnIdentifier.Value));
@@ -320,7 +362,6 @@ UNION ALL SELECT 1000000 + p.rowid, p.name, 1, 0, 'P', 'SQL_STORED_PROCEDURE', p
         var parts = new List<string>(); bool identityPk = false;
         foreach (var col in def.ColumnDefinitions)
         {
-            if (col.ComputedColumnExpression != null) throw new TsqlError(8016, $"The stand-in does not support computed column {col.ColumnIdentifier.Value}.");
             bool inPk = pkCols.Count == 1 && string.Equals(pkCols[0], col.ColumnIdentifier.Value, StringComparison.OrdinalIgnoreCase);
             parts.Add(ColumnDef(col, rw, inPk, out var identity));
             if (identity && inPk) identityPk = true;
@@ -351,6 +392,8 @@ UNION ALL SELECT 1000000 + p.rowid, p.name, 1, 0, 'P', 'SQL_STORED_PROCEDURE', p
         var sql = Scalar(c, "SELECT sql FROM sqlite_master WHERE type = 'table' AND name = @t COLLATE NOCASE", ("@t", table)) as string
             ?? throw new TsqlError(4902, $"Cannot find the object \"{table}\" because it does not exist or you do not have permissions.");
         bool identity = sql.Contains("AUTOINCREMENT", StringComparison.OrdinalIgnoreCase);
+        if (Scalar(c, "SELECT 1 FROM pragma_table_xinfo(@t) WHERE hidden IN (2, 3)", ("@t", table)) != null)
+            throw new TsqlError(8016, $"The stand-in does not support this change of table '{table}', which has a computed column.");
         var cols = Rows(c, "SELECT name, type, \"notnull\", dflt_value, pk FROM pragma_table_info(@t)", ("@t", table))
             .Select(r => new ColInfo { Name = (string)r[0], Type = (long)r[4] > 0 && (string)r[1] == "INTEGER" ? "INTEGER" : ((string)r[1]).ToLowerInvariant(), NotNull = (long)r[2] != 0, Default = r[3] as string, Pk = (int)(long)r[4] }).ToList();
         var old = cols.Select(x => x.Name).ToList();

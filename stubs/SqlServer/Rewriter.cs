@@ -18,6 +18,8 @@ sealed class Rewriter
     public readonly HashSet<string> UsedVars = new(StringComparer.OrdinalIgnoreCase);
     public readonly List<(int From, int To)> Skip = new();
     readonly List<NamedTableReference> tables = new();
+    /// <summary>The column of each xml .nodes() source (the n of "AS t(n)") and the alias of its rows.</summary>
+    readonly Dictionary<string, string> nodeColumns = new(StringComparer.OrdinalIgnoreCase);
 
     public Rewriter(TSqlFragment root, Frame f, Interpreter i)
     {
@@ -37,6 +39,8 @@ sealed class Rewriter
                 FunctionCall or CastCall or ConvertCall or TryCastCall or TryConvertCall or LeftFunctionCall or RightFunctionCall or IIfCall => true,
                 BinaryExpression b => b.BinaryExpressionType is BinaryExpressionType.Add or BinaryExpressionType.Subtract,
                 QuerySpecification q => q.TopRowFilter != null || q.OffsetClause != null || q.ForClause != null,
+                UnqualifiedJoin u => u.UnqualifiedJoinType is UnqualifiedJoinType.CrossApply or UnqualifiedJoinType.OuterApply,
+                VariableMethodCallTableReference => true, SchemaObjectFunctionTableReference f => IsNodes(f),
                 ExistsPredicate or PivotedTableReference or NamedTableReference or SchemaObjectName or VariableTableReference or GlobalVariableExpression or ParameterlessCall => true,
                 SelectScalarExpression s => s.ColumnName != null, SelectSetVariable or AssignmentSetClause => true,
                 BooleanComparisonExpression c => c.FirstExpression is not ColumnReferenceExpression && c.SecondExpression is not ColumnReferenceExpression,
@@ -44,6 +48,8 @@ sealed class Rewriter
                 _ => false
             };
             if (n is NamedTableReference t) rw.tables.Add(t);
+            if (n is TableReferenceWithAliasAndColumns { Alias: not null, Columns.Count: 1 } x && (x is VariableMethodCallTableReference || IsNodes(x)))
+                rw.nodeColumns[x.Columns[0].Value] = x.Alias.Value;
             if (special && n.FirstTokenIndex >= 0)
             {
                 if (!rw.specials.TryGetValue(n.FirstTokenIndex, out var l)) rw.specials[n.FirstTokenIndex] = l = new List<TSqlFragment>();
@@ -51,6 +57,9 @@ sealed class Rewriter
             }
         }
     }
+
+    /// <summary>x.column.nodes('...') in FROM (ScriptDom reads it as a function of a schema).</summary>
+    static bool IsNodes(TableReference t) => t is SchemaObjectFunctionTableReference f && f.SchemaObject.Count >= 2 && f.SchemaObject.BaseIdentifier.Value == "nodes";
 
     public string Render(TSqlFragment f)
     {
@@ -117,8 +126,21 @@ sealed class Rewriter
         switch (f)
         {
             case FunctionCall fc: return Function(fc);
-            case ExistsPredicate ep: return "EXISTS " + Render(ep.Subquery);
+            case ExistsPredicate ep: return (toks[ep.FirstTokenIndex].TokenType == TSqlTokenType.Exists ? "EXISTS " : "") + Render(ep.Subquery); // after NOT it starts at "("
             case PivotedTableReference pt: return Pivot(pt);
+            // xml .nodes(): one row per node, its fragment in the column "value" of SQLite's json_each over the list.
+            case VariableMethodCallTableReference vm:
+                if (vm.MethodName.Value != "nodes" || vm.Parameters.Count != 1 || vm.Columns.Count != 1) throw Unsupported($"the xml method {vm.MethodName.Value} in FROM");
+                return $"json_each(tsql_xml_nodes({Render(vm.Variable)}, {Render(vm.Parameters[0])})) AS {Catalog.Quote(vm.Alias.Value)}";
+            case SchemaObjectFunctionTableReference sf:
+                {
+                    if (sf.Parameters.Count != 1 || sf.Columns.Count != 1) throw Unsupported(".nodes() without one path and one column alias");
+                    var col = string.Join(".", sf.SchemaObject.Identifiers.SkipLast(1).TakeLast(2).Select(i => Catalog.Quote(i.Value)));
+                    return $"json_each(tsql_xml_nodes({col}, {Render(sf.Parameters[0])})) AS {Catalog.Quote(sf.Alias.Value)}";
+                }
+            case UnqualifiedJoin uj:
+                if (uj.UnqualifiedJoinType != UnqualifiedJoinType.CrossApply || !IsNodes(uj.SecondTableReference)) throw Unsupported("CROSS/OUTER APPLY other than CROSS APPLY over an xml column's .nodes()");
+                return Render(uj.FirstTableReference) + " JOIN " + Render(uj.SecondTableReference);
             case CastCall c: return $"tsql_cast({Render(c.Parameter)}, '{Catalog.TypeOf(c.DataType)}', 0)";
             case TryCastCall c: return $"tsql_cast({Render(c.Parameter)}, '{Catalog.TypeOf(c.DataType)}', 0)";
             case ConvertCall c: return $"tsql_cast({Render(c.Parameter)}, '{Catalog.TypeOf(c.DataType)}', {(c.Style != null ? Render(c.Style) : "0")})";
@@ -236,7 +258,7 @@ sealed class Rewriter
     string Function(FunctionCall fc)
     {
         var name = fc.FunctionName.Value.ToUpperInvariant();
-        if (fc.CallTarget != null) throw Unsupported($"user-defined or method function {fc.FunctionName.Value}");
+        if (fc.CallTarget != null) return XmlMethod(fc);
         var a = fc.Parameters.Select(Render).ToList();
         string Part() => fc.Parameters[0] is StringLiteral or VariableReference ? a[0] : "'" + toks[fc.Parameters[0].FirstTokenIndex].Text.Trim('[', ']') + "'";
         string Raw() => Range(fc.FirstTokenIndex, fc.LastTokenIndex);
@@ -287,6 +309,24 @@ sealed class Rewriter
         };
     }
 
+    /// <summary>The xml methods .value(xpath, type) and .query(xpath) of a .nodes() row, an xml column or variable.</summary>
+    string XmlMethod(FunctionCall fc)
+    {
+        var name = fc.FunctionName.Value;
+        if (name is not ("value" or "query") || fc.Parameters.Count != (name == "value" ? 2 : 1)) throw Unsupported($"user-defined or method function {name}");
+        string target; int node = 0;
+        switch (fc.CallTarget)
+        {
+            case MultiPartIdentifierCallTarget m when m.MultiPartIdentifier.Count == 1 && nodeColumns.TryGetValue(m.MultiPartIdentifier[0].Value, out var alias):
+                target = Catalog.Quote(alias) + ".\"value\""; node = 1; break;
+            case MultiPartIdentifierCallTarget m: target = string.Join(".", m.MultiPartIdentifier.Identifiers.TakeLast(2).Select(i => Catalog.Quote(i.Value))); break;
+            case ExpressionCallTarget e: target = Render(e.Expression); break;
+            default: throw Unsupported($"the method call {name} on this target");
+        }
+        var a = fc.Parameters.Select(Render).ToList();
+        return name == "value" ? $"tsql_xml_value({target}, {a[0]}, {a[1]}, {node})" : $"tsql_xml_query({target}, {a[0]}, {node})";
+    }
+
     /// <summary>The T-SQL type of a select-list expression where the syntax tells it (CAST, variables, GETDATE()...).</summary>
     public SqlType TypeHint(ScalarExpression e)
     {
@@ -328,6 +368,8 @@ sealed class Rewriter
                     }
                     return null;
                 }
+            case FunctionCall { CallTarget: not null } fc:
+                return fc.FunctionName.Value == "value" && fc.Parameters.Count == 2 && fc.Parameters[1] is StringLiteral l ? SqlType.Parse(l.Value) : fc.FunctionName.Value == "query" ? new SqlType("xml", -1) : null;
             case FunctionCall fc:
                 return fc.FunctionName.Value.ToUpperInvariant() switch
                 {
