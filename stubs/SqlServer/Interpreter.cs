@@ -52,7 +52,7 @@ sealed class Interpreter : IDisposable
     {
         if (TranCount > 0) { try { Catalog.Exec(db, "ROLLBACK"); } catch (SqliteException) { } TranCount = 0; savepoints.Clear(); }
         cursors.Clear(); LastIdentity = null; FetchStatus = -1;
-        foreach (var r in Catalog.Rows(db, "SELECT name FROM temp.sqlite_master WHERE type = 'table'")) Catalog.Exec(db, "DROP TABLE temp." + Catalog.Quote((string)r[0]));
+        foreach (var r in Catalog.Rows(db, "SELECT name FROM temp.sqlite_master WHERE type = 'table' AND name NOT LIKE 'sqlite%'")) Catalog.Exec(db, "DROP TABLE temp." + Catalog.Quote((string)r[0]));
         noCount = false;
     }
 
@@ -156,7 +156,8 @@ sealed class Interpreter : IDisposable
     void BeginTran()
     {
         if (TranCount++ > 0) return;
-        Catalog.Exec(db, "BEGIN IMMEDIATE");
+        // Deferred, as READ COMMITTED: a transaction that has only read does not hold off other connections' writes.
+        Catalog.Exec(db, "BEGIN");
         tranId++; w.EnvChangeBytes(8, TranId, Array.Empty<byte>());
     }
 

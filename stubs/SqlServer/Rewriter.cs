@@ -12,6 +12,7 @@ namespace SqlServerStandIn;
 sealed class Rewriter
 {
     readonly IList<TSqlParserToken> toks;
+    readonly TSqlFragment root;
     readonly Frame frame; readonly Interpreter interp;
     readonly Dictionary<int, List<TSqlFragment>> specials = new();
     readonly HashSet<TSqlFragment> active = new();
@@ -23,7 +24,7 @@ sealed class Rewriter
 
     public Rewriter(TSqlFragment root, Frame f, Interpreter i)
     {
-        toks = root.ScriptTokenStream; frame = f; interp = i;
+        toks = root.ScriptTokenStream; this.root = root; frame = f; interp = i;
         root.Accept(new Collector(this));
         foreach (var l in specials.Values) l.Sort((a, b) => (b.LastTokenIndex - b.FirstTokenIndex).CompareTo(a.LastTokenIndex - a.FirstTokenIndex));
     }
@@ -126,7 +127,7 @@ sealed class Rewriter
         switch (f)
         {
             case FunctionCall fc: return Function(fc);
-            case ExistsPredicate ep: return (toks[ep.FirstTokenIndex].TokenType == TSqlTokenType.Exists ? "EXISTS " : "") + Render(ep.Subquery); // after NOT it starts at "("
+            case ExistsPredicate ep: return (toks[ep.FirstTokenIndex].TokenType == TSqlTokenType.Exists || ep == root ? "EXISTS " : "") + Render(ep.Subquery); // after NOT or IF it starts at "("
             case PivotedTableReference pt: return Pivot(pt);
             // xml .nodes(): one row per node, its fragment in the column "value" of SQLite's json_each over the list.
             case VariableMethodCallTableReference vm:

@@ -50,14 +50,18 @@ INSERT INTO dbo.MimeTypes (MimeTypeName, ContentType, IsImage) VALUES (N'mp4', N
 INSERT INTO dbo.MimeTypes (MimeTypeName, ContentType, IsImage) VALUES (N'flv', N'video/x-flv', 0)
 INSERT INTO dbo.MimeTypes (MimeTypeName, ContentType, IsImage) VALUES (N'bin', N'application/octet-stream', 0)
 go
-INSERT INTO dbo.SiteAdminMaps (ParentNodeId, NodeTitle, NodeUrl, NodeOrder, IsVisible, IsSpecial, IsCustom) VALUES (NULL, N'Dashboard', N'/admin/cmsadminhome', 1, 1, 0, 0)
-INSERT INTO dbo.SiteAdminMaps (ParentNodeId, NodeTitle, NodeUrl, NodeOrder, IsVisible, IsSpecial, IsCustom) VALUES (NULL, N'Pages', N'/admin/cmspage', 2, 1, 0, 0)
-INSERT INTO dbo.SiteAdminMaps (ParentNodeId, NodeTitle, NodeUrl, NodeOrder, IsVisible, IsSpecial, IsCustom) VALUES (NULL, N'Media', N'/admin/cmsmedia', 3, 1, 0, 0)
-INSERT INTO dbo.SiteAdminMaps (ParentNodeId, NodeTitle, NodeUrl, NodeOrder, IsVisible, IsSpecial, IsCustom) VALUES (NULL, N'Contents', N'/admin/cmscontenttype', 4, 1, 0, 0)
-INSERT INTO dbo.SiteAdminMaps (ParentNodeId, NodeTitle, NodeUrl, NodeOrder, IsVisible, IsSpecial, IsCustom) VALUES (NULL, N'Templates', N'/admin/cmstemplate', 5, 1, 0, 0)
-INSERT INTO dbo.SiteAdminMaps (ParentNodeId, NodeTitle, NodeUrl, NodeOrder, IsVisible, IsSpecial, IsCustom) VALUES (NULL, N'Modules', N'/admin/cmsmodule', 6, 1, 0, 0)
-INSERT INTO dbo.SiteAdminMaps (ParentNodeId, NodeTitle, NodeUrl, NodeOrder, IsVisible, IsSpecial, IsCustom) VALUES (NULL, N'Users', N'/admin/cmsuser', 7, 1, 0, 0)
-INSERT INTO dbo.SiteAdminMaps (ParentNodeId, NodeTitle, NodeUrl, NodeOrder, IsVisible, IsSpecial, IsCustom) VALUES (NULL, N'User groups', N'/admin/cmsusergroup', 8, 1, 0, 0)
-INSERT INTO dbo.SiteAdminMaps (ParentNodeId, NodeTitle, NodeUrl, NodeOrder, IsVisible, IsSpecial, IsCustom) VALUES (NULL, N'Sites', N'/admin/cmssite', 9, 1, 0, 0)
-INSERT INTO dbo.SiteAdminMaps (ParentNodeId, NodeTitle, NodeUrl, NodeOrder, IsVisible, IsSpecial, IsCustom) VALUES (NULL, N'Domains', N'/admin/cmsdomain', 10, 1, 0, 0)
+-- The admin map: one root (level 0) and the main menu items under it (level 1).
+DECLARE @Root int
+INSERT INTO dbo.SiteAdminMaps (ParentNodeId, NodeTitle, NodeUrl, NodeOrder, IsVisible, IsSpecial, IsCustom) VALUES (NULL, N'Administration', N'/admin', 0, 1, 0, 0)
+SET @Root = SCOPE_IDENTITY()
+INSERT INTO dbo.SiteAdminMaps (ParentNodeId, NodeTitle, NodeUrl, NodeOrder, IsVisible, IsSpecial, IsCustom) VALUES (@Root, N'Dashboard', N'/admin/cmsadminhome', 1, 1, 0, 0)
+INSERT INTO dbo.SiteAdminMaps (ParentNodeId, NodeTitle, NodeUrl, NodeOrder, IsVisible, IsSpecial, IsCustom) VALUES (@Root, N'Pages', N'/admin/cmspage', 2, 1, 0, 0)
+INSERT INTO dbo.SiteAdminMaps (ParentNodeId, NodeTitle, NodeUrl, NodeOrder, IsVisible, IsSpecial, IsCustom) VALUES (@Root, N'Media', N'/admin/cmsmedia', 3, 1, 0, 0)
+INSERT INTO dbo.SiteAdminMaps (ParentNodeId, NodeTitle, NodeUrl, NodeOrder, IsVisible, IsSpecial, IsCustom) VALUES (@Root, N'Contents', N'/admin/cmscontenttype', 4, 1, 0, 0)
+INSERT INTO dbo.SiteAdminMaps (ParentNodeId, NodeTitle, NodeUrl, NodeOrder, IsVisible, IsSpecial, IsCustom) VALUES (@Root, N'Templates', N'/admin/cmstemplate', 5, 1, 0, 0)
+INSERT INTO dbo.SiteAdminMaps (ParentNodeId, NodeTitle, NodeUrl, NodeOrder, IsVisible, IsSpecial, IsCustom) VALUES (@Root, N'Modules', N'/admin/cmsmodule', 6, 1, 0, 0)
+INSERT INTO dbo.SiteAdminMaps (ParentNodeId, NodeTitle, NodeUrl, NodeOrder, IsVisible, IsSpecial, IsCustom) VALUES (@Root, N'Users', N'/admin/cmsuser', 7, 1, 0, 0)
+INSERT INTO dbo.SiteAdminMaps (ParentNodeId, NodeTitle, NodeUrl, NodeOrder, IsVisible, IsSpecial, IsCustom) VALUES (@Root, N'User groups', N'/admin/cmsusergroup', 8, 1, 0, 0)
+INSERT INTO dbo.SiteAdminMaps (ParentNodeId, NodeTitle, NodeUrl, NodeOrder, IsVisible, IsSpecial, IsCustom) VALUES (@Root, N'Sites', N'/admin/cmssite', 9, 1, 0, 0)
+INSERT INTO dbo.SiteAdminMaps (ParentNodeId, NodeTitle, NodeUrl, NodeOrder, IsVisible, IsSpecial, IsCustom) VALUES (@Root, N'Domains', N'/admin/cmsdomain', 10, 1, 0, 0)
 go

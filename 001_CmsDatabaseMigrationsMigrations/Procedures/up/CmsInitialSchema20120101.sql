@@ -280,6 +280,7 @@ go
 CREATE TABLE dbo.Contents (
 	ContentId int IDENTITY(1,1) NOT NULL PRIMARY KEY,
 	ContentTypeId int NOT NULL,
+	PublicContentId int NULL,
 	SiteId int NULL,
 	SiteGroupId int NULL,
 	SystemLanguageId int NULL,

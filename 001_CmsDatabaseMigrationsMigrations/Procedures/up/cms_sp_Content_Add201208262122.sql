@@ -24,6 +24,7 @@ BEGIN
 	INSERT INTO dbo.Contents (ContentTypeId, SiteId, SiteGroupId, SystemLanguageId, CreatedBy, DateCreated)
 	VALUES (@ContentTypeId, @SiteId, @SiteGroupId, @SystemLanguageId, ISNULL(@CreatedBy, 0), ISNULL(@DateCreated, GETDATE()))
 	SET @NewId = SCOPE_IDENTITY()
+	UPDATE dbo.Contents SET PublicContentId = @NewId WHERE ContentId = @NewId
 	INSERT INTO dbo.EntityRevisions (EntityId, EntityTypeParameter, IsDeleted, IsLatestRevision, IsLatestCompletedRevision, IsPublished,
 		PublishStartDate, PublishEndDate, WorkflowId)
 	VALUES (@NewId, N'Content' + CAST(@ContentTypeId AS nvarchar(20)), 0, ISNULL(@IsLatestRevision, 1), ISNULL(@IsLatestCompletedRevision, 1),

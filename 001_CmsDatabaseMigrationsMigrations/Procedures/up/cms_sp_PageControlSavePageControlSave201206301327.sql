@@ -35,7 +35,7 @@ BEGIN
 		PageControlTypeKey = ISNULL(@PageControlTypeKey, PageControlTypeKey),
 		PageControlContentId = @PageControlContentId,
 		ModuleId = @ModuleId,
-		PageControlContent = @PageControlContent,
+		PageControlContent = ISNULL(@PageControlContent, PageControlContent),
 		PageControlViewValue = @PageControlViewValue,
 		PageControlModelValue = @PageControlModelValue,
 		PageControlOrder = ISNULL(@PageControlOrder, PageControlOrder),

@@ -16,7 +16,7 @@ BEGIN
 	DECLARE @Et nvarchar(255), @Adm bit, @FoundId int
 	SET @Et = ISNULL(@PageEntityType, N'Page')
 	SET @Adm = ISNULL(@IsInAdministrationArea, 1)
-	IF @Id IS NOT NULL AND @Id > 0
+	IF @Id IS NOT NULL AND @Id > 0 AND @PublicPageId IS NULL
 		SET @FoundId = @Id
 	ELSE
 		SELECT TOP 1 @FoundId = p.PageId

@@ -52,9 +52,13 @@ namespace Lannorex.ContentManagementFramework.Domain
 			get { return GetMetaValue<string>(ContentBodyMetaFieldName); }
 		}
 
+		/// <summary>
+		/// "Content" and the content type id: the fields, metas, revisions and view of each
+		/// content type are kept under it (e.g. "Content5").
+		/// </summary>
 		public override string TypeParameter
 		{
-			get { return "Content"; }
+			get { return "Content" + ContentTypeId; }
 		}
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Web.Script.Serialization;
 using System.Xml.Serialization;
 using Lannorex.DomainFramework.BusinessService;
@@ -48,7 +49,8 @@ namespace Lannorex.ContentManagementFramework.Domain
 		public bool BlockFromSearchEngines { get; set; }
 
 		/// <summary>
-		/// Mime type, loaded by MimeTypeId on first read; setting it sets MimeTypeId.
+		/// Mime type, found by MimeTypeId among all mime types on first read (their repository
+		/// only lists them); setting it sets MimeTypeId.
 		/// </summary>
 		[XmlIgnore]
 		[ScriptIgnore]
@@ -58,7 +60,7 @@ namespace Lannorex.ContentManagementFramework.Domain
 			{
 				if (_mimeType == null && MimeTypeId.HasValue && MimeTypeId.Value != 0)
 				{
-					_mimeType = new BusinessServiceFacade<CmsMimeType, int>().FindOne(MimeTypeId.Value);
+					_mimeType = new BusinessServiceFacade<CmsMimeType, int>().FindAll().FirstOrDefault(p => p.Id == MimeTypeId.Value);
 				}
 				return _mimeType;
 			}

@@ -72,8 +72,11 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
 
                         // The save runs inside a business-service transaction scope that is
                         // disposed right after the call.
-                        using(new BusinessServiceTransaction<CmsPageControl>())
+                        using(var transaction = new BusinessServiceTransaction<CmsPageControl>())
+                        {
                             _pageControlService.Save(pageControl);
+                            transaction.Commit();
+                        }
 
                         // The client receives 1 on success; any missing form, unparsable id or
                         // unknown block falls through to an empty response instead of an error.

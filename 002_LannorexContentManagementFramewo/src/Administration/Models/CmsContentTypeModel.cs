@@ -27,15 +27,17 @@ namespace Lannorex.ContentManagementFramework.Administration.Models
 			}
 		}
 
+		/// <summary>
+		/// The content type with the form's values; an edit starts from the stored type, so what
+		/// the form does not carry (its creation stamp) is kept.
+		/// </summary>
 		public CmsContentType ToDomainEntity()
 		{
-			return new CmsContentType
-			{
-				Id = Id,
-				ContentTypeName = ContentTypeName,
-				SiteId = SiteId,
-				SiteGroupId = SiteGroupId
-			};
+			var entity = (Id > 0 ? new CmsContentTypeService().FindOne(Id) : null) ?? new CmsContentType { Id = Id };
+			entity.ContentTypeName = ContentTypeName;
+			entity.SiteId = SiteId;
+			entity.SiteGroupId = SiteGroupId;
+			return entity;
 		}
 	}
 }

@@ -13,5 +13,14 @@ namespace Lannorex.ContentManagementFramework.BizFacade.Services
 	[ComVisible(false)]
 	public class CmsUserGroupService : CmsBusinessService<CmsUserGroup>
 	{
+		/// <summary>
+		/// Stores a new group in the place its site category names (the context site, its site group or all).
+		/// </summary>
+		[ComVisible(false)]
+		public override void Add(CmsUserGroup entityObject)
+		{
+			SiteAwareEntityObjectMediator.SetSiteEntityByCategory(entityObject, entityObject.SiteCategory);
+			base.Add(entityObject);
+		}
 	}
 }

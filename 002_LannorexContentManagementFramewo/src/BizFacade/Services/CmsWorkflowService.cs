@@ -21,6 +21,18 @@ namespace Lannorex.ContentManagementFramework.BizFacade.Services
 	public class CmsWorkflowService : CmsBusinessService<CmsWorkflow, Guid>
 	{
 		/// <summary>
+		/// The workflow with its history (the states it went through), which the workflow storage
+		/// reads its latest state from.
+		/// </summary>
+		[ComVisible(false)]
+		public override CmsWorkflow FindOne(Guid id)
+		{
+			var command = DependencyServiceLocator.Current.GetInstance<CmsWorkflowSelectOneCommand>();
+			command.ConfigureCommand(new CmsWorkflowSelectOneCommandParameter { WorkflowId = id });
+			return FindOne(command);
+		}
+
+		/// <summary>
 		/// The workflows with their notes that the entity's revisions went through, within the
 		/// context site.
 		/// </summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
+using Lannorex.DomainFramework.Common.Locator;
 using Lannorex.DomainFramework.Domain;
 
 namespace Lannorex.DomainFramework.DataAccess.SqlDatabase
@@ -21,11 +22,18 @@ namespace Lannorex.DomainFramework.DataAccess.SqlDatabase
         }
 
         /// <summary>
-        /// Репозиторий на хранимых процедурах.
+        /// Репозиторий на хранимых процедурах. Команды сущности берут преобразователь из реестра:
+        /// сущности без своего преобразователя получают преобразователь по именам по умолчанию.
         /// </summary>
         [SuppressMessage("Microsoft.Design", "CA1000:DoNotDeclareStaticMembersOnGenericTypes", Justification = "This is convenient way to call it")]
         public static SqlEntityDataRepository<TEntity, TKey> CreateRepository()
         {
+            var locator = DependencyServiceLocator.Current;
+            if (locator != null && !locator.IsRegistered<ISqlEntityDataMapper<TEntity, TKey>>()
+                && !locator.IsDefaultServiceRegistered<ISqlEntityDataMapper<TEntity, TKey>>())
+            {
+                locator.SetDefaultService(CreateMapper());
+            }
             return new SqlEntityDataRepository<TEntity, TKey>();
         }
 

@@ -1,0 +1,160 @@
+using System.Linq;
+using Lannorex.ContentManagementFramework.Administration.Models;
+using Lannorex.ContentManagementFramework.BizFacade;
+using Lannorex.ContentManagementFramework.BizFacade.Services;
+using Lannorex.ContentManagementFramework.Domain;
+using Lannorex.ContentManagementFramework.Domain.Special;
+using Lannorex.DomainFramework.BusinessService;
+using Xunit;
+
+namespace Cms.Database.Tests
+{
+    [Collection("Database")]
+    public class PageTests
+    {
+        private readonly CmsPageService _pages = new CmsPageService();
+
+        public PageTests(DatabaseFixture db)
+        {
+        }
+
+        /// <summary>
+        /// A Razor template of site 1 with the given regions, added as CmsTemplateController.Add adds it.
+        /// </summary>
+        internal static CmsTemplate AddTemplate(params string[] regions)
+        {
+            var template = new CmsTemplate
+            {
+                TemplateName = DatabaseFixture.Unique("template"),
+                TemplateUrl = "~/Views/Shared/_Layout.cshtml",
+                TemplateTypeKey = (int)CmsTemplateTypeKind.MvcRazor,
+                TemplateRegions = regions.Select(p => new CmsTemplateRegion { TemplateRegionName = p }).ToList()
+            };
+            SiteAwareEntityObjectMediator.SetSiteEntity(template);
+            using (var trans = new BusinessServiceTransaction<CmsTemplate>().With<CmsTemplateRegion>())
+            {
+                new BusinessServiceFacade<CmsTemplate, int>().Add(template);
+                trans.Commit();
+            }
+            return new CmsTemplateService().FindOne(template.Id);
+        }
+
+        /// <summary>
+        /// A published content page of site 1, posted to CmsPageController.Add (no parent: under the root page).
+        /// </summary>
+        internal static CmsPage AddPage(CmsTemplate template, string name, int? parentPageId = null)
+        {
+            var service = new CmsPageService();
+            var model = new CmsAdminPageModel
+            {
+                TemplateId = template.Id,
+                PageName = name,
+                PageTitle = name,
+                PageUrl = "/" + name,
+                PageBehaviourTypeKey = (int)CmsPageBehaviourTypeKind.Content,
+                PageTypeKey = (int)template.TemplateType.Convert(),
+                IsVisible = true,
+                IsPublished = true,
+                ParentPageId = parentPageId
+            };
+            using (var tran = new BusinessServiceTransaction<CmsPage>())
+            {
+                if (!model.ParentPageId.HasValue && service.RootPage != null)
+                {
+                    model.ParentPageId = service.RootPage.Id;
+                }
+                var page = model.ConvertToPage(false);
+                // The form posts the working site.
+                SiteAwareEntityObjectMediator.SetSiteEntity(page);
+                page.IsLatestCompletedRevision = true;
+                service.Add(page);
+                tran.Commit();
+                return service.FindOne(page.Id);
+            }
+        }
+
+        [Fact]
+        public void Added_pages_are_found_by_id_public_id_and_under_their_parent()
+        {
+            var template = AddTemplate("Main");
+            var parent = AddPage(template, DatabaseFixture.Unique("parent"));
+            var child = AddPage(template, DatabaseFixture.Unique("child"), parent.Id);
+
+            Assert.Equal(parent.PageName, _pages.FindOne(parent.Id).PageName);
+            Assert.Equal(child.Id, _pages.FindByPublicId(child.PublicPageId).Id);
+            Assert.Equal(template.Id, child.Template.Id);
+            Assert.Equal(parent.PublicPageId, child.ParentPageId);
+            Assert.Equal(new[] { child.Id }, _pages.GetChildPages(parent.Id).Select(p => p.Id));
+            Assert.Equal(new[] { parent.Id }, _pages.GetParentsPages(child.Id).Where(p => p.Id == parent.Id).Select(p => p.Id));
+            Assert.Contains(_pages.FindAll(), p => p.Id == child.Id);
+            Assert.Contains(_pages.FindAllByTemplateId(template.Id), p => p.Id == child.Id);
+            Assert.NotNull(_pages.RootPage);
+        }
+
+        [Fact]
+        public void Saving_an_edited_page_makes_a_new_revision()
+        {
+            var page = AddPage(AddTemplate("Main"), DatabaseFixture.Unique("page"));
+
+            // CmsPageController.Edit (POST).
+            var model = new CmsAdminPageModel(page) { PageTitle = "Edited title" };
+            var edited = model.ConvertToPage(true);
+            edited.PublicPageId = page.PublicPageId;
+            edited.CreatedBy = page.CreatedBy;
+            edited.DateCreated = page.DateCreated;
+            using (var tran = new BusinessServiceTransaction<CmsPage>().With<CmsPageControl>().With<CmsEntityMeta>().With<CmsEntityMetaInformation>())
+            {
+                _pages.Save(edited);
+                tran.Commit();
+            }
+
+            Assert.NotEqual(page.Id, edited.Id);
+            var saved = _pages.FindOne(edited.Id);
+            Assert.Equal("Edited title", saved.PageTitle);
+            Assert.Equal(page.PublicPageId, saved.PublicPageId);
+            Assert.Equal(saved.Id, _pages.FindByPublicId(page.PublicPageId).Id);
+            Assert.Equal(new[] { page.Id, saved.Id }, _pages.FindAllRevisions(saved).Select(p => p.Id).OrderBy(p => p));
+        }
+
+        [Fact]
+        public void Pages_are_copied_moved_reparented_and_deleted()
+        {
+            var template = AddTemplate("Main");
+            var parent = AddPage(template, DatabaseFixture.Unique("parent"));
+            var first = AddPage(template, DatabaseFixture.Unique("first"), parent.Id);
+            var second = AddPage(template, DatabaseFixture.Unique("second"), parent.Id);
+
+            // Copy(id): a new page beside the original.
+            var copy = _pages.Copy(first.Id);
+            Assert.NotEqual(first.PublicPageId, copy.PublicPageId);
+            Assert.Equal(new[] { first.Id, second.Id, copy.Id }, _pages.GetChildPages(parent.Id).Select(p => p.Id));
+
+            // Move(id, moveToId): placed before the other page.
+            _pages.MovePage(second.Id, first.Id);
+            Assert.Equal(new[] { second.Id, first.Id, copy.Id }, _pages.GetChildPages(parent.Id).Select(p => p.Id));
+
+            // Edit with another parent (ChangeParent).
+            var other = AddPage(template, DatabaseFixture.Unique("other"));
+            _pages.ReparentPage(second.Id, other.Id);
+            Assert.Equal(new[] { second.Id }, _pages.GetChildPages(other.Id).Select(p => p.Id));
+            Assert.Equal(new[] { first.Id, copy.Id }, _pages.GetChildPages(parent.Id).Select(p => p.Id));
+
+            // Delete (_Delete).
+            _pages.Remove(copy.Id);
+            Assert.Null(_pages.FindByPublicId(copy.PublicPageId));
+            Assert.Equal(new[] { first.Id }, _pages.GetChildPages(parent.Id).Select(p => p.Id));
+        }
+
+        [Fact]
+        public void The_front_end_finds_published_pages_by_url()
+        {
+            var page = AddPage(AddTemplate("Main"), DatabaseFixture.Unique("page"));
+
+            var found = _pages.GetPageByUrl(page.PageUrl);
+            Assert.Equal(page.Id, found.Id);
+            Assert.True(found.IsCurrentlyPublished);
+            Assert.Contains(_pages.GetPageRoutes(), p => p.PageUrl == page.PageUrl && p.Id == page.Id);
+            Assert.Null(_pages.GetPageByUrl("/" + DatabaseFixture.Unique("missing")));
+        }
+    }
+}

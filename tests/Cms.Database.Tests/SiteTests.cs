@@ -1,0 +1,113 @@
+using System.Linq;
+using Lannorex.ContentManagementFramework.Administration.Models;
+using Lannorex.ContentManagementFramework.BizFacade;
+using Lannorex.ContentManagementFramework.BizFacade.Services;
+using Lannorex.ContentManagementFramework.Domain;
+using Lannorex.ContentManagementFramework.Domain.Special;
+using Lannorex.ContentManagementFramework.Web.ApplicationRuntime;
+using Lannorex.DomainFramework.BusinessService;
+using Xunit;
+
+namespace Cms.Database.Tests
+{
+    [Collection("Database")]
+    public class SiteTests
+    {
+        private readonly DatabaseFixture _db;
+        private readonly CmsSiteService _sites = new CmsSiteService();
+        private readonly BusinessServiceFacade<CmsDomain, int> _domains = new BusinessServiceFacade<CmsDomain, int>();
+
+        public SiteTests(DatabaseFixture db)
+        {
+            _db = db;
+        }
+
+        /// <summary>
+        /// CmsSiteController.UpdateSiteProperties: the site's properties, its domain and its administrators.
+        /// </summary>
+        private void UpdateSiteProperties(CmsAdminSiteModel model, CmsSite site)
+        {
+            var properties = model.ConvertToSiteProperties();
+            site.SetMetaValue("cmsSiteProperties", properties, true);
+            var domain = new CmsDomain { Hostname = properties.SiteUrl, SiteId = site.Id };
+            TrackingEntityObjectMediator.TrackEntity(domain);
+            _domains.Add(domain);
+            var adminAccess = new CmsMembershipService().GetAllUserGroups()
+                .Single(p => p.GroupName == "Administration access" && (p.SiteId == site.Id || p.SiteGroupId == site.SiteGroupId && !p.SiteId.HasValue || !p.SiteGroupId.HasValue && !p.SiteId.HasValue));
+            foreach (var userId in model.SelectedUsers)
+            {
+                new CmsUserInformationService().AssignToGroups(userId, new[] { adminAccess });
+            }
+        }
+
+        [Fact]
+        public void Sites_are_added_with_a_domain_and_edited()
+        {
+            // CmsSiteController.Add.
+            var model = new CmsAdminSiteModel { SiteName = DatabaseFixture.Unique("site"), SiteGroupId = 1, SiteUrl = DatabaseFixture.Unique("www.") + ".example", SelectedUsers = new[] { _db.Context.ContextUser.Id } };
+            var site = new CmsSite { SiteName = model.SiteName, SiteGroupId = model.SiteGroupId };
+            _sites.Add(site);
+            UpdateSiteProperties(model, site);
+
+            Assert.Contains(_sites.FindAll(), p => p.Id == site.Id && p.SiteName == model.SiteName);
+            Assert.Equal(site.Id, _sites.FindByHostname(model.SiteUrl).Id);
+            Assert.Equal(new[] { model.SiteUrl }, _sites.FindOne(site.Id).Domains.Select(p => p.Hostname));
+            Assert.Equal(model.SiteUrl, _sites.FindOne(site.Id).GetMetaValue<CmsSiteProperties>("cmsSiteProperties").SiteUrl);
+            Assert.Contains(_sites.FindAvailableByUser(_db.Context.ContextUser), p => p.Id == site.Id);
+
+            // CmsSiteController.Edit: renamed, its domains replaced.
+            site = _sites.FindOne(site.Id);
+            site.SiteName = model.SiteName + "-edited";
+            _sites.Save(site);
+            foreach (var domain in _domains.FindAll().Where(p => p.SiteId == site.Id))
+            {
+                _domains.Remove(domain);
+            }
+            var oldUrl = model.SiteUrl;
+            model.SiteUrl = DatabaseFixture.Unique("new.") + ".example";
+            UpdateSiteProperties(model, site);
+
+            Assert.Equal(model.SiteName + "-edited", _sites.FindOne(site.Id).SiteName);
+            Assert.Null(_sites.FindByHostname(oldUrl));
+            Assert.Equal(new[] { model.SiteUrl }, _sites.FindOne(site.Id).Domains.Select(p => p.Hostname));
+        }
+
+        [Fact]
+        public void Domains_are_added_listed_and_deleted()
+        {
+            // CmsDomainController.Add / _Delete.
+            var domain = new CmsDomain { Hostname = DatabaseFixture.Unique("d.") + ".example", SiteId = 1 };
+            TrackingEntityObjectMediator.TrackEntity(domain);
+            _domains.Add(domain);
+
+            Assert.Contains(_domains.FindAll(), p => p.Id == domain.Id && p.Hostname == domain.Hostname);
+            Assert.Equal(1, _sites.FindByHostname(domain.Hostname).Id);
+            Assert.Equal(domain.Hostname, _domains.FindOne(domain.Id).Hostname);
+            _domains.Remove(domain.Id);
+            Assert.DoesNotContain(_domains.FindAll(), p => p.Id == domain.Id);
+            Assert.Equal("localhost", _sites.FindByHostname("localhost").Domains.First().Hostname);
+        }
+
+        [Fact]
+        public void The_admin_map_gives_the_menu_and_takes_custom_nodes()
+        {
+            var map = new CmsSiteAdminMapService();
+            var user = _db.Context.ContextUser;
+
+            // MenuMap: first-level nodes.
+            Assert.Contains(map.GetFirstLevelNodes(user), p => p.NodeTitle == "Pages" && p.NodeUrl == "/admin/cmspage");
+
+            // CmsAdminSitemap.Add / EditOrDelete.
+            var pages = map.FindAll().Single(p => p.NodeTitle == "Pages");
+            var node = new CmsSiteAdminMap { ParentNodeId = pages.Id, NodeTitle = DatabaseFixture.Unique("node"), NodeUrl = "/admin/custom", IsVisible = true, IsSpecial = false, IsCustom = true };
+            map.Add(node);
+            Assert.Contains(map.FindAllForUser(user), p => p.Id == node.Id && p.ParentNodeId == pages.Id && p.Level == 2);
+
+            node.NodeTitle += "-edited";
+            map.Save(node);
+            Assert.Equal(node.NodeTitle, map.FindOne(node.Id).NodeTitle);
+            map.Remove(node);
+            Assert.DoesNotContain(map.FindAll(), p => p.Id == node.Id);
+        }
+    }
+}

@@ -1,0 +1,61 @@
+using System;
+using System.IO;
+using System.Linq;
+using Lannorex.ContentManagementFramework.Administration.Models;
+using Lannorex.ContentManagementFramework.BizFacade.Services;
+using Lannorex.ContentManagementFramework.Domain;
+using Lannorex.ContentManagementFramework.Domain.Bases;
+using Lannorex.ContentManagementFramework.Domain.Special;
+using Lannorex.ContentManagementFramework.Web.MvcPowered;
+using Lannorex.DomainFramework.BusinessService;
+using Xunit;
+
+namespace Cms.Database.Tests
+{
+    [Collection("Database")]
+    public class TemplateTests
+    {
+        public TemplateTests(DatabaseFixture db)
+        {
+        }
+
+        [Fact]
+        public void Templates_are_added_with_the_regions_of_their_file_edited_and_deleted()
+        {
+            // CmsTemplateController.Add: regions come from the RenderRegion calls in the template file.
+            var name = DatabaseFixture.Unique("template");
+            var url = "~/" + name + ".cshtml";
+            File.WriteAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name + ".cshtml"),
+                "<body>@RenderRegion(\"Header\") @RenderRegion( \"Main\" )</body>");
+            var model = new CmsAdminTemplateModel(new CmsTemplate()) { TemplateName = name, TemplateUrl = url, SiteCategory = SiteAwareCategory.Site };
+            model.TemplateRegions = CmsTemplateRegionResolver.ResolveRegionsFromTemplate(model.TemplateType, model.TemplateUrl);
+            var templates = new BusinessServiceFacade<CmsTemplate, int>();
+            using (var trans = new BusinessServiceTransaction<CmsTemplate>().With<CmsTemplateRegion>())
+            {
+                templates.Add(model);
+                trans.Commit();
+            }
+
+            var added = templates.FindAll().Single(p => p.TemplateName == name);
+            var found = templates.FindOne(added.Id);
+            Assert.Equal(url, found.TemplateUrl);
+            Assert.Equal(new[] { "Header", "Main" }, found.TemplateRegions.Select(p => p.TemplateRegionName).OrderBy(p => p));
+            Assert.Equal(2, new BusinessServiceFacade<CmsTemplateRegion, int>().FindAll().Count(p => p.TemplateId == added.Id));
+
+            // Edit.
+            model = new CmsAdminTemplateModel(found) { TemplateName = name + "-edited", SiteCategory = SiteAwareCategory.Site };
+            model.TemplateRegions = CmsTemplateRegionResolver.ResolveRegionsFromTemplate(model.TemplateType, model.TemplateUrl);
+            using (var trans = new BusinessServiceTransaction<CmsTemplate>().With<CmsTemplateRegion>())
+            {
+                templates.Save(model);
+                trans.Commit();
+            }
+            Assert.Equal(name + "-edited", templates.FindOne(added.Id).TemplateName);
+
+            // Delete (_Delete): allowed while no page uses the template.
+            Assert.Empty(new CmsPageService().FindAllByTemplateId(added.Id));
+            templates.Remove(added.Id);
+            Assert.Null(templates.FindOne(added.Id));
+        }
+    }
+}
