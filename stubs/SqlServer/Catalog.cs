@@ -1,3 +1,4 @@
+// Part of the SQL Server stand-in (see Server.cs): not SQL Server, a TDS server over SQLite for this project.
 using System.Globalization;
 using System.Text;
 using System.Text.Json;
