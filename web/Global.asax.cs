@@ -1,6 +1,7 @@
 namespace Lannorex.Web
 {
 	using System.Web;
+	using System.Web.Hosting;
 	using System.Web.Mvc;
 	using System.Web.Routing;
 
@@ -26,6 +27,7 @@ namespace Lannorex.Web
 		/// </summary>
 		protected void Application_Start()
 		{
+			HostingEnvironment.RegisterVirtualPathProvider(new CaseInsensitiveVirtualPathProvider());
 			Start(GlobalFilters.Filters, RouteTable.Routes);
 		}
 
