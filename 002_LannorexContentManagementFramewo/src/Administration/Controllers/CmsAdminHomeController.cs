@@ -84,7 +84,7 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
             // skipped.
             if (SiteService.FindAll().Count() == 1)
             {
-                return Json(1);
+                return Json(1, JsonRequestBehavior.AllowGet);
             }
             var workflows = _cmsEntityRevisionService.FindAllActiveRevisions(Domain.Bases.SiteAwareCategory.AllSiteGroups);
             // Only revisions tied to a site other than the current one are counted; revisions with
@@ -110,7 +110,7 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
                         })
                     .OrderBy(e => e.SiteName);
             // The query is deferred; Any() runs it once and rendering the view runs it again.
-            return model.Any() ? (ActionResult)PartialView(model) : Json(1);
+            return model.Any() ? (ActionResult)PartialView(model) : Json(1, JsonRequestBehavior.AllowGet);
         }
     }
 }
