@@ -263,7 +263,7 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
                 return View(model);
             }
 
-            var newSite = SiteImportExportManager.Clone(new CmsSite(model.SiteToCloneId), model.SiteName);
+            var newSite = SiteImportExportManager.Clone(SiteService.FindOne(model.SiteToCloneId), model.SiteName);
 
             UpdateSiteProperties(model, newSite);
 
