@@ -125,7 +125,7 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
 
             if (this.ModelState.IsValid)
             {
-                using (var transaction = new BusinessServiceTransaction<CmsUserGroup>())
+                using (var transaction = new BusinessServiceTransaction<CmsUserGroup>().With<CmsEntityMeta>())
                 {
                     this.MembershipService.UpdateUserGroup(model);
 

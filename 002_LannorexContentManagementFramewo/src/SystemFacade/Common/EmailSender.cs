@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.Configuration;
 using System.Linq;
+using System.Net.Configuration;
 using System.Net.Mail;
 using System.Net.Mime;
 using System.Runtime.InteropServices;
@@ -133,6 +135,14 @@ namespace Lannorex.ContentManagementFramework.SystemFacade.Common
             // The parameterless SmtpClient reads host, port and credentials from the
             // system.net/mailSettings section of the configuration file.
             var mailSender = new SmtpClient();
+            // Mono's SmtpClient takes only the network settings from the section: the delivery
+            // method and pickup folder are read here.
+            var smtpSection = ConfigurationManager.GetSection("system.net/mailSettings/smtp") as SmtpSection;
+            if (smtpSection != null && smtpSection.DeliveryMethod == SmtpDeliveryMethod.SpecifiedPickupDirectory)
+            {
+                mailSender.DeliveryMethod = smtpSection.DeliveryMethod;
+                mailSender.PickupDirectoryLocation = smtpSection.SpecifiedPickupDirectory.PickupDirectoryLocation;
+            }
             mailSender.Send(mailMessage);
         }
     }
