@@ -92,7 +92,7 @@ namespace Lannorex.ContentManagementFramework.SystemFacade.Utilities
             {
               using (var destinationBitmap = GetResizedAndCropBitmap(image, height, width, crop))
               {
-                destinationBitmap.SetResolution(image.HorizontalResolution, destinationBitmap.VerticalResolution);
+                destinationBitmap.SetResolution(image.HorizontalResolution, image.VerticalResolution);
 
                 // The source format's encoder is reused. GIF is re-encoded as PNG, and formats
                 // with no encoder fall back to JPEG, while the file name and extension stay
