@@ -38,15 +38,16 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
             get
             {
                 InitControllers();
-                return _controllers.Keys;
+                // Without controllers imported from extensions the cache stays null: no names.
+                return _controllers != null ? _controllers.Keys : (IEnumerable<string>)new List<string>();
             }
         }
 
         public static IEnumerable<string> GetActions(string name)
         {
             InitControllers();
-            // An unknown controller name gives an empty list, not an error.
-            return _controllers.ContainsKey(name) ? _controllers[name] : new List<string>();
+            // An unknown controller name, or none imported, gives an empty list, not an error.
+            return _controllers != null && _controllers.ContainsKey(name) ? _controllers[name] : new List<string>();
         }
 
         /// <summary>

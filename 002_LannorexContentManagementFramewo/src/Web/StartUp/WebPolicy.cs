@@ -4,6 +4,7 @@ namespace Lannorex.ContentManagementFramework.Web.StartUp
 	using System.ComponentModel.Composition;
 	using System.Web.Mvc;
 
+	using Lannorex.ContentManagementFramework.Administration.Logic;
 	using Lannorex.ContentManagementFramework.BizFacade;
 	using Lannorex.ContentManagementFramework.DataAccess;
 	using Lannorex.ContentManagementFramework.Domain;
@@ -65,6 +66,9 @@ namespace Lannorex.ContentManagementFramework.Web.StartUp
 
 			// Регистрируем резолв url для страниц
 			DependencyServiceLocator.Current.Register<ICmsPageUrlResolver>(new DefaultCmsPageUrlResolver());
+
+			// Регистрируем дерево файлов, из которого шаблоны выбирают свой layout
+			DependencyServiceLocator.Current.Register<IFileViewProvider<CmsTemplate>>(new CmsTemplateFileViewProvider());
 
 			// устанавливаем кастомный резолвер шаблонов
 			DependencyServiceLocator.Current.SetDefaultService<ITemplateResolver>(new NustacheTemplateResolver());
