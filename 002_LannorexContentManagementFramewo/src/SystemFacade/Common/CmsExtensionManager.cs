@@ -37,7 +37,8 @@ namespace Lannorex.ContentManagementFramework.SystemFacade.Common
             // Searches only the application's bin folder and its subfolders.
             var directory = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory + "bin\\");
             var files = directory.GetFiles("Lannorex.ContentManagementFramework*.dll", SearchOption.AllDirectories).ToList();
-            foreach (var filePattern in FilePatterns.Split(';'))
+            // Empty masks (no setting, or a trailing ';') are skipped: an empty mask is an invalid path.
+            foreach (var filePattern in FilePatterns.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 files.AddRange(directory.GetFiles(filePattern, SearchOption.AllDirectories));
             }
