@@ -200,6 +200,8 @@ namespace Lannorex.ContentManagementFramework.DataAccess.SqlAccess.Mappers
 				             		           		TemplateTypeKey = reader.GetInt32(reader.GetOrdinal("TemplateTypeKey")),
 				             		           		TemplateUrl = reader.GetString(reader.GetOrdinal("TemplateUrl"))
 				             		           	},
+				             		// replaced by the region rows; a template without regions leaves it empty, not null
+				             		PageControls = new List<CmsPageControl>(),
                                     PageKey = !reader.IsDBNull(reader.GetOrdinal("PageKey")) ? reader.GetString(reader.GetOrdinal("PageKey")) : null
 				             	};
 
