@@ -23,6 +23,11 @@ namespace Lannorex.Web
 		public const string FrontEndArea = "FrontEnd";
 
 		/// <summary>
+		/// Area in which CmsMvcPageControlFactory renders content modules.
+		/// </summary>
+		public const string ContentModuleArea = "CMS::ContentModuleArea";
+
+		/// <summary>
 		/// Runs once when the application starts.
 		/// </summary>
 		protected void Application_Start()
@@ -42,8 +47,16 @@ namespace Lannorex.Web
 
 			CmsPolicy.Init(new CmsPolicyOptions { Filters = filters, Routes = routes, FrontEndArea = FrontEndArea });
 
+			// content modules, rendered by CmsMvcPageControlFactory with RenderAction in their own area
+			new AreaRegistrationContext(ContentModuleArea, routes).MapRoute(
+				ContentModuleArea, "CmsContentModule/{action}", new { controller = "CmsContentModule" },
+				new[] { typeof(CmsContentModuleController).Namespace });
+
 			// public pages by their URL
 			routes.Add(new CmsRoute());
+
+			// any other URL: an unknown controller is answered by CmsControllerFactory's 404 controller
+			routes.MapRoute("Default", "{controller}/{action}/{id}", new { controller = "Home", action = "Index", id = UrlParameter.Optional });
 		}
 	}
 }
