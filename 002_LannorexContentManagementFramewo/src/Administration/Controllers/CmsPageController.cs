@@ -432,7 +432,7 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
                                 model.PageUrl = "";
                             }
                             model.UseFileCache = false;
-                            using (var tran = new BusinessServiceTransaction<CmsPage>())
+                            using (var tran = new BusinessServiceTransaction<CmsPage>().With<CmsEntityMeta>().With<CmsEntityMetaField>().With<CmsEntityMetaFieldLink>())
                             {
                                 try
                                 {
@@ -587,7 +587,7 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
                             }
                             else
                             {
-                                using (var tran = new BusinessServiceTransaction<CmsPage>().With<CmsPageControl>().With<CmsEntityMeta>().With<CmsEntityMetaInformation>())
+                                using (var tran = new BusinessServiceTransaction<CmsPage>().With<CmsPageControl>().With<CmsEntityMeta>().With<CmsEntityMetaInformation>().With<CmsEntityMetaField>().With<CmsEntityMetaFieldLink>())
                                 {
                                     try
                                     {
