@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -19,8 +20,9 @@ namespace Web.Tests
         [Fact]
         public void A_page_on_the_shipped_template_shows_both_regions_and_an_unknown_url_answers_404()
         {
-            // A web root like the built one (Web.config, Global.asax, Views, bin), run in the ASP.NET host
-            // over the SQL Server stand-in; the migrations' relative paths are those of the program's web folder.
+            // A web root like the built one (Web.config, Global.asax, Views, bin), run in the ASP.NET host over
+            // a SQL Server stand-in of its own (the other test projects migrate the shared one at the same time);
+            // the migrations' relative paths are those of the program's web folder.
             var web = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../web"));
             var root = Path.Combine(Path.GetTempPath(), "cms-public-" + Guid.NewGuid().ToString("N"));
             foreach (var file in Directory.GetFiles(Path.Combine(web, "Views"), "*", SearchOption.AllDirectories).Concat(new[] { Path.Combine(web, "Web.config"), Path.Combine(web, "Global.asax") }))
@@ -34,15 +36,26 @@ namespace Web.Tests
             {
                 File.Copy(dll, Path.Combine(root, "bin", Path.GetFileName(dll)));
             }
+            var config = Path.Combine(root, "Web.config");
+            File.WriteAllText(config, File.ReadAllText(config).Replace("127.0.0.1,14330", "127.0.0.1,14331"));
+            var sql = Process.Start(new ProcessStartInfo("dotnet", string.Format("\"{0}/../stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll\" --port 14331 --db \"{1}.sqlite\"", web, root)) { UseShellExecute = false, RedirectStandardOutput = true });
+            try
+            {
+                // it says when it listens
+                sql.StandardOutput.ReadLine();
+                var host = (PublicSiteProbe)ApplicationHost.CreateApplicationHost(typeof(PublicSiteProbe), "/", root);
+                Assert.Equal("200 Migrations have been applied.", host.Get("admin/dbpatch.axd", web));
+                var url = host.AddPage();
 
-            var host = (PublicSiteProbe)ApplicationHost.CreateApplicationHost(typeof(PublicSiteProbe), "/", root);
-            Assert.Equal("200 Migrations have been applied.", host.Get("admin/dbpatch.axd", web));
-            var url = host.AddPage();
-
-            var page = host.Get(url.TrimStart('/'), web);
-            Assert.StartsWith("200 ", page);
-            Assert.Matches("<div id=\"main\"><p>First region</p>\\s*</div>\\s*<div id=\"side\"><p>Second region</p>", page);
-            Assert.StartsWith("404 ", host.Get("no-such-page", web));
+                var page = host.Get(url.TrimStart('/'), web);
+                Assert.StartsWith("200 ", page);
+                Assert.Matches("<div id=\"main\"><p>First region</p>\\s*</div>\\s*<div id=\"side\"><p>Second region</p>", page);
+                Assert.StartsWith("404 ", host.Get("no-such-page", web));
+            }
+            finally
+            {
+                sql.Kill();
+            }
         }
     }
 
