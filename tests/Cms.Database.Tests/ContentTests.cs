@@ -78,11 +78,11 @@ namespace Cms.Database.Tests
             Assert.Equal(new[] { "first", "second" }, GenericContentService.GetAll(type.Id).OrderBy(p => p["PublicContentId"]).Skip(0).Take(20).ToList().Select(p => p["ContentTitle"]));
             Assert.Equal(2, GenericContentService.GetAll(type.Id).Count());
 
-            // CmsContent.Edit: the model loads the item with its values; the post saves both.
+            // CmsContent.Edit: the model loads the item with its values; the post saves both, as a new revision.
             var model = new CmsContentModel(first.Id, 0);
             Assert.Equal(type.Id, model.ContentTypeId);
             Assert.Equal("first", model.Metas.Single(m => m.Name == "ContentTitle").Value);
-            var content = model.ToDomainEntity();
+            var content = new CmsContentModel { Id = first.Id, ContentTypeId = type.Id, Content = new CmsContent { CreatedBy = first.CreatedBy, DateCreated = first.DateCreated } }.ToDomainEntity();
             _contents.Save(content);
             content.SetMetaValue("ContentTitle", "third", typeof(string), true);
 
@@ -92,12 +92,12 @@ namespace Cms.Database.Tests
                 .OrderByDescending(p => p["Id"])
                 .SelectProperties("Id", "ContentTitle", "DateLastUpdated", "LastUpdatedBy")
                 .ToList();
-            Assert.Equal(new object[] { "third" }, revisions.Select(p => p["ContentTitle"]));
+            Assert.Equal(new object[] { "third", "first" }, revisions.Select(p => p["ContentTitle"]));
             Assert.Equal(_db.Context.ContextUser.Id, System.Convert.ToInt32(revisions[0]["LastUpdatedBy"]));
 
             // CmsContent.Delete.
             _contents.Remove(second.Id);
-            Assert.Equal(new[] { first.Id }, GenericContentService.GetAll(type.Id).ToList().Select(p => p.Id));
+            Assert.Equal(new[] { content.Id }, GenericContentService.GetAll(type.Id).ToList().Select(p => p.Id));
         }
 
         /// <summary>

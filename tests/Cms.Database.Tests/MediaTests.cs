@@ -1,10 +1,21 @@
+using System;
 using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
+using System.Web.Mvc;
+using System.Web.Routing;
+using Lannorex.ContentManagementFramework.Administration.Controllers;
 using Lannorex.ContentManagementFramework.Administration.Models;
 using Lannorex.ContentManagementFramework.BizFacade.Services;
 using Lannorex.ContentManagementFramework.Domain;
 using Lannorex.ContentManagementFramework.Domain.Special;
+using Lannorex.ContentManagementFramework.SystemFacade;
+using Lannorex.ContentManagementFramework.Web.ApplicationRuntime;
 using Lannorex.DomainFramework.BusinessService;
+using Telerik.Web.Mvc.UI;
 using Xunit;
 
 namespace Cms.Database.Tests
@@ -96,6 +107,7 @@ namespace Cms.Database.Tests
             }, folder.Id);
 
             var content = _media.FindOne(folder.Id).MediaContents.Single();
+            Assert.Equal(1, _media.FindWithMimeType("all").Single(m => m.Id == folder.Id).TotalMediaContent);
             Assert.Equal(name, content.MediaContentName);
             Assert.Equal(file.Id, content.MainFile.Id);
             Assert.Equal("image/png", content.MainFile.ContentType);
@@ -103,8 +115,10 @@ namespace Cms.Database.Tests
             Assert.Equal(new[] { content.Id }, _contents.FindByKeywords(tagName, folder.Id).Select(c => c.Id));
             Assert.Equal(new[] { content.Id }, _contents.FindByKeywords(name).Select(c => c.Id));
 
-            // CmsMediaContent.Edit and CmsMedia.ChangeContentFolder.
+            // CmsMediaContent.Edit (its tags shown and cleared) and CmsMedia.ChangeContentFolder.
             var edited = _contents.FindOne(content.Id);
+            Assert.Equal(new[] { tag.Id }, edited.Tags);
+            edited.Tags = new int[0];
             edited.Description = "changed";
             edited.BlockFromSearchEngines = true;
             edited.MediaId = other.Id;
@@ -113,11 +127,11 @@ namespace Cms.Database.Tests
             Assert.Equal("changed", edited.Description);
             Assert.True(edited.BlockFromSearchEngines);
             Assert.Equal(other.Id, edited.MediaId);
+            Assert.Empty(_contents.FindByKeywords(tagName));
 
             // CmsMediaContent.Action "delete".
             _contents.Remove(content.Id);
             Assert.Null(_contents.FindOne(content.Id));
-            Assert.Empty(_contents.FindByKeywords(tagName));
         }
 
         [Fact]
@@ -136,6 +150,54 @@ namespace Cms.Database.Tests
             var listed = _contents.FindAll().Single(c => c.MediaId == folder.Id);
             Assert.Equal(title, listed.MediaContentName);
             Assert.Equal("application/pdf", listed.MainFile.ContentType);
+        }
+
+        [Fact]
+        public void A_file_is_served_by_its_code_resized_and_replaced_with_its_resized_copies()
+        {
+            // CmsMediaContent.UploadFile and Add: a JPEG without a resolution (as ImageMagick writes one).
+            var code = DatabaseFixture.Unique("code");
+            var file = new FileUploader("a.jpg", new FakePostedFiles("image/jpeg", Jpeg(200, 100)), new FakeSession()).Upload(0, 1);
+            _contents.AddMany(new[] { new CmsAdminMediaContent { Name = code, MetaCode = code, FileId = file.Id } }, AddFolder().Id);
+
+            // media/code/{code}: the file, 50 pixels wide with ?w=50; an unknown code answers 404.
+            var controller = new CmsBaseFrontEndController();
+            controller.ControllerContext = new ControllerContext(new FakeHttpContext(), new RouteData(), controller);
+            Assert.Equal(Path.Combine(new TestCmsContext().MapPath(CmsConfiguration.AssetUploadPath), file.LinkedFileName), ((FilePathResult)controller.GetMediaContentByCode(code, null, null)).FileName);
+            var resized = ((FilePathResult)controller.GetMediaContentByCode(code, 50, null)).FileName;
+            using (var image = Image.FromFile(resized))
+            {
+                Assert.Equal(50, image.Width);
+            }
+            Assert.IsType<HttpNotFoundResult>(controller.GetMediaContentByCode(code + "x", null, null));
+
+            // CmsMediaContent.Edit with a new file: the resized copy goes with the replaced file.
+            new FileUploader("b.jpg", new FakePostedFiles("image/jpeg", Jpeg(300, 150)), new FakeSession()).Upload(0, 1, file.Id);
+            Assert.False(File.Exists(resized));
+        }
+
+        private static byte[] Jpeg(int width, int height)
+        {
+            using (var bitmap = new Bitmap(width, height))
+            using (var stream = new MemoryStream())
+            {
+                bitmap.Save(stream, ImageFormat.Jpeg);
+                return stream.ToArray();
+            }
+        }
+
+        [Fact]
+        public void The_editor_browses_a_subfolder_path()
+        {
+            var parent = AddFolder();
+            var sub = AddFolder(parent.Id);
+            var controller = new CmsMediaForEditorController();
+            controller.ControllerContext = new ControllerContext(new FakeHttpContext(), new RouteData(), controller);
+
+            // CmsMediaForEditor.Browse of "/Parent/Sub/": the subfolder, which holds no image.
+            var browse = Task.Run(() => controller.Browse("/" + parent.FolderName + "/" + sub.FolderName + "/"));
+            Assert.True(browse.Wait(TimeSpan.FromSeconds(30)));
+            Assert.Equal(sub.FolderName, ((BrowseResult)browse.Result.Data).Path);
         }
     }
 }

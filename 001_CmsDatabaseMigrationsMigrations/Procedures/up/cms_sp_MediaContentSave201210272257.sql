@@ -12,7 +12,8 @@ CREATE PROCEDURE dbo.cms_sp_MediaContentSave
 	@CreatedBy int = NULL,
 	@DateCreated datetime = NULL,
 	@LastUpdatedBy int = NULL,
-	@DateLastUpdated datetime = NULL
+	@DateLastUpdated datetime = NULL,
+	@Tags xml = NULL
 AS
 BEGIN
 	SET NOCOUNT ON
@@ -27,6 +28,13 @@ BEGIN
 		LastUpdatedBy = @LastUpdatedBy,
 		DateLastUpdated = ISNULL(@DateLastUpdated, GETDATE())
 	WHERE MediaContentId = @Id
+	IF @Tags IS NOT NULL
+	BEGIN
+		DELETE FROM dbo.MediaContentTagLinks WHERE MediaContentId = @Id
+		INSERT INTO dbo.MediaContentTagLinks (MediaContentId, MediaContentTagId)
+		SELECT DISTINCT @Id, g.value('(MediaTagId)[1]', 'int')
+		FROM @Tags.nodes('/MediaTags/MediaTag') AS t(g)
+	END
 	RETURN @Id
 END
 go

@@ -12,7 +12,8 @@ BEGIN
 		f.MediaFileId AS MainFile_Id, l.IsPrimary AS MainFile_IsPrimary, f.LinkedFileName AS MainFile_LinkedFileName,
 		f.OriginalFileName AS MainFile_OriginalFileName, f.FileSize AS MainFile_FileSize, f.Height AS MainFile_Height, f.Width AS MainFile_Width,
 		f.MimeTypeId AS MainFile_MimeTypeId, m.MimeTypeName AS MainFile_MimeType_MimeTypeName, m.IsImage AS MainFile_MimeType_IsImage,
-		m.ContentType AS MainFile_MimeType_ContentType, mc.BlockFromSearchEngines AS BlockFromSearchEngines
+		m.ContentType AS MainFile_MimeType_ContentType, mc.BlockFromSearchEngines AS BlockFromSearchEngines,
+		(SELECT N',' + CAST(tl.MediaContentTagId AS nvarchar(20)) FROM dbo.MediaContentTagLinks tl WHERE tl.MediaContentId = mc.MediaContentId FOR XML PATH('')) AS Tags
 	FROM dbo.MediaContents mc
 	LEFT JOIN dbo.MediaContentFileLinks l ON l.MediaContentId = mc.MediaContentId AND l.IsPrimary = 1
 	LEFT JOIN dbo.MediaFiles f ON f.MediaFileId = l.MediaFileId

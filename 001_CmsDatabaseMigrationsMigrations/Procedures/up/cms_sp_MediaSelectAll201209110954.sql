@@ -14,7 +14,7 @@ BEGIN
 			LEFT JOIN dbo.MediaContentFileLinks l ON l.MediaContentId = mc.MediaContentId AND l.IsPrimary = 1
 			LEFT JOIN dbo.MediaFiles f ON f.MediaFileId = l.MediaFileId
 			LEFT JOIN dbo.MimeTypes m ON m.MimeTypeId = f.MimeTypeId
-			WHERE mc.MediaId = md.MediaId AND (@MimeType IS NULL OR @MimeType = N'' OR m.ContentType LIKE @MimeType + N'%')) AS TotalMediaContent,
+			WHERE mc.MediaId = md.MediaId AND (@MimeType IS NULL OR @MimeType = N'' OR @MimeType = N'all' OR m.ContentType LIKE @MimeType + N'%')) AS TotalMediaContent,
 		CASE WHEN md.ParentMediaId IS NULL THEN 0 WHEN p1.ParentMediaId IS NULL THEN 1 WHEN p2.ParentMediaId IS NULL THEN 2 ELSE 3 END AS [Level]
 	FROM dbo.Media md
 	LEFT JOIN dbo.Media p1 ON p1.MediaId = md.ParentMediaId

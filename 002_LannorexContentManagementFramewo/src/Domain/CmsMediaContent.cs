@@ -38,6 +38,13 @@ namespace Lannorex.ContentManagementFramework.Domain
 		[ScriptIgnore]
 		public IEnumerable<CmsMediaFile> LinkedFiles { get; set; }
 
+		/// <summary>
+		/// Ids of the content's tags, read by cms_sp_MediaContentSelectOne and written by the save.
+		/// </summary>
+		[XmlIgnore]
+		[ScriptIgnore]
+		public IEnumerable<int> Tags { get; set; }
+
 		public override string TypeParameter
 		{
 			get { return "MediaContent"; }

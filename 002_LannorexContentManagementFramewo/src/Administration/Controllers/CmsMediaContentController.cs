@@ -10,6 +10,7 @@ using Lannorex.ContentManagementFramework.Administration.Models;
 using Lannorex.ContentManagementFramework.Domain.Special;
 using Lannorex.ContentManagementFramework.Web.ApplicationRuntime;
 using Lannorex.ContentManagementFramework.BizFacade.Services;
+using Lannorex.DomainFramework.BusinessService;
 
 namespace Lannorex.ContentManagementFramework.Administration.Controllers
 {
@@ -76,6 +77,7 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
             
             if(id.HasValue)
                 ViewBag.MediaContentId = id.Value;
+            ViewBag.Tags = new BusinessServiceFacade<CmsMediaContentTag, int>().FindAll();
             return View();
         }
 
@@ -134,7 +136,8 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
                                                                 Description = mediaContent.Description,
                                                                 MetaCode = mediaContent.MetaCode,
                                                                 Name = mediaContent.MediaContentName,
-                                                                BlockFromSearchEngines = mediaContent.BlockFromSearchEngines
+                                                                BlockFromSearchEngines = mediaContent.BlockFromSearchEngines,
+                                                                Tags = mediaContent.Tags
                                                             };
 
             CmsAdminMediaContentModel model = new CmsAdminMediaContentModel()
@@ -145,6 +148,7 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
                                                   };
 
             SetFolders();
+            ViewBag.Tags = new BusinessServiceFacade<CmsMediaContentTag, int>().FindAll();
 
             return View(model);
         }
@@ -179,6 +183,8 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
                 mediaContent.MediaContentName = modelContent.Name;
                 mediaContent.Description = modelContent.Description;
                 mediaContent.BlockFromSearchEngines = modelContent.BlockFromSearchEngines;
+                // No Tags posted means no tag is chosen.
+                mediaContent.Tags = modelContent.Tags ?? new int[0];
 
                 _mediaContentService.Save(mediaContent);
             }

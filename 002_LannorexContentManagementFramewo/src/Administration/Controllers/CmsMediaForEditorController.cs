@@ -27,7 +27,8 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
         {
             get
             {
-                return _mediaService.FindAll();
+                // Subfolders too: a folder path ends in the folder's own name.
+                return _mediaService.FindAllWithSubfolders();
             }
         }
 
@@ -38,8 +39,8 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
         
         public override JsonResult Browse(string path)
         {
-            do path = path.Trim('/');
-            while (path.Contains('/'));
+            // A folder path ("/Parent/Sub/") names its last folder.
+            path = path.Trim('/').Split('/').Last();
             path = Server.UrlDecode(path);
 
             var result = new BrowseResult

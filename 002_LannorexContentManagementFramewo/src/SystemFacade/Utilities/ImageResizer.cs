@@ -75,7 +75,7 @@ namespace Lannorex.ContentManagementFramework.SystemFacade.Utilities
       resizedPath = Path.Combine(sizeDir, resizedPath);
 
       // An existing file in the size folder is returned as it is, so the folder acts as a cache.
-      // Later changes to the original are not picked up.
+      // A replaced original takes its resized copies with it (FileUploader).
       if (File.Exists(resizedPath) == false)
       {
         // Создаём каталоги, если их не создано.
@@ -92,7 +92,9 @@ namespace Lannorex.ContentManagementFramework.SystemFacade.Utilities
             {
               using (var destinationBitmap = GetResizedAndCropBitmap(image, height, width, crop))
               {
-                destinationBitmap.SetResolution(image.HorizontalResolution, image.VerticalResolution);
+                // An image without a resolution (0 dpi) keeps the bitmap's default.
+                if (image.HorizontalResolution > 0 && image.VerticalResolution > 0)
+                  destinationBitmap.SetResolution(image.HorizontalResolution, image.VerticalResolution);
 
                 // The source format's encoder is reused. GIF is re-encoded as PNG, and formats
                 // with no encoder fall back to JPEG, while the file name and extension stay

@@ -1,5 +1,7 @@
 using System.IO;
+using System.Linq;
 using System.Web.Mvc;
+using Lannorex.ContentManagementFramework.BizFacade.Services;
 using Lannorex.ContentManagementFramework.SystemFacade;
 using Lannorex.ContentManagementFramework.Web.MvcPowered;
 using Lannorex.DomainFramework.Common;
@@ -11,9 +13,13 @@ namespace Lannorex.ContentManagementFramework.Web.ApplicationRuntime
     /// </summary>
     public abstract class CmsBaseApplicationController : PageNotFoundHandledController
     {
-        public virtual ActionResult GetMediaContentByCode(string code, int? width, int? height)
+        /// <summary>
+        /// Serves the main file of the media content with the given code, as GetMediaFileById does.
+        /// </summary>
+        public virtual ActionResult GetMediaContentByCode(string code, int? w, int? h)
         {
-            return null;
+            var content = new CmsMediaContentService().FindAll().FirstOrDefault(c => c.MetaCode == code && c.MainFile != null);
+            return content != null ? GetMediaFileById(content.MainFile.Id, w, h) : HttpNotFound();
         }
 
         /// <summary>

@@ -76,12 +76,12 @@ namespace Lannorex.ContentManagementFramework.Web.ApplicationRuntime
                 size.HasValue ? size.Value.Width : (int?)null,
                 existing != null ? existing.Id : (int?)null);
 
-            var filePath = Path.Combine(uploadFolder, mediaFile.LinkedFileName);
-            if (File.Exists(filePath))
+            // A replaced file goes with its resized copies (the size folders of ImageResizer).
+            foreach (var oldFile in Directory.GetFiles(uploadFolder, mediaFile.LinkedFileName, SearchOption.AllDirectories))
             {
-                File.Delete(filePath);
+                File.Delete(oldFile);
             }
-            File.Move(partPath, filePath);
+            File.Move(partPath, Path.Combine(uploadFolder, mediaFile.LinkedFileName));
 
             return mediaFile;
         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Xml;
 using Lannorex.ContentManagementFramework.Domain;
@@ -35,6 +36,7 @@ namespace Lannorex.ContentManagementFramework.DataAccess.SqlAccess.Mappers
             _mappersTo.Add("cms_sp_MediaContentSelectAll", p => _based.MapTo("cms_sp_MediaContentSelectAll", p, false));
             _mappersTo.Add("cms_sp_MediaContentAddMany", MapForAddMany);
             _mappersTo.Add("cms_sp_MediaContentAdd", p => _based.MapTo("cms_sp_MediaContentAdd", p, true));
+            _mappersTo.Add("cms_sp_MediaContentSave", MapForSave);
         }
 
         public CmsMediaContentDataMapper()
@@ -133,6 +135,12 @@ namespace Lannorex.ContentManagementFramework.DataAccess.SqlAccess.Mappers
                 }
             }
 
+            // Only the select of one content returns its tag ids, as ",1,3".
+            if (sp == "cms_sp_MediaContentSelectOne" && !reader.IsDBNull(reader.GetOrdinal("Tags")))
+            {
+                mappingEntity.Tags = reader.GetString(reader.GetOrdinal("Tags")).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToList();
+            }
+
             return mappingEntity;
         }
 
@@ -170,6 +178,18 @@ namespace Lannorex.ContentManagementFramework.DataAccess.SqlAccess.Mappers
                 parameters.Add(new SqlParameter("DateCreated", param.DateCreated));
             }
 
+            return parameters;
+        }
+
+        /// <summary>
+        /// The save sends the content's tag ids as a MediaTags element like the one of
+        /// CreateContentXml; null Tags leave the content's tags as they are.
+        /// </summary>
+        public static IList<SqlParameter> MapForSave(Object parameter)
+        {
+            var parameters = _based.MapTo("cms_sp_MediaContentSave", parameter, false);
+            var tags = ((CmsMediaContent)parameter).Tags;
+            parameters.Add(new SqlParameter("Tags", tags != null ? "<MediaTags>" + string.Concat(tags.Select(t => "<MediaTag><MediaTagId>" + t + "</MediaTagId></MediaTag>")) + "</MediaTags>" : (object)DBNull.Value));
             return parameters;
         }
 
