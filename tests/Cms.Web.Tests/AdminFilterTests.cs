@@ -67,7 +67,7 @@ namespace Cms.Web.Tests
             Assert.Equal("CmsAccount", redirect.RouteValues["controller"]);
             Assert.Equal("ForcedPasswordChange", redirect.RouteValues["action"]);
             Assert.Equal(8, redirect.RouteValues["page"]);
-            Assert.Equal("/admin/cmspage", redirect.RouteValues["url"]);
+            Assert.Equal("/admin/cmspage", redirect.RouteValues["returnUrl"]);
             Assert.True(controller.TempData.ContainsKey(FirstLoginActionFilterAttribute.FirstLoginFilterKey));
 
             // Once the password is changed the action runs.

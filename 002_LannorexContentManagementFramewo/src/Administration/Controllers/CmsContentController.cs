@@ -97,6 +97,11 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
                 ContentService.Add(content);
                 SaveMetas(model, content);
             }
+            else
+            {
+                ViewBag.ContentTypeName = ContentTypeService.FindOne(model.ContentTypeId).ContentTypeName;
+                actionResult = View(model.ContentTypeId);
+            }
 
             return actionResult ?? RedirectToAction("edit", "cmscontenttype", new
             {
@@ -104,13 +109,13 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
             });
         }
 
-        private static void SaveMetas(CmsContentModel model, CmsContent content)
+        private static void SaveMetas(CmsContentModel model, CmsContent content, bool immediatelyCreate = true)
         {
             if (model.Metas != null)
             {
                 foreach (CmsEntityMetaModel meta in model.Metas)
                 {
-                    content.SetMetaValue(meta.Name, meta.Value, Type.GetType(meta.Type), true);
+                    content.SetMetaValue(meta.Name, meta.Value, Type.GetType(meta.Type), immediatelyCreate);
                 }
             }
         }
@@ -148,6 +153,8 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
                 var contentType = ContentTypeService.FindOne(model.ContentTypeId);
                 ViewBag.ContentTypeName = contentType.ContentTypeName;
                 model.ContentType = contentType;
+                model.Content = model.ToDomainEntity();
+                SaveMetas(model, model.Content, false);
                 actionResult = View(model);
             }
 

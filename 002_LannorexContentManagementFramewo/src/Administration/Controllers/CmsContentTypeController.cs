@@ -219,7 +219,7 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
 		{
 			// The field is saved by a helper controller for this type. Its outcome is checked
 			// below through this controller's ModelState.
-			var result = new CmsContentMetaController( typeId ).Add( model, valueSettings );
+			var result = new CmsContentMetaController( typeId ) { ViewData = ViewData }.Add( model, valueSettings );
 
 			// The storage scheme is rebuilt only when validation passed, so an invalid field
 			// leaves the scheme unchanged.
@@ -255,7 +255,7 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
 			CmsEntityMetaFieldLinkModel model, int typeId,
 			[ModelBinder( typeof( EntityMetaLinkValuesBinder ) )] string valueSettings )
 		{
-			var result = new CmsContentMetaController( typeId ).Edit( model, valueSettings );
+			var result = new CmsContentMetaController( typeId ) { ViewData = ViewData }.Edit( model, valueSettings );
 
 			// The same order as AddMeta: save the field first, then rebuild the scheme only if the
 			// model is valid.

@@ -191,9 +191,9 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
 
 			var meta = new List<CmsEntityMetaModel>();
 
-			// Only links whose meta field is marked as system are rendered; other links are left
-			// out of this view.
-			foreach (var metaFieldLink in metaInformation.MetaFieldLinks.Where(x => x.EntityMetaField.IsSystem))
+			// Links whose meta field is marked as system are the program's own and are left out
+			// of this view.
+			foreach (var metaFieldLink in metaInformation.MetaFieldLinks.Where(x => !x.EntityMetaField.IsSystem))
 			{
 				var displayMetaFieldLink = new CmsEntityMetaModel()
 				{

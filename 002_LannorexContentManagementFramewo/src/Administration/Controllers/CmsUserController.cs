@@ -169,7 +169,7 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
 			{
 				CmsUser cmsUser;
 
-				using (var transaction = new BusinessServiceTransaction<CmsUserInformation>())
+				using (var transaction = new BusinessServiceTransaction<CmsUserInformation>().With<CmsEntityMeta>())
 				{
 					cmsUser = MembershipService.CreateUser(model.LoginName, model.UserEmail, model.Firstname, false, model.SiteCategory, model.Lastname, model.NewPassword, model.IsSendEmail, model.Locale);
 
@@ -238,7 +238,7 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
 				};
 				var changePassword = model.IsCanSetPassword && !string.IsNullOrEmpty(model.NewPassword);
 
-				using (var transaction = new BusinessServiceTransaction<CmsUserInformation>())
+				using (var transaction = new BusinessServiceTransaction<CmsUserInformation>().With<CmsEntityMeta>())
 				{
 					try
 					{

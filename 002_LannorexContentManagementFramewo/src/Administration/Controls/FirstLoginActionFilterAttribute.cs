@@ -23,12 +23,12 @@ namespace Lannorex.ContentManagementFramework.Administration.Controls
             // ForcedPasswordChange action needs no filter of its own, or the redirect would loop.
             if(user != null && !(user is CmsAnonimousUser) && user.HasInitialPassword)
             {
-                // page carries the user's id and url the requested path, so the user can be sent
-                // back once the password is changed.
+                // page carries the user's id and returnUrl the requested path, so the user can be
+                // sent back once the password is changed.
                 RouteValueDictionary data = new RouteValueDictionary(new
                                                                          {
                                                                              page = user.Id,
-                                                                             url = filterContext.HttpContext.Request.Path
+                                                                             returnUrl = filterContext.HttpContext.Request.Path
                                                                          });
                 data["action"] = "ForcedPasswordChange";
                 data["controller"] = "CmsAccount";

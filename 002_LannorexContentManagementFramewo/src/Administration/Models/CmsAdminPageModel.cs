@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Lannorex.ContentManagementFramework.Administration.Attributes;
 using Lannorex.ContentManagementFramework.Domain;
 using Lannorex.ContentManagementFramework.Domain.Special;
 using Lannorex.DomainFramework.Common;
@@ -22,6 +23,7 @@ namespace Lannorex.ContentManagementFramework.Administration.Models
 
 		public int TemplateId { get; set; }
 
+		[GlobalizedRequired("Please enter name", "cms_Pages")]
 		public string PageName { get; set; }
 
 		public string PageTitle { get; set; }

@@ -1,5 +1,6 @@
 using System;
 using System.Web.Mvc;
+using Lannorex.ContentManagementFramework.SystemFacade.Globalization;
 
 namespace Lannorex.ContentManagementFramework.Administration.Models
 {
@@ -38,11 +39,16 @@ namespace Lannorex.ContentManagementFramework.Administration.Models
 						                  ModelState = bindingContext.ModelState
 					                  };
 
-				// Set before binding so the inner binder applies the required check to Value.
 				bindingInfo.ModelMetadata.IsRequired = entity.IsRequired;
 				
 				// Errors land in the shared ModelState under the ".Value" key.
 				entity.Value = binder.BindModel(controllerContext, bindingInfo);
+
+				// The inner binder does not check a required value: an empty one is an error here.
+				if (entity.IsRequired && String.IsNullOrWhiteSpace(Convert.ToString(entity.Value)))
+				{
+					bindingContext.ModelState.AddModelError(bindingInfo.ModelName, GlobalizationFacade.Current.WithDomain("cms_Metas", System.Globalization.CultureInfo.CurrentUICulture).GetText("{0} is required", entity.Name));
+				}
 			}
 
 			return entity;

@@ -1,4 +1,5 @@
 using System;
+using Lannorex.ContentManagementFramework.Administration.Attributes;
 using Lannorex.ContentManagementFramework.Domain;
 
 namespace Lannorex.ContentManagementFramework.Administration.Models
@@ -9,6 +10,7 @@ namespace Lannorex.ContentManagementFramework.Administration.Models
 	[Serializable]
 	public class CmsModuleModel : CmsSiteAwareModel
 	{
+		[GlobalizedRequired("Please enter name", "cms_Modules")]
 		public string ModuleName { get; set; }
 
 		public string ModuleDescription { get; set; }

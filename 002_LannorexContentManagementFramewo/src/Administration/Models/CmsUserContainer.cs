@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Lannorex.ContentManagementFramework.Administration.Attributes;
 using Lannorex.ContentManagementFramework.Domain;
 using Lannorex.ContentManagementFramework.Domain.Bases;
 using Lannorex.ContentManagementFramework.Domain.Special;
@@ -15,6 +16,7 @@ namespace Lannorex.ContentManagementFramework.Administration.Models
 
 		public string LoginName { get; set; }
 
+		[GlobalizedRequired("Please enter e-mail", "cms_Users")]
 		public string UserEmail { get; set; }
 
 		public string Firstname { get; set; }
