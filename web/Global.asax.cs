@@ -57,6 +57,10 @@ namespace Lannorex.Web
 
 			// any other URL: an unknown controller is answered by CmsControllerFactory's 404 controller
 			routes.MapRoute("Default", "{controller}/{action}/{id}", new { controller = "Home", action = "Index", id = UrlParameter.Optional });
+
+			// the same route in the front-end area, where CmsMvcPageControlFactory renders action controls with RenderAction
+			new AreaRegistrationContext(FrontEndArea, routes).MapRoute(
+				FrontEndArea, "{controller}/{action}/{id}", new { controller = "Home", action = "Index", id = UrlParameter.Optional });
 		}
 	}
 }

@@ -20,12 +20,12 @@ namespace Cms.Data.Tests
             var resolver = new DefaultCmsPageUrlResolver();
 
             Assert.Equal("/about", resolver.GetUrl(Page(1, CmsPageBehaviourTypeKind.Content, "/about")));
-            // A navigation-only redirect shows its target; a 301/302 redirect keeps its own address.
+            // A redirect page has no address of its own: every kind links to its target.
             Assert.Equal("http://example.org/",
-                resolver.GetUrl(Page(2, CmsPageBehaviourTypeKind.Redirect, "/go",
+                resolver.GetUrl(Page(2, CmsPageBehaviourTypeKind.Redirect, "",
                     new CmsRedirectPageSetting { Type = PageRedirectKind.PresentOnly, UrlToRedirect = "http://example.org/" })));
-            Assert.Equal("/moved",
-                resolver.GetUrl(Page(3, CmsPageBehaviourTypeKind.Redirect, "/moved",
+            Assert.Equal("/new",
+                resolver.GetUrl(Page(3, CmsPageBehaviourTypeKind.Redirect, "",
                     new CmsRedirectPageSetting { Type = PageRedirectKind.Redirect301, UrlToRedirect = "/new" })));
             Assert.Null(resolver.GetUrl(null));
         }

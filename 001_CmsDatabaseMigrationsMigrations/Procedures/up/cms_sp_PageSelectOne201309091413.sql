@@ -39,8 +39,14 @@ BEGIN
 	INNER JOIN dbo.EntityRevisions er ON er.EntityId = p.PageId AND er.EntityTypeParameter = @Et
 	INNER JOIN dbo.Templates t ON t.TemplateId = p.TemplateId
 	WHERE p.PageId = @FoundId
+	-- a snippet (PageControlTypeKey 2) shows the text (ContentBody) of the content it references
 	SELECT r.TemplateRegionId, r.TemplateRegionName, r.TemplateId, pc.PageControlId, pc.PageId, pc.PageControlTypeKey, pc.PageControlViewValue,
-		pc.PageControlModelValue, pc.PageControlOrder, pc.PageControlContentId, pc.ModuleId, pc.PageControlContent, pc.AdminCaption
+		pc.PageControlModelValue, pc.PageControlOrder, pc.PageControlContentId, pc.ModuleId,
+		CASE WHEN pc.PageControlTypeKey = 2 THEN (SELECT TOP 1 em.EntityMetaValue FROM dbo.Contents c
+			INNER JOIN dbo.EntityMetaFieldLinks l ON l.EntityTypeParameter = N'Content' + CAST(c.ContentTypeId AS nvarchar(20))
+			INNER JOIN dbo.EntityMetaFields f ON f.EntityMetaFieldId = l.EntityMetaFieldId AND f.MetaFieldName = N'ContentBody'
+			INNER JOIN dbo.EntityMetas em ON em.EntityMetaFieldLinkId = l.EntityMetaFieldLinkId AND em.EntityId = c.ContentId
+			WHERE c.ContentId = pc.PageControlContentId) ELSE pc.PageControlContent END AS PageControlContent, pc.AdminCaption
 	FROM dbo.Pages p
 	INNER JOIN dbo.TemplateRegions r ON r.TemplateId = p.TemplateId
 	LEFT JOIN dbo.PageControls pc ON pc.PageId = p.PageId AND pc.TemplateRegionId = r.TemplateRegionId

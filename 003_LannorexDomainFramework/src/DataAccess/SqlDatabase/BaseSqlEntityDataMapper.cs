@@ -58,7 +58,8 @@ namespace Lannorex.DomainFramework.DataAccess.SqlDatabase
                 return result;
             }
 
-            var ignored = SqlMap.IgnoreToProperties ?? new List<string>();
+            // Игнорируемые свойства - свойства сущности; у параметров команд передаются все свойства.
+            var ignored = parameter is TEntity ? SqlMap.IgnoreToProperties ?? new List<string>() : new List<string>();
             var properties = parameter.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
                 .Where(p => p.CanRead && p.GetIndexParameters().Length == 0 && IsSimpleType(p.PropertyType)
                     && !ignored.Contains(p.Name) && !_entityServiceProperties.Contains(p.Name));

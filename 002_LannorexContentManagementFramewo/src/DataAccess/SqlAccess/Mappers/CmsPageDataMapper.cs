@@ -221,11 +221,12 @@ namespace Lannorex.ContentManagementFramework.DataAccess.SqlAccess.Mappers
 					stepEntity.ParentPageName = !reader.IsDBNull(reader.GetOrdinal("ParentPageName")) ? reader.GetString(reader.GetOrdinal("ParentPageName")) : null;
 				}
 
-				// The SEO columns come back from both the single-page and front-end procedures.
+				// The SEO columns come back from the single-page, front-end and preview procedures.
 				// IsVisible is set again here with the same null-to-true rule, so the result
 				// matches the block above.
 				if (sp.Equals("cms_sp_PageSelectOne", StringComparison.OrdinalIgnoreCase)
-                    || sp.Equals("cms_sp_PageGetFrontEndPage", StringComparison.OrdinalIgnoreCase))
+                    || sp.Equals("cms_sp_PageGetFrontEndPage", StringComparison.OrdinalIgnoreCase)
+                    || sp.Equals("cms_sp_PagePreview", StringComparison.OrdinalIgnoreCase))
 				{
 					stepEntity.PageTitle = !reader.IsDBNull(reader.GetOrdinal("PageTitle")) ? reader.GetString(reader.GetOrdinal("PageTitle")) : null;
 					stepEntity.PageDescription = !reader.IsDBNull(reader.GetOrdinal("PageDescription")) ? reader.GetString(reader.GetOrdinal("PageDescription")) : null;
@@ -405,6 +406,9 @@ namespace Lannorex.ContentManagementFramework.DataAccess.SqlAccess.Mappers
 				result.Add(new SqlParameter("PageUrl", entity.PageUrl));
 				result.Add(new SqlParameter("IsVisible", entity.IsVisible));
 				result.Add(new SqlParameter("UseFileCache", entity.UseFileCache));
+				result.Add(new SqlParameter("PageTitle", entity.PageTitle));
+				result.Add(new SqlParameter("PageDescription", entity.PageDescription));
+				result.Add(new SqlParameter("PageKeywords", entity.PageKeywords));
 				result.Add(new SqlParameter("CreatedBy", entity.CreatedBy));
 				result.Add(new SqlParameter("DateCreated", entity.DateCreated));
 
@@ -432,8 +436,7 @@ namespace Lannorex.ContentManagementFramework.DataAccess.SqlAccess.Mappers
 		}
 
 		/// <summary>
-		/// Builds the parameters for cms_sp_PageSave. It sends the title, description and keywords,
-		/// which add does not. It does not send PageTypeKey.
+		/// Builds the parameters for cms_sp_PageSave. It does not send PageTypeKey.
 		/// </summary>
 		private static IList<SqlParameter> CreateMapperForPageUpdate(object parameter)
 		{
