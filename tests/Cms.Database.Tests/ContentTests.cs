@@ -33,18 +33,18 @@ namespace Cms.Database.Tests
         }
 
         /// <summary>
-        /// CmsContentType.Add, then AddMeta: a type whose items have a title, and its view.
+        /// CmsContentType.Add, then AddMeta: a type whose items have a title (or the given field), and its view.
         /// </summary>
-        private CmsContentType AddType()
+        internal static CmsContentType AddType(string field = "ContentTitle")
         {
             var type = new CmsContentTypeModel { ContentTypeName = DatabaseFixture.Unique("type") }.ToDomainEntity();
             SiteAwareEntityObjectMediator.SetSiteEntity(type);
-            _types.Add(type);
+            new CmsContentTypeService().Add(type);
             ContentSchemeManager.ChangeSchemeForType(type.Id);
             new BusinessServiceFacade<CmsEntityMetaFieldLink, int>().Add(new CmsEntityMetaFieldLink
             {
-                EntityMetaField = new CmsEntityMetaField { MetaFieldName = "ContentTitle", MetaFieldType = TypeInterpreter.GetTypeName(typeof(string)), IsSystem = true },
-                DisplayLabel = "Title",
+                EntityMetaField = new CmsEntityMetaField { MetaFieldName = field, MetaFieldType = TypeInterpreter.GetTypeName(typeof(string)), IsSystem = true },
+                DisplayLabel = field,
                 EntityTypeParameter = "Content" + type.Id,
                 MetaFieldValues = ""
             });
@@ -103,16 +103,16 @@ namespace Cms.Database.Tests
         /// <summary>
         /// CmsContent.Add: the item, then its posted field values.
         /// </summary>
-        private CmsContent AddItem(int typeId, string title)
+        internal static CmsContent AddItem(int typeId, string title, string field = "ContentTitle")
         {
             var model = new CmsContentModel(0, typeId)
             {
-                Metas = new List<CmsEntityMetaModel> { new CmsEntityMetaModel { Name = "ContentTitle", Type = typeof(string).FullName, Value = title } }
+                Metas = new List<CmsEntityMetaModel> { new CmsEntityMetaModel { Name = field, Type = typeof(string).FullName, Value = title } }
             };
             var content = model.ToDomainEntity();
             content.Id = 0;
             SiteAwareEntityObjectMediator.SetSiteEntity(content);
-            _contents.Add(content);
+            new CmsContentService().Add(content);
             foreach (var meta in model.Metas)
             {
                 content.SetMetaValue(meta.Name, meta.Value, System.Type.GetType(meta.Type), true);

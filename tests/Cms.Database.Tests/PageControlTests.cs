@@ -1,9 +1,16 @@
+using System.Collections.Specialized;
 using System.Linq;
+using System.Web.Mvc;
 using Lannorex.ContentManagementFramework.BizFacade;
 using Lannorex.ContentManagementFramework.BizFacade.Services;
+using Lannorex.ContentManagementFramework.DataAccess;
 using Lannorex.ContentManagementFramework.Domain;
 using Lannorex.ContentManagementFramework.SystemFacade.Extensions;
+using Lannorex.ContentManagementFramework.Web.ApplicationRuntime;
+using Lannorex.ContentManagementFramework.Web.ApplicationRuntime.ContentModuleModels;
+using Lannorex.ContentManagementFramework.Web.Etc;
 using Lannorex.ContentManagementFramework.Web.MvcPowered;
+using Lannorex.DomainFramework.Common.Locator;
 using Lannorex.DomainFramework.BusinessService;
 using Xunit;
 
@@ -17,6 +24,8 @@ namespace Cms.Database.Tests
 
         public PageControlTests(DatabaseFixture db)
         {
+            // The content types' views are built on the connection configured for contents.
+            CmsDataRepositoryConfiguration.RegisterConnectionString<CmsContent>(db.ConnectionString);
         }
 
         private string[] Contents(int pageId)
@@ -95,6 +104,77 @@ namespace Cms.Database.Tests
             // Delete.
             _controls.Remove(first.Id);
             Assert.Equal(new[] { "Shared/Two", "module " + module.Id }, Contents(page.Id));
+        }
+        [Fact]
+        public void A_snippet_shows_the_text_of_the_content_it_references()
+        {
+            var template = PageTests.AddTemplate("Main");
+            var page = PageTests.AddPage(template, DatabaseFixture.Unique("page"));
+            var content = ContentTests.AddItem(ContentTests.AddType(CmsContent.ContentBodyMetaFieldName).Id, "<p>snippet</p>", CmsContent.ContentBodyMetaFieldName);
+
+            // CmsPageController.Edit (POST) stores a snippet by reference only.
+            using (var tran = new BusinessServiceTransaction<CmsPage>().With<CmsPageControl>())
+            {
+                _controls.AddPageSnippet(page.Id, new CmsPageControl { TemplateRegionId = template.TemplateRegions.Single().Id, PageControlContentId = content.Id, PageControlOrder = 1 }, false);
+                tran.Commit();
+            }
+            content.SetMetaValue(CmsContent.ContentBodyMetaFieldName, "<p>edited snippet</p>", typeof(string), true);
+
+            // the editor, the preview and the public page
+            Assert.Equal(new[] { "<p>edited snippet</p>" }, Contents(page.Id));
+            Assert.Equal("<p>edited snippet</p>", _pages.PreviewPage(page.Id).PageControls.Single().PageControlContent);
+            Assert.Equal("<p>edited snippet</p>", _pages.GetPageByUrl(page.PageUrl).PageControls.Single().PageControlContent);
+        }
+
+        [Fact]
+        public void Saving_a_content_control_alone_stores_its_text()
+        {
+            var template = PageTests.AddTemplate("Main");
+            var page = PageTests.AddPage(template, DatabaseFixture.Unique("page"));
+            using (var tran = new BusinessServiceTransaction<CmsPage>().With<CmsPageControl>())
+            {
+                _controls.AddPageContent(page.Id, new CmsPageControl { TemplateRegionId = template.TemplateRegions.Single().Id, PageControlContent = "<p>one</p>", PageControlOrder = 1 }, false);
+                tran.Commit();
+            }
+
+            // CmsPageControlController.Save with the control's new text.
+            var control = _controls.FindOne(_pages.FindOne(page.Id).PageControls.Single().Id);
+            control.PageControlContent = "<p>two</p>";
+            using (var tran = new BusinessServiceTransaction<CmsPageControl>())
+            {
+                _controls.Save(control);
+                tran.Commit();
+            }
+            Assert.Equal(new[] { "<p>two</p>" }, Contents(page.Id));
+        }
+
+        [Fact]
+        public void A_content_module_set_with_the_editor_fields_lists_the_items_of_its_content_type()
+        {
+            var type = ContentTests.AddType();
+            ContentTests.AddItem(type.Id, "first item");
+
+            // CmsPageController.AddContentModule, then the fields of ContentModuleAdmin (without their _Id ending)
+            // as CmsPageController.Edit and CmsPageControlController.Save bind them.
+            var control = new CmsPageControl
+            {
+                PageControlTypeKey = (int)PageControlTypeKind.ContentModule,
+                PageControlViewValue = new CmsMvcPartialModel { ActionController = "CmsContentModule", ActionName = "RenderContentModule", PartialModelType = typeof(ContentModuleModel).FullName, PartialAdministrationViewName = "ContentModuleAdmin" }.StoreMe()
+            };
+            control.SaveCmsMvcPartialControlParameters(null, new NameValueCollection
+            {
+                { "ActionController", "CmsContentModule" }, { "ActionName", "RenderContentModule" },
+                { "Template", "{{#Items}}<li>{{ContentTitle}}</li>{{/Items}}" },
+                { "Sources[0].Name", "Items" }, { "Sources[0].ContentTypeId", type.Id.ToString() }, { "Sources[0].OrderField", "" },
+                { "Sources[0].Where.Type", "None" }, { "Sources[0].Where.ParameterName", "" }, { "Sources[0].Where.Value", "" },
+                { "Sources[0].Pager.PageSize", "0" }, { "Sources[0].Pager.PageKey", "" }, { "Sources[0].Pager.VisibleLinkCount", "0" }
+            });
+
+            // the public page renders it with CmsContentModule.RenderContentModule
+            DependencyServiceLocator.Current.SetDefaultService<ITemplateResolver>(new NustacheTemplateResolver());
+            dynamic parameters = control.GetCmsMvcPartialControlParameters();
+            var result = (ContentResult)new CmsContentModuleController().RenderContentModule((ContentModuleModel)parameters.PartialViewModel);
+            Assert.Equal("<li>first item</li>", result.Content);
         }
     }
 }

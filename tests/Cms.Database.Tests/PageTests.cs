@@ -40,9 +40,10 @@ namespace Cms.Database.Tests
         }
 
         /// <summary>
-        /// A published content page of site 1, posted to CmsPageController.Add (no parent: under the root page).
+        /// A published content page of site 1 (or a redirect page, which Add stores without a URL), posted to
+        /// CmsPageController.Add (no parent: under the root page).
         /// </summary>
-        internal static CmsPage AddPage(CmsTemplate template, string name, int? parentPageId = null)
+        internal static CmsPage AddPage(CmsTemplate template, string name, int? parentPageId = null, CmsPageBehaviourTypeKind kind = CmsPageBehaviourTypeKind.Content)
         {
             var service = new CmsPageService();
             var model = new CmsAdminPageModel
@@ -50,8 +51,10 @@ namespace Cms.Database.Tests
                 TemplateId = template.Id,
                 PageName = name,
                 PageTitle = name,
-                PageUrl = "/" + name,
-                PageBehaviourTypeKey = (int)CmsPageBehaviourTypeKind.Content,
+                PageDescription = "About " + name,
+                PageKeywords = name + ", keywords",
+                PageUrl = kind == CmsPageBehaviourTypeKind.Redirect ? "" : "/" + name,
+                PageBehaviourTypeKey = (int)kind,
                 PageTypeKey = (int)template.TemplateType.Convert(),
                 IsVisible = true,
                 IsPublished = true,
@@ -155,6 +158,29 @@ namespace Cms.Database.Tests
             Assert.True(found.IsCurrentlyPublished);
             Assert.Contains(_pages.GetPageRoutes(), p => p.PageUrl == page.PageUrl && p.Id == page.Id);
             Assert.Null(_pages.GetPageByUrl("/" + DatabaseFixture.Unique("missing")));
+        }
+        [Fact]
+        public void An_added_page_keeps_its_title_description_and_keywords()
+        {
+            var page = AddPage(AddTemplate("Main"), DatabaseFixture.Unique("page"));
+
+            // the editor, the preview and the public page
+            foreach (var read in new[] { _pages.FindOne(page.Id), _pages.PreviewPage(page.Id), _pages.GetPageByUrl(page.PageUrl) })
+            {
+                Assert.Equal(page.PageName, read.PageTitle);
+                Assert.Equal("About " + page.PageName, read.PageDescription);
+                Assert.Equal(page.PageName + ", keywords", read.PageKeywords);
+            }
+        }
+
+        [Fact]
+        public void The_front_end_never_takes_a_page_without_url()
+        {
+            var redirect = AddPage(AddTemplate("Main"), DatabaseFixture.Unique("redirect"), null, CmsPageBehaviourTypeKind.Redirect);
+
+            Assert.Equal("", redirect.PageUrl);
+            var home = _pages.GetPageByUrl("/");
+            Assert.True(home == null || home.Id != redirect.Id);
         }
     }
 }

@@ -9,6 +9,7 @@ using Lannorex.ContentManagementFramework.BizFacade;
 using Lannorex.ContentManagementFramework.BizFacade.Services;
 using Lannorex.ContentManagementFramework.Domain;
 using Lannorex.ContentManagementFramework.Domain.Special;
+using Lannorex.ContentManagementFramework.SystemFacade.Extensions;
 using Lannorex.ContentManagementFramework.Web.MvcPowered;
 using Lannorex.DomainFramework.BusinessService;
 using Xunit;
@@ -18,7 +19,7 @@ namespace Web.Tests
     public class PublicPageTests
     {
         [Fact]
-        public void A_page_on_the_shipped_template_shows_both_regions_and_an_unknown_url_answers_404()
+        public void A_page_on_the_shipped_template_shows_both_regions_with_an_action_control_and_an_unknown_url_answers_404()
         {
             // A web root like the built one (Web.config, Global.asax, Views, bin), run in the ASP.NET host over
             // a SQL Server stand-in of its own (the other test projects migrate the shared one at the same time);
@@ -49,7 +50,8 @@ namespace Web.Tests
 
                 var page = host.Get(url.TrimStart('/'), web);
                 Assert.StartsWith("200 ", page);
-                Assert.Matches("<div id=\"main\"><p>First region</p>\\s*</div>\\s*<div id=\"side\"><p>Second region</p>", page);
+                // the action control (controller Shared, action 404Partial) renders the partial through DynamicDevController
+                Assert.Matches("<div id=\"main\"><p>First region</p>\\s*</div>\\s*<div id=\"side\"><p>Second region</p>\\s*<p>Page not found.</p>", page);
                 Assert.StartsWith("404 ", host.Get("no-such-page", web));
             }
             finally
@@ -115,6 +117,8 @@ namespace Web.Tests
                 var controls = new CmsPageControlService();
                 controls.AddPageContent(page.Id, new CmsPageControl { TemplateRegionId = regions.Single(p => p.TemplateRegionName == "Main").Id, PageControlContent = "<p>First region</p>", PageControlOrder = 1 }, false);
                 controls.AddPageContent(page.Id, new CmsPageControl { TemplateRegionId = regions.Single(p => p.TemplateRegionName == "Side").Id, PageControlContent = "<p>Second region</p>", PageControlOrder = 1 }, false);
+                controls.AddPagePartialControl(page.Id, regions.Single(p => p.TemplateRegionName == "Side").Id,
+                    new CmsMvcPartialModel { ActionController = "Shared", ActionName = "404Partial" }.StoreMe(), null, false, 2, PageControlTypeKind.MvcAction);
                 tran.Commit();
             }
             HttpContext.Current = null;
