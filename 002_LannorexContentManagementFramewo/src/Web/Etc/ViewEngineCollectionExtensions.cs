@@ -30,11 +30,13 @@ namespace Lannorex.ContentManagementFramework.Web.Etc
 		}
 
 		/// <summary>
-		/// Whether the request is for the administration area (its URL starts with /admin).
+		/// Whether the request is for the administration area (its URL starts with /admin), save an
+		/// action control that a page previewed there renders in the front-end area.
 		/// </summary>
 		public static bool IsInAdministrationArea(this ControllerContext controllerContext)
 		{
-			return controllerContext.HttpContext.Request.RawUrl.StartsWith("/admin", StringComparison.OrdinalIgnoreCase);
+			return controllerContext.HttpContext.Request.RawUrl.StartsWith("/admin", StringComparison.OrdinalIgnoreCase)
+				&& !string.Equals(controllerContext.RouteData.DataTokens["area"] as string, StartUp.CmsPolicy.FrontEndArea, StringComparison.OrdinalIgnoreCase);
 		}
 	}
 }
