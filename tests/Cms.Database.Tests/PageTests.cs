@@ -146,6 +146,18 @@ namespace Cms.Database.Tests
         }
 
         [Fact]
+        public void The_page_counts_cover_every_level_under_the_page()
+        {
+            var template = AddTemplate("Main");
+            var parent = AddPage(template, DatabaseFixture.Unique("parent"));
+            var child = AddPage(template, DatabaseFixture.Unique("child"), parent.Id);
+            AddPage(template, DatabaseFixture.Unique("grandchild"), child.Id);
+
+            // CmsPage.Index: All (Published, Drafts) of the page and the pages under it.
+            Assert.Equal(3, _pages.GetCountsForDifferentStatusPages(parent.Id).All);
+        }
+
+        [Fact]
         public void The_front_end_finds_published_pages_by_url()
         {
             var page = AddPage(AddTemplate("Main"), DatabaseFixture.Unique("page"));

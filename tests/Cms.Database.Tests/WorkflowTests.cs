@@ -1,6 +1,13 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Web.Mvc;
+using Lannorex.ContentManagementFramework.Administration.Controllers;
+using Lannorex.ContentManagementFramework.Administration.Models;
 using Lannorex.ContentManagementFramework.BizFacade.Services;
 using Lannorex.ContentManagementFramework.Domain;
+using Lannorex.ContentManagementFramework.Domain.Bases;
+using Lannorex.ContentManagementFramework.Web.ApplicationRuntime;
+using Lannorex.DomainFramework.BusinessService;
 using Xunit;
 
 namespace Cms.Database.Tests
@@ -37,14 +44,68 @@ namespace Cms.Database.Tests
             // WorkflowNotes: the workflows the page's revisions went through.
             Assert.Equal(new[] { active.WorkflowId.Value }, new CmsWorkflowService().FindAllWorkflowNotes(page).Select(w => w.Id));
 
-            // ReassignForApproval lists the users of a group; the administrator is in every seeded group.
-            Assert.Contains(new CmsUserService().GetForUserGroup(1), u => u.Id == admin);
+            // ReassignForApproval, given no group by the editor, lists the users that may approve.
+            Assert.Contains(new CmsUserService().GetForUserGroup(null), u => u.Id == admin);
 
             // WorkflowItem: "Approve" (transition 2) completes the revision.
             _pages.ProcessWorkflow(_pages.GetCurrentRevision(page.Id), "fine", 2);
             Assert.True(_pages.FindOne(page.Id).IsLatestCompletedRevision);
             Assert.Contains(_pages.FindAllApprovedRevisions(), p => p.Id == page.Id);
             Assert.DoesNotContain(_pages.FindAllActiveRevisions(), p => p.Id == page.Id);
+            // The History page's workflow notes: each step with its notes.
+            Assert.Equal(new[] { "please check", "fine" }, new CmsWorkflowService().FindAllWorkflowNotes(page).Single().WorkflowHistory.Select(h => h.Notes));
+        }
+
+        [Fact]
+        public void A_live_page_sent_for_approval_stays_on_the_site()
+        {
+            var page = TestPages.Add(DatabaseFixture.Unique("live"), true);
+            _pages.StartWorkflow(_pages.FindOne(page.Id), null, null, 1, "", null);
+            Assert.True(_pages.FindOne(page.Id).IsLatestCompletedRevision);
+        }
+
+        [Fact]
+        public void A_rejected_page_is_a_draft_again_and_is_sent_again_from_the_list()
+        {
+            var page = TestPages.Add(DatabaseFixture.Unique("reject"), false);
+            _pages.StartWorkflow(_pages.FindOne(page.Id), null, null, 1, "", null);
+            _pages.ProcessWorkflow(_pages.GetCurrentRevision(page.Id), "not yet", 3);
+            Assert.Contains(_pages.FindAllDraftRevisions(), p => p.Id == page.Id);
+            Assert.DoesNotContain(_pages.FindAllActiveRevisions(), p => p.Id == page.Id);
+
+            // CmsWorkflow.StartWorkflow (the draft list); the active list names its state.
+            _pages.StartWorkflow(page.Id, null, null);
+            var grid = (PartialViewResult)new CmsWorkflowController().ActiveWorkflowGrid();
+            Assert.Equal("Assigned", ((IEnumerable<CmsAdminWorkflowActiveModel>)grid.Model).Single(p => p.Id == page.Id).Status);
+        }
+
+        [Fact]
+        public void Annotations_open_for_a_user_in_none_of_the_coloured_groups()
+        {
+            CmsUserGroup group;
+            using (var transaction = new BusinessServiceTransaction<CmsUserGroup>())
+            {
+                group = new CmsMembershipService().CreateUserGroup(DatabaseFixture.Unique("colour"), false, SiteAwareCategory.Site);
+                transaction.Commit();
+            }
+            group.SetMetaValue("UserGroupColor", "#ff8800", true);
+            var page = TestPages.Add(DatabaseFixture.Unique("colour"), true);
+            new CmsEntityAnnotationService().SaveForEntity(page.Id, "Page", new[] { new CmsEntityAnnotation { EntityId = page.Id, EntityTypeParameter = "Page", AnnotationText = "x" } });
+
+            var model = (CmsAdminAnnotationModel)((PartialViewResult)new PageController().EntityAnnotations(page.Id)).Model;
+            Assert.Equal(0, model.Notes.Single().UserGroupId);
+            Assert.Equal(0, model.CurrentUserGroupId);
+        }
+
+        /// <summary>
+        /// The page controller with the membership service its request start gives it.
+        /// </summary>
+        private class PageController : CmsPageController
+        {
+            public PageController()
+            {
+                MembershipService = new CmsMembershipService();
+            }
         }
 
         [Fact]

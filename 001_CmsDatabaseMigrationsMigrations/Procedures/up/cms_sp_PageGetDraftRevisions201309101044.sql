@@ -14,7 +14,8 @@ BEGIN
 		p.UseFileCache, p.CreatedBy, p.DateCreated, p.LastUpdatedBy, p.DateLastUpdated, p.PageKey, p.TemplateId
 	FROM dbo.Pages p
 	INNER JOIN dbo.EntityRevisions er ON er.EntityId = p.PageId AND er.EntityTypeParameter = @Et
-	WHERE er.IsDeleted = 0 AND er.IsLatestRevision = 1 AND er.IsLatestCompletedRevision = 0 AND er.WorkflowId IS NULL
+	WHERE er.IsDeleted = 0 AND er.IsLatestRevision = 1 AND er.IsLatestCompletedRevision = 0
+		AND NOT EXISTS (SELECT 1 FROM dbo.WorkflowHistory h WHERE h.WorkflowId = er.WorkflowId AND h.IsLatestState = 1 AND h.WorkflowState <> 0)
 		AND (@SiteGroupId IS NULL OR p.SiteGroupId IS NULL OR p.SiteGroupId = @SiteGroupId)
 		AND (@SiteId IS NULL OR p.SiteId IS NULL OR p.SiteId = @SiteId)
 	ORDER BY p.DateCreated DESC

@@ -10,7 +10,9 @@ BEGIN
 	SELECT u.UserId AS Id, u.*, u.IsInitial AS HasInitialPassword
 	FROM dbo.Users u
 	INNER JOIN dbo.UsersInGroups uig ON uig.UserId = u.UserId
-	WHERE uig.UserGroupId = @UserGroupId
+	INNER JOIN dbo.UserGroups g ON g.UserGroupId = uig.UserGroupId
+	-- without a group: the users that may open the admin area, and so approve in the workflow
+	WHERE (uig.UserGroupId = @UserGroupId OR (@UserGroupId IS NULL AND g.GroupName = N'Administration access'))
 		AND (@SiteGroupId IS NULL OR u.SiteGroupId IS NULL OR u.SiteGroupId = @SiteGroupId)
 		AND (@SiteId IS NULL OR u.SiteId IS NULL OR u.SiteId = @SiteId)
 	ORDER BY u.LoginName

@@ -265,7 +265,7 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
 				              			EntityId = p.EntityId,
 				              			EntityTypeParameter = p.EntityTypeParameter,
 				              			Id = p.Id,
-				              			UserGroupId = p.UserGroups.FirstOrDefault(q => coloredUserGroups.Contains(q.Id)).Id,
+				              			UserGroupId = (p.UserGroups.FirstOrDefault(q => coloredUserGroups.Contains(q.Id)) ?? new CmsUserGroup()).Id,
 				              			IsMinimized = p.IsMinimized,
 				              			X = p.X,
 				              			Y = p.Y,
@@ -288,8 +288,8 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
 			if (currentUserGroups != null && currentUserGroups.Any())
 			{
 				// The current user's group is taken as the first of their groups that has a colour
-				// definition.
-				model.CurrentUserGroupId = currentUserGroups.Where(q => coloredUserGroups.Contains(q.Id)).FirstOrDefault().Id;
+				// definition, 0 when none has one.
+				model.CurrentUserGroupId = (currentUserGroups.Where(q => coloredUserGroups.Contains(q.Id)).FirstOrDefault() ?? new CmsUserGroup()).Id;
 			}
 
 			#endregion

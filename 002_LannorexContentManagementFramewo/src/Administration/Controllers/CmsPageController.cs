@@ -809,7 +809,7 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
                     {
                         UserEmail = userInformation.LoggedInUser.UserEmail,
                         UserName = userInformation.LoggedInUser.UserName,
-                        Url = Url.Action("workflowitem", "cmspage", new { id = model.Id })
+                        Url = Url.Action("workflowpreview", "cmspage", new { id = model.Id }, Request.Url.Scheme)
                     }));
                 }
             }

@@ -89,7 +89,7 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
                                  ApprovalDate = p.Workflow.ApproveDateDeadline,
                                  Cycle = p.Workflow.Cycle,
                                  State = p.Workflow.LatestWorkflowState.WorkflowState,
-                                 Status = p.Workflow.LatestWorkflowState.WorkflowState.ToString(),
+                                 Status = ((WorkflowStatus)p.Workflow.LatestWorkflowState.WorkflowState).ToString(),
                                  UserGroupId = p.Workflow.LatestWorkflowState.UserGroupId,
                                  UserId = p.Workflow.LatestWorkflowState.UserId,
                                  UserGroup = p.Workflow.LatestWorkflowState.AssignedUserGroup,

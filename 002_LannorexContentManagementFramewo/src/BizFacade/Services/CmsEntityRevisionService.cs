@@ -106,9 +106,10 @@ namespace Lannorex.ContentManagementFramework.BizFacade.Services
 		public virtual void StartWorkflow(int entityId, DateTime? approvalDeadlineDate, DateTime? reviewDeadlineDate)
 		{
 			T entity = FindOne(entityId);
-			// Skips entities that are missing or already have a workflow, so a second call never
-			// starts a second workflow.
-			if (entity != null && !entity.WorkflowId.HasValue)
+			// Skips entities that are missing or whose workflow is under way, so a second call never
+			// moves it on; a rejected or withdrawn one (back at the initial state) is sent again.
+			if (entity != null && (entity.Workflow == null || entity.Workflow.LatestWorkflowState == null
+				|| entity.Workflow.LatestWorkflowState.WorkflowState == 0))
 			{
 				StartWorkflow(entity, approvalDeadlineDate, reviewDeadlineDate);
 			}

@@ -113,8 +113,8 @@ namespace Lannorex.ContentManagementFramework.BizFacade.Workflow
                 }
             }
 
-
-            entity.IsLatestCompletedRevision = workflowState.IsFinalState;
+            // A live revision stays live until another one is approved.
+            entity.IsLatestCompletedRevision = workflowState.IsFinalState || entity.IsLatestCompletedRevision == true;
 
         }
 

@@ -33,7 +33,7 @@ namespace Lannorex.ContentManagementFramework.DataAccess.SqlAccess.Commands
                 // Получение данных на уровне базы данных.
                 var entityMapper = DependencyServiceLocator.Current.GetInstance<ISqlEntityDataMapper<CmsWorkflow, System.Guid>>();
                 // ContentType "Page" limits the notes to page content for the given Id, site and
-                // site group.
+                // site group. Each workflow is then read with its history, the notes of its steps.
                 entities = SqlUtility<CmsWorkflow, System.Guid>.ExecuteReader(
                     unitOfWork.Connection,
                     unitOfWork.Transaction,
@@ -45,7 +45,10 @@ namespace Lannorex.ContentManagementFramework.DataAccess.SqlAccess.Commands
                             CommandParameter.SiteGroupId,
                             ContentType = "Page"
                         },
-                    entityMapper);
+                    entityMapper)
+                    .Select(p => SqlUtility<CmsWorkflow, System.Guid>.ExecuteMultiReader(
+                        unitOfWork.Connection, unitOfWork.Transaction, "cms_sp_WorkflowSelectOne", new { WorkflowId = p.Id }, entityMapper))
+                    .ToList();
             }
 
             // Never returns null; an empty queryable covers both no rows and no SQL unit of work.
