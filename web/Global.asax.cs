@@ -55,8 +55,8 @@ namespace Lannorex.Web
 			// public pages by their URL
 			routes.Add(new CmsRoute());
 
-			// any other URL: an unknown controller is answered by CmsControllerFactory's 404 controller
-			routes.MapRoute("Default", "{controller}/{action}/{id}", new { controller = "Home", action = "Index", id = UrlParameter.Optional });
+			// any other URL, of any length: an unknown controller is answered by CmsControllerFactory's 404 controller
+			routes.MapRoute("Default", "{controller}/{action}/{id}/{*rest}", new { controller = "Home", action = "Index", id = UrlParameter.Optional });
 		}
 	}
 }

@@ -580,7 +580,7 @@ BEGIN
 	DECLARE @Rest nvarchar(max), @Name nvarchar(255), @Pos int
 	SET @TemplateId = ISNULL(@TemplateId, @Id)
 	IF ISNULL(@IsDefault, 0) = 1
-		UPDATE dbo.Templates SET IsDefault = 0 WHERE TemplateId <> @TemplateId
+		UPDATE dbo.Templates SET IsDefault = 0 WHERE TemplateId <> @TemplateId AND ISNULL(SiteId, 0) = ISNULL(@SiteId, 0)
 	UPDATE dbo.Templates
 	SET SiteId = @SiteId,
 		SiteGroupId = @SiteGroupId,

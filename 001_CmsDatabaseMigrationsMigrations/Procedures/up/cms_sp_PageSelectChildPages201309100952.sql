@@ -15,7 +15,7 @@ BEGIN
 	DECLARE @Family TABLE (PublicPageId int, Depth int)
 	SET @Et = ISNULL(@EntityType, N'Page')
 	SET @Adm = ISNULL(@IsInAdministrationArea, 0)
-	SET @Depth = CASE WHEN ISNULL(@PlusLevel, 0) < 1 THEN 1 ELSE @PlusLevel END
+	SET @Depth = CASE WHEN @PlusLevel IS NULL THEN 32767 WHEN @PlusLevel < 1 THEN 1 ELSE @PlusLevel END
 	SELECT @ParentPublicId = PublicPageId FROM dbo.Pages WHERE PageId = @ParentPageId
 	IF @ParentPublicId IS NULL
 		INSERT INTO @Family (PublicPageId, Depth)
@@ -28,7 +28,7 @@ BEGIN
 		SELECT DISTINCT p.PublicPageId, 1 FROM dbo.Pages p WHERE p.ParentPageId = @ParentPublicId
 	END
 	SET @Step = 1
-	WHILE @Step < @Depth
+	WHILE @Step < @Depth AND EXISTS (SELECT 1 FROM @Family f WHERE f.Depth = @Step)
 	BEGIN
 		INSERT INTO @Family (PublicPageId, Depth)
 		SELECT DISTINCT p.PublicPageId, @Step + 1

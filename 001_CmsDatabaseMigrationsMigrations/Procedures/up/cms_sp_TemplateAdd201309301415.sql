@@ -18,7 +18,7 @@ BEGIN
 	SET NOCOUNT ON
 	DECLARE @NewId int, @Rest nvarchar(max), @Name nvarchar(255), @Pos int
 	IF ISNULL(@IsDefault, 0) = 1
-		UPDATE dbo.Templates SET IsDefault = 0
+		UPDATE dbo.Templates SET IsDefault = 0 WHERE ISNULL(SiteId, 0) = ISNULL(@SiteId, 0)
 	INSERT INTO dbo.Templates (SiteId, SiteGroupId, TemplateName, TemplateUrl, TemplateTypeKey, IsDefault, CreatedBy, DateCreated)
 	VALUES (@SiteId, @SiteGroupId, @TemplateName, ISNULL(@TemplateUrl, N''), ISNULL(@TemplateTypeKey, 0), ISNULL(@IsDefault, 0),
 		ISNULL(@CreatedBy, 0), ISNULL(@DateCreated, GETDATE()))

@@ -287,7 +287,8 @@ namespace Lannorex.ContentManagementFramework.BizFacade.Managers
         private void ExportCmsPages(CmsSite site, CmsSiteEntities entities)
         {
             entities.Pages = _pageService.FindAll().Where(e => e.SiteId == site.Id).ToList();
-            entities.PageControls = entities.Pages.SelectMany(page => page.PageControls).ToList();
+            // The list procedure leaves PageControls null: each page is read one by one for its controls.
+            entities.PageControls = entities.Pages.SelectMany(page => _pageService.FindOne(page.Id).PageControls).ToList();
         }
 
         private void ExportCmsModules(CmsSite site, CmsSiteEntities entities)

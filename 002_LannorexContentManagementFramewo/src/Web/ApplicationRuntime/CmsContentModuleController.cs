@@ -17,10 +17,16 @@ namespace Lannorex.ContentManagementFramework.Web.ApplicationRuntime
     /// Renders a content module: each configured data source becomes view-model entries keyed by
     /// its name, and the template is resolved against all of them.
     /// </summary>
-    public class CmsContentModuleController : Controller
+    public class CmsContentModuleController : PageNotFoundHandledController
     {
         public virtual ActionResult RenderContentModule(ContentModuleModel model)
         {
+            // Serves the page controls' RenderAction only: a visitor's request is answered 404.
+            if (!ControllerContext.IsChildAction)
+            {
+                return Prepare404View();
+            }
+
             var viewModel = new Dictionary<string, object>();
             foreach (var d in model.Sources)
             {
