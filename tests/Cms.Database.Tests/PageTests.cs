@@ -146,6 +146,19 @@ namespace Cms.Database.Tests
         }
 
         [Fact]
+        public void Child_pages_without_a_level_are_those_of_every_level()
+        {
+            // Html.SiteMap(): GetChildPages(rootId, true); the page list asks for one level.
+            var template = AddTemplate("Main");
+            var parent = AddPage(template, DatabaseFixture.Unique("parent"));
+            var child = AddPage(template, DatabaseFixture.Unique("child"), parent.Id);
+            var grandchild = AddPage(template, DatabaseFixture.Unique("grandchild"), child.Id);
+
+            Assert.Equal(new[] { parent.Id, child.Id, grandchild.Id }, _pages.GetChildPages(parent.Id, true).Select(p => p.Id));
+            Assert.Equal(new[] { child.Id }, _pages.GetChildPages(parent.Id, false, 1).Select(p => p.Id));
+        }
+
+        [Fact]
         public void The_front_end_finds_published_pages_by_url()
         {
             var page = AddPage(AddTemplate("Main"), DatabaseFixture.Unique("page"));

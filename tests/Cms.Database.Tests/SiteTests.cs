@@ -1,9 +1,13 @@
+using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using Lannorex.ContentManagementFramework.Administration.Models;
 using Lannorex.ContentManagementFramework.BizFacade;
+using Lannorex.ContentManagementFramework.BizFacade.Managers;
 using Lannorex.ContentManagementFramework.BizFacade.Services;
 using Lannorex.ContentManagementFramework.Domain;
 using Lannorex.ContentManagementFramework.Domain.Special;
+using Lannorex.ContentManagementFramework.SystemFacade.Extensions;
 using Lannorex.ContentManagementFramework.Web.ApplicationRuntime;
 using Lannorex.DomainFramework.BusinessService;
 using Xunit;
@@ -70,6 +74,48 @@ namespace Cms.Database.Tests
             Assert.Equal(model.SiteName + "-edited", _sites.FindOne(site.Id).SiteName);
             Assert.Null(_sites.FindByHostname(oldUrl));
             Assert.Equal(new[] { model.SiteUrl }, _sites.FindOne(site.Id).Domains.Select(p => p.Hostname));
+        }
+
+        [Fact]
+        public void A_site_with_pages_is_exported_and_cloned_with_the_pages_and_their_controls()
+        {
+            // CmsSiteController.Export / Clone of a site whose two pages have a content control each.
+            var site = new CmsSite { SiteName = DatabaseFixture.Unique("site"), SiteGroupId = 1 };
+            _sites.Add(site);
+            var origin = _db.Context.ContextSite;
+            _db.Context.ContextSite = _sites.FindOne(site.Id);
+            try
+            {
+                var template = PageTests.AddTemplate("Main");
+                var home = PageTests.AddPage(template, DatabaseFixture.Unique("home"));
+                var about = PageTests.AddPage(template, DatabaseFixture.Unique("about"), home.Id);
+                using (var tran = new BusinessServiceTransaction<CmsPage>().With<CmsPageControl>())
+                {
+                    foreach (var page in new[] { home, about })
+                    {
+                        new CmsPageControlService().AddPageContent(page.Id, new CmsPageControl { TemplateRegionId = template.TemplateRegions.Single().Id, PageControlContent = page.PageName }, false);
+                    }
+                    tran.Commit();
+                }
+
+                var manager = new CmsSiteImportExportManager();
+                using (var reader = new StreamReader(new GZipStream(new MemoryStream(manager.Export(_db.Context.ContextSite)), CompressionMode.Decompress)))
+                {
+                    var exported = reader.ReadToEnd().DigUpFromString<CmsSiteEntities>();
+                    Assert.Equal(new[] { home.PageName, about.PageName }, exported.Pages.Select(p => p.PageName));
+                    Assert.Equal(new[] { home.Id, about.Id }, exported.PageControls.Select(p => p.PageId));
+                }
+
+                var clone = manager.Clone(_db.Context.ContextSite, DatabaseFixture.Unique("clone"));
+                _db.Context.ContextSite = _sites.FindOne(clone.Id);
+                var pages = new CmsPageService().FindAll().Where(p => p.SiteId == clone.Id).ToList();
+                Assert.Equal(new[] { home.PageName, about.PageName }, pages.Select(p => p.PageName));
+                Assert.All(pages, p => Assert.Single(new CmsPageService().FindOne(p.Id).PageControls));
+            }
+            finally
+            {
+                _db.Context.ContextSite = origin;
+            }
         }
 
         [Fact]

@@ -57,5 +57,22 @@ namespace Cms.Database.Tests
             templates.Remove(added.Id);
             Assert.Null(templates.FindOne(added.Id));
         }
+
+        [Fact]
+        public void A_default_template_takes_the_default_of_its_own_site_only()
+        {
+            // CmsTemplateController.Add with "Default" ticked, on site 1, on another site, then on site 1 again.
+            var site = new CmsSite { SiteName = DatabaseFixture.Unique("site"), SiteGroupId = 1 };
+            new CmsSiteService().Add(site);
+            var templates = new CmsTemplateService();
+            var added = new[] { 1, site.Id, 1 }.Select(siteId =>
+            {
+                var template = new CmsTemplate { TemplateName = DatabaseFixture.Unique("template"), TemplateUrl = "~/Views/Shared/_Layout.cshtml", TemplateTypeKey = (int)CmsTemplateTypeKind.MvcRazor, IsDefault = true, SiteId = siteId, SiteGroupId = 1 };
+                templates.Add(template);
+                return template.Id;
+            }).ToList();
+
+            Assert.Equal(new[] { false, true, true }, added.Select(id => templates.FindOne(id).IsDefault));
+        }
     }
 }

@@ -18,7 +18,7 @@ namespace Web.Tests
     public class PublicPageTests
     {
         [Fact]
-        public void A_page_on_the_shipped_template_shows_both_regions_and_an_unknown_url_answers_404()
+        public void A_page_on_the_shipped_template_shows_both_regions_and_unknown_urls_answer_404()
         {
             // A web root like the built one (Web.config, Global.asax, Views, bin), run in the ASP.NET host over
             // a SQL Server stand-in of its own (the other test projects migrate the shared one at the same time);
@@ -51,6 +51,10 @@ namespace Web.Tests
                 Assert.StartsWith("200 ", page);
                 Assert.Matches("<div id=\"main\"><p>First region</p>\\s*</div>\\s*<div id=\"side\"><p>Second region</p>", page);
                 Assert.StartsWith("404 ", host.Get("no-such-page", web));
+                // the public 404 view at any depth
+                Assert.Matches("^404 [\\s\\S]*<a href=\"/\">Home</a>", host.Get("no/such/deep/page", web));
+                // the content modules' action serves the page controls' RenderAction only
+                Assert.StartsWith("404 ", host.Get("CmsContentModule/RenderContentModule", web));
             }
             finally
             {
