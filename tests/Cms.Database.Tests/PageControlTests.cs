@@ -1,6 +1,7 @@
 using System.Collections.Specialized;
 using System.Linq;
 using System.Web.Mvc;
+using System.Web.Routing;
 using Lannorex.ContentManagementFramework.BizFacade;
 using Lannorex.ContentManagementFramework.BizFacade.Services;
 using Lannorex.ContentManagementFramework.DataAccess;
@@ -173,7 +174,11 @@ namespace Cms.Database.Tests
             // the public page renders it with CmsContentModule.RenderContentModule
             DependencyServiceLocator.Current.SetDefaultService<ITemplateResolver>(new NustacheTemplateResolver());
             dynamic parameters = control.GetCmsMvcPartialControlParameters();
-            var result = (ContentResult)new CmsContentModuleController().RenderContentModule((ContentModuleModel)parameters.PartialViewModel);
+            // as the page's RenderAction: a child action
+            var routeData = new RouteData();
+            routeData.DataTokens["ParentActionViewContext"] = new ViewContext();
+            var controller = new CmsContentModuleController { ControllerContext = new ControllerContext { RouteData = routeData } };
+            var result = (ContentResult)controller.RenderContentModule((ContentModuleModel)parameters.PartialViewModel);
             Assert.Equal("<li>first item</li>", result.Content);
         }
     }
