@@ -110,7 +110,7 @@ namespace Cms.Database.Tests
                 _db.Context.ContextSite = _sites.FindOne(clone.Id);
                 var pages = new CmsPageService().FindAll().Where(p => p.SiteId == clone.Id).ToList();
                 Assert.Equal(new[] { home.PageName, about.PageName }, pages.Select(p => p.PageName));
-                Assert.All(pages, p => Assert.Single(new CmsPageService().FindOne(p.Id).PageControls));
+                Assert.Equal(pages.Select(p => p.PageName), pages.Select(p => new CmsPageService().FindOne(p.Id).PageControls.Single().PageControlContent));
             }
             finally
             {

@@ -729,6 +729,7 @@ CREATE PROCEDURE dbo.cms_sp_PageControlAdd
 	@PageControlViewValue nvarchar(max) = NULL,
 	@PageControlModelValue nvarchar(max) = NULL,
 	@PageControlContentId int = NULL,
+	@PageControlContent nvarchar(max) = NULL,
 	@PageControlOrder int = NULL,
 	@AdminCaption nvarchar(255) = NULL,
 	@CreatedBy int = NULL,
@@ -742,9 +743,9 @@ BEGIN
 	IF @PageControlOrder IS NULL
 		SELECT @PageControlOrder = ISNULL(MAX(PageControlOrder), 0) + 1 FROM dbo.PageControls WHERE PageId = @PageId AND TemplateRegionId = @TemplateRegionId
 	INSERT INTO dbo.PageControls (PageId, TemplateRegionId, SiteId, SiteGroupId, SystemLanguageId, ModuleId, PageControlTypeKey,
-		PageControlViewValue, PageControlModelValue, PageControlContentId, PageControlOrder, CreatedBy, DateCreated)
+		PageControlViewValue, PageControlModelValue, PageControlContentId, PageControlContent, PageControlOrder, AdminCaption, CreatedBy, DateCreated)
 	VALUES (@PageId, @TemplateRegionId, @SiteId, @SiteGroupId, @SystemLanguageId, @ModuleId, ISNULL(@PageControlTypeKey, 0),
-		@PageControlViewValue, @PageControlModelValue, @PageControlContentId, @PageControlOrder, ISNULL(@CreatedBy, 0), ISNULL(@DateCreated, GETDATE()))
+		@PageControlViewValue, @PageControlModelValue, @PageControlContentId, @PageControlContent, @PageControlOrder, @AdminCaption, ISNULL(@CreatedBy, 0), ISNULL(@DateCreated, GETDATE()))
 	SET @NewId = SCOPE_IDENTITY()
 	RETURN @NewId
 END

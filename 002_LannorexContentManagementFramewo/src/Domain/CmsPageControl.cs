@@ -36,7 +36,6 @@ namespace Lannorex.ContentManagementFramework.Domain
             get { return CommonPageControlType.GetDescription(); }
         }
 
-        [XmlIgnore]
         [ScriptIgnore]
         public string PageControlContent { get; set; }
 

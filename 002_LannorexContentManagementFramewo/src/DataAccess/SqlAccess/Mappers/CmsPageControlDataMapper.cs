@@ -28,6 +28,8 @@ namespace Lannorex.ContentManagementFramework.DataAccess.SqlAccess.Mappers
             _mappersTo = new Dictionary<string, Func<object, IList<SqlParameter>>>();
             // Always maps with isForCreate true for this procedure, whatever the caller passes.
             _mappersTo.Add("cms_sp_PageAddPageControl", (p) => _based.MapTo("cms_sp_PageAddPageControl", p, true));
+            // A control added alone (a site's import) keeps its text too.
+            _mappersTo.Add("cms_sp_PageControlAdd", (p) => _based.MapTo("cms_sp_PageControlAdd", p, true));
         }
 
         public CmsPageControlDataMapper() : base(
