@@ -2,6 +2,7 @@ using System.Collections.Specialized;
 using System.Linq;
 using System.Web.Mvc;
 using System.Web.Routing;
+using Lannorex.ContentManagementFramework.Administration.Models;
 using Lannorex.ContentManagementFramework.BizFacade;
 using Lannorex.ContentManagementFramework.BizFacade.Services;
 using Lannorex.ContentManagementFramework.DataAccess;
@@ -119,7 +120,10 @@ namespace Cms.Database.Tests
                 _controls.AddPageSnippet(page.Id, new CmsPageControl { TemplateRegionId = template.TemplateRegions.Single().Id, PageControlContentId = content.Id, PageControlOrder = 1 }, false);
                 tran.Commit();
             }
-            content.SetMetaValue(CmsContent.ContentBodyMetaFieldName, "<p>edited snippet</p>", typeof(string), true);
+            // CmsContent.Edit saves the content as a new revision
+            var edited = new CmsContentModel { Id = content.Id, ContentTypeId = content.ContentTypeId, Content = new CmsContent { CreatedBy = content.CreatedBy, DateCreated = content.DateCreated } }.ToDomainEntity();
+            new CmsContentService().Save(edited);
+            edited.SetMetaValue(CmsContent.ContentBodyMetaFieldName, "<p>edited snippet</p>", typeof(string), true);
 
             // the editor, the preview and the public page
             Assert.Equal(new[] { "<p>edited snippet</p>" }, Contents(page.Id));

@@ -46,7 +46,7 @@ BEGIN
 			INNER JOIN dbo.EntityMetaFieldLinks l ON l.EntityTypeParameter = N'Content' + CAST(c.ContentTypeId AS nvarchar(20))
 			INNER JOIN dbo.EntityMetaFields f ON f.EntityMetaFieldId = l.EntityMetaFieldId AND f.MetaFieldName = N'ContentBody'
 			INNER JOIN dbo.EntityMetas em ON em.EntityMetaFieldLinkId = l.EntityMetaFieldLinkId AND em.EntityId = c.ContentId
-			WHERE c.ContentId = pc.PageControlContentId) ELSE pc.PageControlContent END AS PageControlContent, pc.AdminCaption
+			WHERE c.PublicContentId = (SELECT s.PublicContentId FROM dbo.Contents s WHERE s.ContentId = pc.PageControlContentId) ORDER BY c.ContentId DESC) ELSE pc.PageControlContent END AS PageControlContent, pc.AdminCaption
 	FROM dbo.Pages p
 	INNER JOIN dbo.TemplateRegions r ON r.TemplateId = p.TemplateId
 	LEFT JOIN dbo.PageControls pc ON pc.PageId = p.PageId AND pc.TemplateRegionId = r.TemplateRegionId
