@@ -95,6 +95,9 @@ namespace Cms.Database.Tests
             Assert.IsType<RedirectToRouteResult>(new Users().Edit(model));
             Assert.Equal("556", new CmsUserService().GetByEmail(model.UserEmail).GetMetaValue<string>(field));
             Assert.False(new CmsMembershipService().ValidateUser(login, "First@123"));
+            // nor is an open session's user found (DefaultCmsContext.CurrentUser)
+            var info = new CmsUserInformationService().GetUserInformationByLoginName(login, true);
+            Assert.True(info == null || info.LoggedInUser == null);
         }
 
         [Fact]

@@ -10,7 +10,7 @@ BEGIN
 	DECLARE @UserId int
 	SELECT TOP 1 @UserId = u.UserId
 	FROM dbo.Users u
-	WHERE u.LoginName = @LoginName
+	WHERE u.LoginName = @LoginName AND u.IsEnabled = 1
 		AND (@SiteGroupId IS NULL OR u.SiteGroupId IS NULL OR u.SiteGroupId = @SiteGroupId)
 		AND (@SiteId IS NULL OR u.SiteId IS NULL OR u.SiteId = @SiteId)
 	ORDER BY u.UserId
