@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Globalization;
 using System.Linq;
-using System.Web;
 using System.Web.Mvc;
 using Lannorex.ContentManagementFramework.Administration.Controllers;
 using Lannorex.ContentManagementFramework.Administration.Models;
@@ -49,7 +48,7 @@ namespace Cms.Database.Tests
             {
                 values.Add(form[i], form[i + 1]);
             }
-            controller.ControllerContext = new ControllerContext(new PostContext(values), new System.Web.Routing.RouteData(), controller);
+            controller.ControllerContext = new ControllerContext(new FakeHttpContext(values), new System.Web.Routing.RouteData(), controller);
             return (T)ModelBinders.Binders.GetBinder(typeof(T)).BindModel(controller.ControllerContext, new ModelBindingContext
             {
                 ModelName = typeof(T) == typeof(CmsEntityMetaModel) ? "Metas[0]" : "",
@@ -145,25 +144,6 @@ namespace Cms.Database.Tests
             public Users()
             {
                 MembershipService = new CmsMembershipService();
-            }
-        }
-
-        private class PostContext : HttpContextBase
-        {
-            private readonly HttpRequestBase _request;
-
-            public PostContext(NameValueCollection form)
-            {
-                _request = new PostRequest(form);
-            }
-
-            public override HttpRequestBase Request { get { return _request; } }
-
-            private class PostRequest : HttpRequestBase
-            {
-                private readonly NameValueCollection _form;
-                public PostRequest(NameValueCollection form) { _form = form; }
-                public override NameValueCollection Form { get { return _form; } }
             }
         }
     }

@@ -1,16 +1,32 @@
+using System.Collections.Specialized;
 using System.IO;
 using System.Web;
 
 namespace Cms.Database.Tests
 {
     /// <summary>
-    /// A request as the media actions use it: the server maps paths as the test context does.
+    /// A request as the media and form actions use it: the server maps paths as the test context
+    /// does, and the request carries the posted form.
     /// </summary>
     public class FakeHttpContext : HttpContextBase
     {
         private readonly HttpServerUtilityBase _server = new FakeServer();
+        private readonly HttpRequestBase _request;
+
+        public FakeHttpContext(NameValueCollection form = null)
+        {
+            _request = new FakeRequest(form ?? new NameValueCollection());
+        }
 
         public override HttpServerUtilityBase Server { get { return _server; } }
+        public override HttpRequestBase Request { get { return _request; } }
+
+        private class FakeRequest : HttpRequestBase
+        {
+            private readonly NameValueCollection _form;
+            public FakeRequest(NameValueCollection form) { _form = form; }
+            public override NameValueCollection Form { get { return _form; } }
+        }
 
         private class FakeServer : HttpServerUtilityBase
         {

@@ -12,7 +12,7 @@ namespace Cms.Domain.Tests
         [Fact]
         public void StoredPasswordValidatesAndOthersDoNot()
         {
-            var user = new CmsUser { LoginName = "admin", IsEnabled = true };
+            var user = new CmsUser { LoginName = "admin" };
             user.StorePassword("Secret#123", 5);
 
             Assert.NotEqual("Secret#123", user.PasswordHash);
@@ -21,7 +21,7 @@ namespace Cms.Domain.Tests
             Assert.False(user.Validate("", 5));
 
             // A user read back from the store has only hash and salt.
-            var stored = new CmsUser { PasswordHash = user.PasswordHash, PasswordSalt = user.PasswordSalt, IsEnabled = true };
+            var stored = new CmsUser { PasswordHash = user.PasswordHash, PasswordSalt = user.PasswordSalt };
             Assert.True(stored.Validate("Secret#123", 5));
 
             // A new password replaces the old one.

@@ -89,13 +89,13 @@ namespace Lannorex.ContentManagementFramework.Domain
 		}
 
 		/// <summary>
-		/// True when the user is enabled and the password matches the stored hash.
+		/// True when the password matches the stored hash.
 		/// </summary>
 		/// <param name="password">Password to check.</param>
 		/// <param name="historyDepth">See <see cref="StorePassword"/>.</param>
 		public bool Validate(string password, int historyDepth)
 		{
-			return IsEnabled && !string.IsNullOrEmpty(password) && !string.IsNullOrEmpty(PasswordHash)
+			return !string.IsNullOrEmpty(password) && !string.IsNullOrEmpty(PasswordHash)
 				&& string.Equals(PasswordHash, HashPassword(PasswordSalt, password), StringComparison.Ordinal);
 		}
 
