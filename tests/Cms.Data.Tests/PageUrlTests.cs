@@ -20,12 +20,12 @@ namespace Cms.Data.Tests
             var resolver = new DefaultCmsPageUrlResolver();
 
             Assert.Equal("/about", resolver.GetUrl(Page(1, CmsPageBehaviourTypeKind.Content, "/about")));
-            // A redirect page has no address of its own: every kind links to its target.
+            // A navigation-only redirect shows its target; a 301/302 redirect keeps its own address.
             Assert.Equal("http://example.org/",
-                resolver.GetUrl(Page(2, CmsPageBehaviourTypeKind.Redirect, "",
+                resolver.GetUrl(Page(2, CmsPageBehaviourTypeKind.Redirect, "/go",
                     new CmsRedirectPageSetting { Type = PageRedirectKind.PresentOnly, UrlToRedirect = "http://example.org/" })));
-            Assert.Equal("/new",
-                resolver.GetUrl(Page(3, CmsPageBehaviourTypeKind.Redirect, "",
+            Assert.Equal("/moved",
+                resolver.GetUrl(Page(3, CmsPageBehaviourTypeKind.Redirect, "/moved",
                     new CmsRedirectPageSetting { Type = PageRedirectKind.Redirect301, UrlToRedirect = "/new" })));
             Assert.Null(resolver.GetUrl(null));
         }

@@ -1,9 +1,13 @@
 using System.Linq;
+using System.Web.Mvc;
+using System.Web.Routing;
+using Lannorex.ContentManagementFramework.Administration.Controllers;
 using Lannorex.ContentManagementFramework.Administration.Models;
 using Lannorex.ContentManagementFramework.BizFacade;
 using Lannorex.ContentManagementFramework.BizFacade.Services;
 using Lannorex.ContentManagementFramework.Domain;
 using Lannorex.ContentManagementFramework.Domain.Special;
+using Lannorex.ContentManagementFramework.Web.ApplicationRuntime;
 using Lannorex.DomainFramework.BusinessService;
 using Xunit;
 
@@ -14,8 +18,11 @@ namespace Cms.Database.Tests
     {
         private readonly CmsPageService _pages = new CmsPageService();
 
+        private readonly DatabaseFixture _db;
+
         public PageTests(DatabaseFixture db)
         {
+            _db = db;
         }
 
         /// <summary>
@@ -40,7 +47,7 @@ namespace Cms.Database.Tests
         }
 
         /// <summary>
-        /// A published content page of site 1 (or a redirect page, which Add stores without a URL), posted to
+        /// A published content page of site 1 (or a navigation-only redirect page, which Add stores without a URL), posted to
         /// CmsPageController.Add (no parent: under the root page).
         /// </summary>
         internal static CmsPage AddPage(CmsTemplate template, string name, int? parentPageId = null, CmsPageBehaviourTypeKind kind = CmsPageBehaviourTypeKind.Content)
@@ -206,6 +213,48 @@ namespace Cms.Database.Tests
             Assert.Equal("", redirect.PageUrl);
             var home = _pages.GetPageByUrl("/");
             Assert.True(home == null || home.Id != redirect.Id);
+        }
+
+        [Fact]
+        public void A_301_or_302_redirect_page_keeps_its_address_and_a_navigation_one_has_none()
+        {
+            var template = AddTemplate("Main");
+            var target = AddPage(template, DatabaseFixture.Unique("target"));
+            var controller = new CmsPageController();
+            controller.ControllerContext = new ControllerContext(new FakeHttpContext(), new RouteData(), controller);
+            var urls = new[] { PageRedirectKind.Redirect302, PageRedirectKind.PresentOnly }.Select(kind =>
+            {
+                // CmsPageController.Add with Kind "Redirect page" and the Redirect kind, on the form's site 1.
+                var name = DatabaseFixture.Unique("redirect");
+                controller.Add(new CmsAdminPageModel
+                {
+                    SiteId = 1,
+                    SiteGroupId = 1,
+                    TemplateId = template.Id,
+                    PageName = name,
+                    PageUrl = "/" + name,
+                    PageBehaviourTypeKey = (int)CmsPageBehaviourTypeKind.Redirect,
+                    RedirectSetting = new CmsRedirectPageSetting { Type = kind, UrlToRedirect = target.PageUrl },
+                    IsVisible = true,
+                    IsPublished = true
+                });
+                return _pages.FindAll().Single(p => p.PageName == name).PageUrl;
+            }).ToList();
+            Assert.StartsWith("/redirect", urls[0]);
+            Assert.Equal("", urls[1]);
+
+            // The public site finds the 302 page at its own address and answers it with the redirect.
+            _db.Context.ContextPage = _pages.GetPageByUrl(urls[0]);
+            try
+            {
+                var redirect = Assert.IsType<RedirectResult>(new CmsBaseFrontEndController().Index());
+                Assert.Equal(target.PageUrl, redirect.Url);
+                Assert.False(redirect.Permanent);
+            }
+            finally
+            {
+                _db.Context.ContextPage = null;
+            }
         }
     }
 }

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Web.Mvc;
+using Lannorex.ContentManagementFramework.Administration.Controllers;
 using Lannorex.ContentManagementFramework.Administration.Models;
 using Lannorex.ContentManagementFramework.BizFacade.Services;
 using Lannorex.ContentManagementFramework.Domain;
@@ -15,8 +17,11 @@ namespace Cms.Database.Tests
     [Collection("Database")]
     public class TemplateTests
     {
+        private readonly DatabaseFixture _db;
+
         public TemplateTests(DatabaseFixture db)
         {
+            _db = db;
         }
 
         [Fact]
@@ -73,6 +78,29 @@ namespace Cms.Database.Tests
             }).ToList();
 
             Assert.Equal(new[] { false, true, true }, added.Select(id => templates.FindOne(id).IsDefault));
+        }
+
+        [Fact]
+        public void Add_page_on_a_new_site_offers_the_shipped_layout_until_the_site_has_a_default_of_its_own()
+        {
+            // CmsSiteController.Add, then CmsPageController.Add (the form) on the new site.
+            var site = new CmsSite { SiteName = DatabaseFixture.Unique("site"), SiteGroupId = 1 };
+            new CmsSiteService().Add(site);
+            _db.Context.ContextSite = new CmsSiteService().FindOne(site.Id);
+            try
+            {
+                var shipped = new CmsTemplateService().FindOne(((CmsAdminPageModel)((ViewResult)new CmsPageController().Add()).Model).TemplateId);
+                Assert.Equal("~/Views/Shared/_Layout.cshtml", shipped.TemplateUrl);
+                Assert.Null(shipped.SiteId);
+
+                var own = new CmsTemplate { TemplateName = DatabaseFixture.Unique("own"), TemplateUrl = "~/Views/Shared/_Layout.cshtml", TemplateTypeKey = (int)CmsTemplateTypeKind.MvcRazor, IsDefault = true, SiteId = site.Id, SiteGroupId = 1 };
+                new CmsTemplateService().Add(own);
+                Assert.Equal(own.Id, ((CmsAdminPageModel)((ViewResult)new CmsPageController().Add()).Model).TemplateId);
+            }
+            finally
+            {
+                _db.Context.ContextSite = new CmsSiteService().FindOne(1);
+            }
         }
     }
 }

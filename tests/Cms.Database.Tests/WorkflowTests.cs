@@ -80,6 +80,28 @@ namespace Cms.Database.Tests
         }
 
         [Fact]
+        public void Deleting_a_draft_from_the_workflow_list_keeps_the_live_revision()
+        {
+            var page = TestPages.Add(DatabaseFixture.Unique("discard"), true);
+            // CmsPage.Edit with the workflow on: the save is a new revision waiting as a draft.
+            var draft = _pages.FindOne(page.Id);
+            draft.PageTitle = "draft";
+            draft.IsPublished = false;
+            draft.IsLatestCompletedRevision = false;
+            _pages.Save(draft);
+            Assert.Contains(_pages.FindAllDraftRevisions(), p => p.Id == draft.Id);
+
+            // CmsWorkflow.MassDelete (Draft items, Delete): the draft goes, the live revision stays and is the latest again.
+            new CmsWorkflowController().MassDelete(new[] { new CmsAdminWorkflowDraftModel { Id = draft.Id, EntityType = "Page" } });
+            Assert.DoesNotContain(_pages.FindAllDraftRevisions(), p => p.Id == draft.Id);
+            Assert.Equal(page.Id, _pages.GetPageByUrl(page.PageUrl).Id);
+            Assert.Contains(_pages.FindAll(), p => p.Id == page.Id);
+            var revisions = _pages.FindAllRevisions(_pages.FindOne(page.Id)).ToList();
+            Assert.Equal(new[] { true, false }, revisions.Select(p => p.IsDeleted == true));
+            Assert.Equal(new[] { false, true }, revisions.Select(p => p.IsLatestRevision == true));
+        }
+
+        [Fact]
         public void Annotations_open_for_a_user_in_none_of_the_coloured_groups()
         {
             CmsUserGroup group;

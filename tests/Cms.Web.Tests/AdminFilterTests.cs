@@ -1,6 +1,11 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using System.Web;
+using System.Web.SessionState;
 using System.Web.Mvc;
 using System.Web.Routing;
+using Lannorex.ContentManagementFramework.Administration.Attributes;
 using Lannorex.ContentManagementFramework.Administration.Controls;
 using Lannorex.ContentManagementFramework.Domain;
 using Xunit;
@@ -75,6 +80,32 @@ namespace Cms.Web.Tests
             context.Result = null;
             filter.OnActionExecuting(context);
             Assert.Null(context.Result);
+        }
+
+        [Fact]
+        public void The_admin_language_is_the_browsers_first_one_without_its_quality()
+        {
+            FakeCms.SignIn(new CmsAnonimousUser());
+            var request = new HttpContext(new HttpRequest("", "http://localhost/admin", ""), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(request, new HttpSessionStateContainer("test", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            HttpContext.Current = request;
+            var culture = Thread.CurrentThread.CurrentUICulture;
+            try
+            {
+                // Accept-Language: ru;q=0.9,en;q=0.8
+                var context = new AuthorizationContext(
+                    new ControllerContext(new FakeHttpContext("/admin", "ru;q=0.9", "en;q=0.8"), new RouteData(), new AnyController()),
+                    IndexAction());
+                new AdminCurrentCultureAttribute().OnAuthorization(context);
+                Assert.Null(context.Result);
+                Assert.Equal("ru", Thread.CurrentThread.CurrentUICulture.Name);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentUICulture = culture;
+                HttpContext.Current = null;
+            }
         }
     }
 }

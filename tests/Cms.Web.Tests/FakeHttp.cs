@@ -1,12 +1,13 @@
 using System;
 using System.Collections;
+using System.Collections.Specialized;
 using System.Security.Principal;
 using System.Web;
 
 namespace Cms.Web.Tests
 {
     /// <summary>
-    /// A request for a path, as routing and filters read it, without a web server.
+    /// A request for a path (with the browser's languages), as routing and filters read it, without a web server.
     /// </summary>
     public class FakeHttpContext : HttpContextBase
     {
@@ -14,9 +15,9 @@ namespace Cms.Web.Tests
         private readonly FakeResponse _response = new FakeResponse();
         private readonly Hashtable _items = new Hashtable();
 
-        public FakeHttpContext(string path)
+        public FakeHttpContext(string path, params string[] userLanguages)
         {
-            _request = new FakeRequest(path);
+            _request = new FakeRequest(path, userLanguages);
         }
 
         public override HttpRequestBase Request { get { return _request; } }
@@ -27,7 +28,11 @@ namespace Cms.Web.Tests
         private class FakeRequest : HttpRequestBase
         {
             private readonly string _path;
-            public FakeRequest(string path) { _path = path; }
+            private readonly string[] _userLanguages;
+            private readonly NameValueCollection _queryString = new NameValueCollection();
+            public FakeRequest(string path, string[] userLanguages) { _path = path; _userLanguages = userLanguages; }
+            public override string[] UserLanguages { get { return _userLanguages; } }
+            public override NameValueCollection QueryString { get { return _queryString; } }
             public override string AppRelativeCurrentExecutionFilePath { get { return "~" + _path; } }
             public override string PathInfo { get { return string.Empty; } }
             public override string RawUrl { get { return _path; } }

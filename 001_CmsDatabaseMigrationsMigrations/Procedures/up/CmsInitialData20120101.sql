@@ -25,6 +25,14 @@ go
 -- The system content type of page contents (CmsContentType.PageContentSystemContentType).
 INSERT INTO dbo.ContentType (SiteId, SiteGroupId, ContentTypeName, IsSystemType, CreatedBy, DateCreated) VALUES (NULL, NULL, N'PageContent', 1, 1, GETDATE())
 go
+-- The shipped public layout (web/Views/Shared/_Layout.cshtml, regions Main and Side): the default
+-- template, seen by every site (no SiteId), so that a page can be added on a new site.
+INSERT INTO dbo.Templates (SiteId, SiteGroupId, TemplateName, TemplateUrl, TemplateTypeKey, IsDefault, CreatedBy, DateCreated)
+VALUES (NULL, NULL, N'Default layout', N'~/Views/Shared/_Layout.cshtml', 3, 1, 1, GETDATE())
+INSERT INTO dbo.TemplateRegions (TemplateId, TemplateRegionName) VALUES (1, N'Main')
+INSERT INTO dbo.TemplateRegions (TemplateId, TemplateRegionName) VALUES (1, N'Side')
+UPDATE dbo.Templates SET DefaultRegionId = 1 WHERE TemplateId = 1
+go
 INSERT INTO dbo.MimeTypes (MimeTypeName, ContentType, IsImage) VALUES (N'jpg', N'image/jpeg', 1)
 INSERT INTO dbo.MimeTypes (MimeTypeName, ContentType, IsImage) VALUES (N'jpg', N'image/pjpeg', 1)
 INSERT INTO dbo.MimeTypes (MimeTypeName, ContentType, IsImage) VALUES (N'png', N'image/png', 1)

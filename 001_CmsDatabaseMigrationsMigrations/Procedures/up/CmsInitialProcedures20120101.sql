@@ -877,7 +877,8 @@ CREATE PROCEDURE dbo.cms_sp_PageRevisionSave
 	@ControlType nvarchar(255) = NULL,
 	@IsLatestRevision bit = NULL,
 	@IsLatestCompletedRevision bit = NULL,
-	@WorkflowId uniqueidentifier = NULL
+	@WorkflowId uniqueidentifier = NULL,
+	@IsDeleted bit = NULL
 AS
 BEGIN
 	SET NOCOUNT ON
@@ -899,8 +900,17 @@ BEGIN
 	SET IsLatestRevision = ISNULL(@IsLatestRevision, IsLatestRevision),
 		IsLatestCompletedRevision = ISNULL(@IsLatestCompletedRevision, IsLatestCompletedRevision),
 		IsPublished = CASE WHEN @IsLatestCompletedRevision = 1 THEN 1 ELSE IsPublished END,
-		WorkflowId = ISNULL(@WorkflowId, WorkflowId)
+		WorkflowId = ISNULL(@WorkflowId, WorkflowId),
+		IsDeleted = ISNULL(@IsDeleted, IsDeleted)
 	WHERE EntityId = @EntityId AND EntityTypeParameter = @EntityType
+	-- A discarded (latest) revision hands "latest" on to the live revision of the page, else to the
+	-- newest one left.
+	IF ISNULL(@IsDeleted, 0) = 1
+		UPDATE dbo.EntityRevisions SET IsLatestRevision = 1
+		WHERE EntityTypeParameter = @EntityType AND EntityId = (SELECT TOP 1 er.EntityId FROM dbo.EntityRevisions er
+			INNER JOIN dbo.Pages p ON p.PageId = er.EntityId
+			WHERE er.EntityTypeParameter = @EntityType AND p.PublicPageId = @PublicPageId AND er.IsDeleted = 0
+			ORDER BY er.IsLatestCompletedRevision DESC, er.EntityId DESC)
 END
 go
 CREATE PROCEDURE dbo.cms_sp_EntityRevisionSave

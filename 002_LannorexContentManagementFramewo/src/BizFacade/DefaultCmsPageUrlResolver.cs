@@ -80,11 +80,8 @@ namespace Lannorex.ContentManagementFramework.BizFacade
             }
             switch (redirectSetting.Type)
             {
-                // An explicit URL wins over a target page; with neither set the result is null. A
-                // redirect page has no address of its own, so every kind links to its target.
+                // An explicit URL wins over a target page; with neither set the result is null.
                 case PageRedirectKind.PresentOnly:
-                case PageRedirectKind.Redirect301:
-                case PageRedirectKind.Redirect302:
                     if (!String.IsNullOrEmpty(redirectSetting.UrlToRedirect))
                     {
                         return redirectSetting.UrlToRedirect;
@@ -94,6 +91,12 @@ namespace Lannorex.ContentManagementFramework.BizFacade
                         return GetUrl(pageService.FindByPublicId(redirectSetting.PublicPageIdToRedirect.Value));
                     }
                     break;
+                    
+                case PageRedirectKind.Redirect301:
+                case PageRedirectKind.Redirect302:
+                    // For 301 and 302 the page keeps its own address, so links point at it and the
+                    // redirect happens when it is requested.
+                    return page.PageUrl;
             }
             return null;
         }

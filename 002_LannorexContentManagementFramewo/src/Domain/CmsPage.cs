@@ -106,14 +106,20 @@ namespace Lannorex.ContentManagementFramework.Domain
 		}
 
 		/// <summary>
-		/// True for pages that are reached at their own URL: all but redirect pages, whose address
-		/// is the one they redirect to.
+		/// True for pages that are reached at their own URL: all but the "use in navigation"
+		/// redirect pages, whose address is the one they redirect to. A 301/302 redirect page keeps
+		/// its own address and redirects when it is requested.
 		/// </summary>
 		[XmlIgnore]
 		[ScriptIgnore]
 		public bool IsUrlRequired
 		{
-			get { return BehaviourPageType != CmsPageBehaviourTypeKind.Redirect; }
+			get
+			{
+				return BehaviourPageType != CmsPageBehaviourTypeKind.Redirect
+					|| (RedirectSetting != null && (RedirectSetting.Type == PageRedirectKind.Redirect301
+						|| RedirectSetting.Type == PageRedirectKind.Redirect302));
+			}
 		}
 
 		/// <summary>

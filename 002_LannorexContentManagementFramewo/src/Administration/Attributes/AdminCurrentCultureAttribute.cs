@@ -59,12 +59,12 @@ namespace Lannorex.ContentManagementFramework.Administration.Attributes
 			}
 			else
 			{
-				// The first Accept-Language entry may carry a quality suffix such as ";q=0.8",
-				// which the CultureInfo constructor does not accept.
+				// The first Accept-Language entry may carry a quality suffix such as ";q=0.8": the
+				// language is the part before the ';'.
 				var acceptLang = filterContext.Request.UserLanguages;
 				if (acceptLang != null && acceptLang.Length > 0)
 				{
-					crntCulture = new CultureInfo(acceptLang[0]);
+					crntCulture = new CultureInfo(acceptLang[0].Split(';')[0]);
 				}
 			}
 

@@ -31,5 +31,26 @@ namespace Lannorex.ContentManagementFramework.BizFacade.Services
 				});
 			Execute(command);
 		}
+
+		/// <summary>
+		/// Discards one revision, a draft of the workflow's list: the entity's other revisions stay.
+		/// Remove(id) of the service itself still removes the entity with all its revisions.
+		/// </summary>
+		void ICmsEntityRevisionService.Remove(int id)
+		{
+			T entity = FindOne(id);
+			if (entity != null)
+			{
+				var command = DependencyServiceLocator.Current.GetInstance<CmsEntityRevisionUpdateCommand<T>>();
+				command.ConfigureCommand(new CmsEntityRevisionUpdateCommandParameter
+					{
+						EntityId = entity.Id,
+						EntityTypeParameter = entity.TypeParameter,
+						IsLatestRevision = false,
+						IsDeleted = true
+					});
+				Execute(command);
+			}
+		}
 	}
 }

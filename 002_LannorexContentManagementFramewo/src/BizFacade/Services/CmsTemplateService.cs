@@ -19,8 +19,8 @@ namespace Lannorex.ContentManagementFramework.BizFacade.Services
 	public class CmsTemplateService : CmsSiteBusinessService<CmsTemplate>
 	{
 		/// <summary>
-		/// The template marked as default among those of the context site, else the first of them;
-		/// null when the site has none.
+		/// The template marked as default among those of the context site, the site's own before one
+		/// that every site sees (no SiteId), else the first of them; null when the site has none.
 		/// </summary>
 		[ComVisible(false)]
 		public virtual CmsTemplate DefaultTemplate
@@ -28,7 +28,8 @@ namespace Lannorex.ContentManagementFramework.BizFacade.Services
 			get
 			{
 				var templates = FindAll().ToList();
-				return templates.FirstOrDefault(p => p.IsDefault) ?? templates.FirstOrDefault();
+				return templates.FirstOrDefault(p => p.IsDefault && p.SiteId.HasValue)
+					?? templates.FirstOrDefault(p => p.IsDefault) ?? templates.FirstOrDefault();
 			}
 		}
 

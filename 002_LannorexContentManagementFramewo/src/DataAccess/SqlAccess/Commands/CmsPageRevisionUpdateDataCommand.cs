@@ -31,7 +31,8 @@ namespace Lannorex.ContentManagementFramework.DataAccess.SqlAccess.Commands
                             ControlType = "PageControl",
                             IsLatestRevision = CommandParameter.IsLatestRevision, 
                             IsLatestCompletedRevision = CommandParameter.IsLatestCompletedRevision, 
-                            WorkflowId = CommandParameter.WorkflowId
+                            WorkflowId = CommandParameter.WorkflowId,
+                            IsDeleted = CommandParameter.IsDeleted
                         }, mapper);
             }
             // Always returns null, whether or not a write took place.

@@ -17,5 +17,11 @@ namespace Lannorex.ContentManagementFramework.Domain.Commands.CommandParameters
 		public bool? IsLatestCompletedRevision { get; set; }
 
 		public Guid? WorkflowId { get; set; }
+
+		/// <summary>
+		/// True discards the revision (a draft): it is marked deleted and the page's live revision,
+		/// else its newest one left, becomes the latest. Null leaves the flag as it is.
+		/// </summary>
+		public bool? IsDeleted { get; set; }
 	}
 }
