@@ -20,7 +20,8 @@ namespace Lannorex.ContentManagementFramework.Domain.Commands.CommandParameters
 
 		/// <summary>
 		/// True discards the revision (a draft): it is marked deleted and the page's live revision,
-		/// else its newest one left, becomes the latest. Null leaves the flag as it is.
+		/// else its newest one left, becomes the latest. Null leaves the flag as it is. Only the page
+		/// command (cms_sp_PageRevisionSave) sends it.
 		/// </summary>
 		public bool? IsDeleted { get; set; }
 	}
