@@ -34,7 +34,7 @@ namespace CmsDatabaseMigrations.Migrations
         /// A batch is the text before whitespace followed by "go". Text after the last separator
         /// never matches, so it is never executed. A file must therefore end with "go".
         /// </summary>
-        private readonly Regex split = new Regex(@"(.*?)\s+go", RegexOptions.IgnoreCase | RegexOptions.Multiline | RegexOptions.Compiled);
+        private readonly Regex split = new Regex(@"(.*?)\s+go\b", RegexOptions.IgnoreCase | RegexOptions.Multiline | RegexOptions.Compiled);
 
         private IEnumerable<string> GetQueryFromFile(string subFolder, string fileName)
         {
@@ -52,9 +52,8 @@ namespace CmsDatabaseMigrations.Migrations
             string sql = File.ReadAllText(queryFilePath);
 
             // Line breaks are swapped for a marker so each batch lives on one line and the lazy
-            // match can span the whole original file. A file using bare "\n" endings keeps them,
-            // and then a match cannot cross lines.
-            string preparedFile = sql.Replace("\r\n", " *line_break* ");
+            // match can span the whole original file. Bare "\n" endings are swapped as well.
+            string preparedFile = sql.Replace("\r\n", " *line_break* ").Replace("\n", " *line_break* ");
 
             while (split.IsMatch(preparedFile))
             {
