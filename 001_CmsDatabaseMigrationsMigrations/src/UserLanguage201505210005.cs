@@ -42,8 +42,8 @@ namespace CmsDatabaseMigrations.Migrations
 
         protected override IEnumerable<Action<IDatabase>> DownActions
         {
-            // Down reverts the procedures through their "down" scripts but keeps the column.
-            get { return new List<Action<IDatabase>>(); }
+            // Down reverts the procedures through their "down" scripts and drops the column.
+            get { return new List<Action<IDatabase>> { d => d.Tables["Users"].Columns["Locale"].Drop() }; }
         }
     }
 }
