@@ -49,6 +49,7 @@ namespace CmsDatabaseMigrations.Migrations
         private void ConcreteDown(IDatabase db)
         {
             // Down
+            db.Tables["Users"].Columns["Lastname"].Drop();
             db.Tables["Users"].Columns["Firstname"].Rename("UserName");
         }
     }
