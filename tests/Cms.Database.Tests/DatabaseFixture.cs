@@ -34,6 +34,9 @@ namespace Cms.Database.Tests
         {
             // Settings (App.config) name paths relative to the output folder.
             Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
+            // The meta value providers are looked up in the folder that CmsExtensionManager names after
+            // the base folder (the web root's bin\ in the program), here an empty one.
+            Directory.CreateDirectory(AppDomain.CurrentDomain.BaseDirectory + "bin\\");
 
             // The configured connection string (App.config), pointed at the stand-in's port.
             ConnectionString = new SqlConnectionStringBuilder(

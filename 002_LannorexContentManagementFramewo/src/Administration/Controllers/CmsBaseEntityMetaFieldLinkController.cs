@@ -83,38 +83,46 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
 
             if (!ModelState.IsValid)
             {
-                // On a failed save the posted settings are replayed through the provider, so the
-                // redisplayed form keeps its settings editor and entries. Any failure there only
-                // drops that editor.
-                if (valueSettings != null)
-                {
-                    try
-                    {
-                        var valueProvider =
-                            MetaValuesProviderManager.Provider(model.MetaValuesProviderName);
-                        if (valueProvider != null)
-                        {
-                            valueProvider.SetSettings(ViewData, valueSettings);
-
-                            model.ValuesControl = valueProvider.AdministrationViewName;
-                        }
-                    }
-                    catch
-                    {
-                    }
-                }
-
-                // The provider list is not posted back and must be rebuilt before the view is
-                // shown again.
-                model.ValuesProviders = MetaValuesProviderManager.Providers.Select(p => p.Name);
-                ViewBag.IndexUrl = IndexUrl;
-
-                return View(model);
+                return RedisplayForm(model, valueSettings);
             }
 
             // A fresh link with a fresh field is new, so ProcessModel adds it rather than saving.
             ProcessModel(model, new CmsEntityMetaFieldLink {EntityMetaField = new CmsEntityMetaField()}, valueSettings);
             return SuccessRedirect();
+        }
+
+        /// <summary>
+        /// The form shown again after a failed save.
+        /// </summary>
+        private ActionResult RedisplayForm(CmsEntityMetaFieldLinkModel model, string valueSettings)
+        {
+            // On a failed save the posted settings are replayed through the provider, so the
+            // redisplayed form keeps its settings editor and entries. Any failure there only
+            // drops that editor.
+            if (valueSettings != null)
+            {
+                try
+                {
+                    var valueProvider =
+                        MetaValuesProviderManager.Provider(model.MetaValuesProviderName);
+                    if (valueProvider != null)
+                    {
+                        valueProvider.SetSettings(ViewData, valueSettings);
+
+                        model.ValuesControl = valueProvider.AdministrationViewName;
+                    }
+                }
+                catch
+                {
+                }
+            }
+
+            // The provider list is not posted back and must be rebuilt before the view is
+            // shown again.
+            model.ValuesProviders = MetaValuesProviderManager.Providers.Select(p => p.Name);
+            ViewBag.IndexUrl = IndexUrl;
+
+            return View(model);
         }
 
         /// <summary>
@@ -265,9 +273,7 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
 
             if (!ModelState.IsValid)
             {
-                ViewBag.IndexUrl = IndexUrl;
-
-                return View(model);
+                return RedisplayForm(model, valueSettings);
             }
 
             // The loaded entity is not new, so ProcessModel saves it in place.
