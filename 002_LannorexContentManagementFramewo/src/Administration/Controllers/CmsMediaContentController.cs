@@ -163,7 +163,7 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
         {
             CmsMediaContent mediaContent = _mediaContentService.FindOne(model.Id);
 
-            if (file != null)
+            if (file != null && mediaContent.MainFile != null)
             {
                 var uploader = new FileUploader(file.FileName, Request.Files, Session);
                 // Passing the existing main file id replaces that stored file instead of creating
