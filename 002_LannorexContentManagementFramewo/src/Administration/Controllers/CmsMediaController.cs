@@ -319,7 +319,7 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
                     var model = new CmsMediaModel 
                                     {
                                         CmsMedia = media,
-                                        Contents = media.MediaContents.ToList()
+                                        Contents = media != null ? media.MediaContents.ToList() : null
                                     };
 
                     
@@ -370,30 +370,39 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
         }
 
         /// <summary>
-        /// Collects the folder with Id parentMediaId and every descendant of it, in a single pass.
-        /// A child is only picked up if its parent was already added, so descendants that come
-        /// before their ancestor in the sequence are missed. The result depends on the order
-        /// FindAllWithSubfolders returns.
+        /// Collects the folder with Id parentMediaId and every descendant of it. Passes repeat
+        /// until no new folder is added, so descendants are found whatever order the sequence
+        /// FindAllWithSubfolders returns is in.
         /// </summary>
         private IEnumerable<CmsMedia> FilterMediaByParentMediaId(IEnumerable<CmsMedia> media, int parentMediaId)
         {
             var result = new List<CmsMedia>();
-            foreach (var cmsMedia in media)
+            bool added;
+            do
             {
-                if (cmsMedia.Id == parentMediaId)
+                added = false;
+                foreach (var cmsMedia in media)
                 {
-                    result.Add(cmsMedia);
-                    continue;
-                }
+                    if (result.Any(x => x.Id == cmsMedia.Id))
+                        continue;
 
-                // Comparing against ParentMediaId (int?) means a root folder with a null parent
-                // never matches here. Root folders are only included by the Id check above.
-                if (cmsMedia.ParentMediaId == parentMediaId || result.Any(x => x.Id == cmsMedia.ParentMediaId))
-                {
-                    result.Add(cmsMedia);
-                }
+                    if (cmsMedia.Id == parentMediaId)
+                    {
+                        result.Add(cmsMedia);
+                        added = true;
+                        continue;
+                    }
 
-            }
+                    // Comparing against ParentMediaId (int?) means a root folder with a null parent
+                    // never matches here. Root folders are only included by the Id check above.
+                    if (cmsMedia.ParentMediaId == parentMediaId || result.Any(x => x.Id == cmsMedia.ParentMediaId))
+                    {
+                        result.Add(cmsMedia);
+                        added = true;
+                    }
+
+                }
+            } while (added);
             return result;
         }
     }
