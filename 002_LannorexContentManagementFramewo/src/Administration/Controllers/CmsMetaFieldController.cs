@@ -243,7 +243,7 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
 				// Multi-value fields pass their collection straight through; a single value is
 				// wrapped in an array. With no stored value, the item the provider marked as
 				// selected is used, else a null key.
-				IEnumerable selectedValue = displayMetaFieldLink.Value as IEnumerable ?? new object[] { displayMetaFieldLink.Value ?? (items.FirstOrDefault(p => p.Selected) ?? new CmsKeyValueItem()).Key };
+				IEnumerable selectedValue = (displayMetaFieldLink.Value is string ? null : displayMetaFieldLink.Value as IEnumerable) ?? new object[] { displayMetaFieldLink.Value ?? (items.FirstOrDefault(p => p.Selected) ?? new CmsKeyValueItem()).Key };
 
 				displayMetaFieldLink.AdditionalValues = new
 				{
