@@ -107,7 +107,7 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
 				partialModel.PartialModelType = TypeInterpreter.GetTypeName(modelType);
 			}
 
-			// The site category is copied to the module but not written back when the model is
+			// The site category is copied to the module and written back when the model is
 			// rebuilt for editing.
 			module.ModuleViewParameters = partialModel.StoreMe();
 		}
@@ -127,6 +127,12 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
 				// The error is attached to ActionController even when only the action name is
 				// missing.
 				ModelState.AddModelError("ActionController", "Please enter action and controller name");
+			}
+
+			if (!string.IsNullOrEmpty(model.PartialModelType) &&
+				Type.GetType(model.PartialModelType, false, true) == null)
+			{
+				ModelState.AddModelError("PartialModelType", "Please enter a valid partial model type name");
 			}
 		}
 
@@ -183,6 +189,7 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
 				ModuleName = module.ModuleName,
 				ModuleDescription = module.ModuleDescription,
 				Id = module.Id,
+				SiteCategory = module.SiteCategory,
 				SiteGroupId = module.SiteGroupId,
 				SiteId = module.SiteId,
 				PartialAdministrationViewName = type.PartialAdministrationViewName,
