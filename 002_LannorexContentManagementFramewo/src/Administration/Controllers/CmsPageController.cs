@@ -664,7 +664,7 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
                             }
                         }
                     }
-                    if (workingPage.TemplateId != model.TemplateId && editedPage != null)
+                    if (workingPage.TemplateId != model.TemplateId && editedPage != null && string.IsNullOrEmpty(model.Preview))
                     {
                         PageControlService.ChangeTemplateRegions(workingPage.Id, editedPage.Id);
                     }
