@@ -191,7 +191,8 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
             if (site != null)
             {
                 CmsUserGroup deleteGroup =
-                    _userGroupService.FindAll().FirstOrDefault(x => x.SiteId == site.Id);
+                    _userGroupService.FindAll().FirstOrDefault(x => x.SiteId == site.Id &&
+                        x.GroupName == "Administration access");
 
                 if (deleteGroup != null)
                 {
