@@ -81,7 +81,7 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
 				result = View(new GridModel<CmsUser>
 				{
 					Data = users.Select(p => p.LoggedInUser),
-					Total = users.FirstOrDefault().TotalCount
+					Total = users.FirstOrDefault() != null ? users.FirstOrDefault().TotalCount : 0
 				});
 			}
 			catch (Exception ex)
@@ -258,7 +258,7 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
 
 						if (model.AvailableUserGroups != null)
 						{
-							MembershipService.RemoveFromGroups(user, model.AvailableUserGroups.Select(p => new CmsUserGroup { Id = p }));
+							MembershipService.RemoveFromGroups(user, GetAssignableGroupIds(model.AvailableUserGroups, 0).Select(p => new CmsUserGroup { Id = p }));
 						}
 						if (model.Metas != null)
 						{
