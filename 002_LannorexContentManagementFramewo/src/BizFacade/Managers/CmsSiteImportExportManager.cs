@@ -712,9 +712,14 @@ namespace Lannorex.ContentManagementFramework.BizFacade.Managers
 
         private CmsSite ImportCmsSite(CmsSiteEntities siteEntities)
         {
-            // The group is looked up by its exported Id. If that Id exists here it is reused, even
-            // if it names a different group; otherwise a group with the same name is created.
+            // The group is looked up by its exported Id. It is reused only if it has the same name;
+            // otherwise a group with that name is looked up, or created if none exists.
             var siteGroup = _siteGroupService.FindOne(siteEntities.SiteGroup.Id);
+            if (siteGroup != null && siteGroup.SiteGroupName != siteEntities.SiteGroup.SiteGroupName)
+            {
+                siteGroup = _siteGroupService.FindAll()
+                    .FirstOrDefault(e => e.SiteGroupName == siteEntities.SiteGroup.SiteGroupName);
+            }
 
             if (siteGroup == null)
             {
