@@ -91,8 +91,7 @@ namespace Lannorex.ContentManagementFramework.BizFacade.Services
         public override void Save(T entityObject)
         {
             Guard.ArgumentNotNull(entityObject, "entityObject");
-            // Unlike Add, Save does not set EntityId on new metas, so new metas must already carry
-            // the owner id.
+            // As in Add, new metas get the owner id; existing ones keep their EntityId.
             base.Save(entityObject);
 
             var complexEntity = entityObject as CmsComplexEntityObject;
@@ -105,6 +104,7 @@ namespace Lannorex.ContentManagementFramework.BizFacade.Services
             {                
                 if (entityMeta.IsNew)
                 {
+                    entityMeta.EntityId = entityObject.Id;
                     MetaService.Add(entityMeta);
                 }
                 else
