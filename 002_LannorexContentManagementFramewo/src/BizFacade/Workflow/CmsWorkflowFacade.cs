@@ -52,6 +52,7 @@ namespace Lannorex.ContentManagementFramework.BizFacade.Workflow
             {
                 _gearBox.WaitOne(WaitSyncTime);
             }
+            _gearBox.Reset();
             
 
 
