@@ -21,8 +21,11 @@ namespace Lannorex.ContentManagementFramework.DataAccess
         public override string GetEntityTableName(Type type)
         {
             // Each result is cached per type for the life of the process, including a null result.
-            if (cache.ContainsKey(type))
-                return cache[type];
+            lock (cache)
+            {
+                if (cache.ContainsKey(type))
+                    return cache[type];
+            }
 
             // Content items map to the view generated for their content type, not to a table of
             // their own.
@@ -42,7 +45,8 @@ namespace Lannorex.ContentManagementFramework.DataAccess
                 // With Sql2008ViewSchemeBuilder, content type 5 gives "cms_vw_Content5".
                 var name = schemeBuilder.GetDataEntityName(contentTypeId);
 
-                cache[type] = name;
+                lock (cache)
+                    cache[type] = name;
 
                 return name;
             }
@@ -57,7 +61,8 @@ namespace Lannorex.ContentManagementFramework.DataAccess
             else
                 resultName = null;
 
-            cache[type] = resultName;
+            lock (cache)
+                cache[type] = resultName;
 
             return resultName;
         }
