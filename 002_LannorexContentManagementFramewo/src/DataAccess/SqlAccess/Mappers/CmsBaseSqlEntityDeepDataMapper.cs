@@ -275,16 +275,19 @@ namespace Lannorex.ContentManagementFramework.DataAccess.SqlAccess.Mappers
 
 		private static IEnumerable<string> GetReaderColumns(string key, SqlDataReader reader)
 		{
-			if (_readerColumns.ContainsKey(key))
+			lock (_readerColumns)
 			{
-				return _readerColumns[key];
+				if (_readerColumns.ContainsKey(key))
+				{
+					return _readerColumns[key];
+				}
+				// Id columns come first so each child is created by its id before its other columns;
+				// after that, fewer underscores come first, so parents are filled before deeper
+				// children.
+				return _readerColumns[key] = Enumerable.Range(0, reader.FieldCount).Select(reader.GetName).
+					OrderByDescending(p => p.ToLower() == "id" || p.EndsWith("_id", true, CultureInfo.InvariantCulture)).
+					ThenBy(p => p.Count(q => q == '_')).ToList();
 			}
-			// Id columns come first so each child is created by its id before its other columns;
-			// after that, fewer underscores come first, so parents are filled before deeper
-			// children.
-			return _readerColumns[key] = Enumerable.Range(0, reader.FieldCount).Select(reader.GetName).
-				OrderByDescending(p => p.ToLower() == "id" || p.EndsWith("_id", true, CultureInfo.InvariantCulture)).
-				ThenBy(p => p.Count(q => q == '_')).ToList();
 		}
 
 		private static string GetKey(string sp, int? index)
