@@ -335,16 +335,15 @@ namespace Lannorex.ContentManagementFramework.DataAccess.SqlAccess.Mappers
             if (param != null)
             {
                 result.Add(new SqlParameter("Id", param.Id));
-                // A null nullable value is passed as a parameter with a null Value. This is not
-                // DBNull.Value, so it may be treated as not supplied rather than as an explicit
+                // A null nullable value is passed as DBNull.Value, so it is stored as an explicit
                 // NULL.
-                result.Add(new SqlParameter("SiteGroupId", param.SiteGroupId));
-                result.Add(new SqlParameter("SiteId", param.SiteId));
+                result.Add(new SqlParameter("SiteGroupId", (object)param.SiteGroupId ?? DBNull.Value));
+                result.Add(new SqlParameter("SiteId", (object)param.SiteId ?? DBNull.Value));
                 result.Add(new SqlParameter("FolderName", param.FolderName));
-                result.Add(new SqlParameter("Description", param.Description));
-                result.Add(new SqlParameter("LastUpdatedBy", param.LastUpdatedBy));
-                result.Add(new SqlParameter("DateLastUpdated", param.DateLastUpdated));
-                result.Add(new SqlParameter("ParentMediaId", param.ParentMediaId));
+                result.Add(new SqlParameter("Description", (object)param.Description ?? DBNull.Value));
+                result.Add(new SqlParameter("LastUpdatedBy", (object)param.LastUpdatedBy ?? DBNull.Value));
+                result.Add(new SqlParameter("DateLastUpdated", (object)param.DateLastUpdated ?? DBNull.Value));
+                result.Add(new SqlParameter("ParentMediaId", (object)param.ParentMediaId ?? DBNull.Value));
             }
 
             return result;
