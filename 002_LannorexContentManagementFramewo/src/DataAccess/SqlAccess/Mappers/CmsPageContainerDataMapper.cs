@@ -81,9 +81,8 @@ namespace Lannorex.ContentManagementFramework.DataAccess.SqlAccess.Mappers
                         page.EntityMetaInformation.Metas;
                     var meta = new CmsEntityMeta();
                     meta.Id = reader.GetInt32(reader.GetOrdinal("EntityMetaId"));
-                    // EntityId is taken from the container's Id, not from the PageId column of
-                    // this row.
-                    meta.EntityId = stepEntity.Id;
+                    // EntityId is taken from the PageId column of this row.
+                    meta.EntityId = page.Id;
                     var fieldLink = new CmsEntityMetaFieldLink();
                     fieldLink.Id = reader.GetInt32(reader.GetOrdinal("EntityMetaFieldLinkId"));
                     var field = new CmsEntityMetaField();
