@@ -61,9 +61,8 @@ namespace Lannorex.ContentManagementFramework.Domain
 		{
 			get
 			{
-				// The load runs whenever the cache is null. If FindOne returns null, every read
-				// queries again and gets a new empty object, and changes made to that object are
-				// not kept.
+				// The load runs whenever the cache is null. If FindOne returns null, a new empty
+				// object is cached, so changes made to that object are kept.
 				if (_entityMetaInformation == null)
 				{
 					var cmsEntityMetaGetInformationCommand = DependencyServiceLocator.Current.GetInstance<CmsEntityMetaGetInformationCommand>();
@@ -73,7 +72,7 @@ namespace Lannorex.ContentManagementFramework.Domain
 						EntityTypeKey = TypeParameter
 					};
 					cmsEntityMetaGetInformationCommand.ConfigureCommand(cmsEntityMetaGetInformationCommandParameter);
-					_entityMetaInformation = new BusinessServiceFacade<CmsEntityMetaInformation, int>().FindOne(cmsEntityMetaGetInformationCommand);
+					_entityMetaInformation = new BusinessServiceFacade<CmsEntityMetaInformation, int>().FindOne(cmsEntityMetaGetInformationCommand) ?? new CmsEntityMetaInformation();
 					_isMetaInformationLoaded = true;
 				}
 				return _entityMetaInformation ?? new CmsEntityMetaInformation();
