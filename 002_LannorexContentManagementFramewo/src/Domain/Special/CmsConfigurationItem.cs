@@ -75,9 +75,9 @@ namespace Lannorex.ContentManagementFramework.Domain.Special
         [ComVisibleAttribute(false)]
         public override bool Equals(object obj)
         {
-            Guard.ArgumentNotNull(obj, "obj");
-            // Two objects are equal when their hash codes match. The Guard call runs first.
-            return GetHashCode().Equals(obj.GetHashCode());
+            // Two objects are equal when they are configuration items whose four text fields match.
+            var other = obj as CmsConfigurationItem;
+            return other != null && Equals((IEntityObject<int>)this, other);
         }
 
         [ComVisibleAttribute(false)]
@@ -98,11 +98,16 @@ namespace Lannorex.ContentManagementFramework.Domain.Special
             var sourceX = x as CmsConfigurationItem;
             var sourceY = y as CmsConfigurationItem;
 
+            if (sourceX == null || sourceY == null)
+            {
+                return false;
+            }
+
             // Compares the same four fields as GetHashCode, field by field, ignoring Id.
-            return sourceX.Title.Equals(sourceY.Title) &&
-                sourceX.Description.Equals(sourceY.Description) &&
-                sourceX.ImageUrl.Equals(sourceY.ImageUrl) &&
-                sourceX.ManagementUrl.Equals(sourceY.ManagementUrl);
+            return string.Equals(sourceX.Title, sourceY.Title) &&
+                string.Equals(sourceX.Description, sourceY.Description) &&
+                string.Equals(sourceX.ImageUrl, sourceY.ImageUrl) &&
+                string.Equals(sourceX.ManagementUrl, sourceY.ManagementUrl);
         }
 
         [ComVisibleAttribute(false)]
