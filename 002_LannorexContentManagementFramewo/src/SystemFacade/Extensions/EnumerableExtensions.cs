@@ -39,7 +39,6 @@ namespace Lannorex.ContentManagementFramework.SystemFacade.Extensions
             // single item comes back unchanged. A null item is written as empty text by
             // string.Format.
             return source
-                .AsParallel()
                 .Aggregate((working, next) => string.Format(
                     "{0}{1}{2}", working, separator, next));
         }
