@@ -14,7 +14,7 @@ namespace Lannorex.ContentManagementFramework.SystemFacade.Utilities
     #region Fields
 
     /// <summary>
-    /// Only these exact types and primitive types are written as element text. Every other
+    /// Only these exact types, enum types and primitive types, or nullable forms of them, are written as element text. Every other
     /// non-array property type is serialized recursively through ToXml.
     /// </summary>
     private static readonly Type[] _writeTypes = new[] { typeof(string), typeof(int), typeof(long), typeof(decimal), typeof(DateTime), typeof(Enum), typeof(Guid) };
@@ -70,11 +70,17 @@ namespace Lannorex.ContentManagementFramework.SystemFacade.Utilities
 
     private static bool IsSimpleType(this Type type)
     {
-      return type.IsPrimitive || _writeTypes.Contains(type);
+      type = Nullable.GetUnderlyingType(type) ?? type;
+      return type.IsPrimitive || type.IsEnum || _writeTypes.Contains(type);
     }
 
     private static XElement GetArrayElement(PropertyInfo info, Array input)
     {
+      if (input == null)
+      {
+        return null;
+      }
+
       var element = XmlConvert.EncodeName(info.Name);
       var parent = new XElement(element);
       var length = input.GetLength(0);
