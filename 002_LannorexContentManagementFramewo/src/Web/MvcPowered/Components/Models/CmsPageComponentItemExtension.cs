@@ -30,7 +30,7 @@ namespace Lannorex.ContentManagementFramework.Web.MvcPowered.Components.Models
 
 			if (pageCollection != null)
 			{
-				var fullCollection = pageCollection.ToList();
+				var fullCollection = pageCollection.Where(p => p != null).ToList();
 				if (fullCollection.Any(p => p != null))
 				{
 					// The top of the hierarchy is the smallest PageLevel present. If that level is
