@@ -444,7 +444,7 @@ namespace Lannorex.DomainFramework.BusinessService
             if (!eventArgs.Cancel)
             {
                 // Validate entity
-                Validate(entityObject, ValidationActionType.Create);
+                Validate(entityObject, actionName == "Save" ? ValidationActionType.Update : actionName == "Remove" ? ValidationActionType.Delete : ValidationActionType.Create);
 
                 // Check business rules before action
                 if (!canPerformAction(entityObject))
