@@ -93,7 +93,8 @@ namespace Lannorex.DomainFramework.CacheService
 					            	};
 				}
 
-				InternalAddCacheItemToCache(key, cacheItem);
+				ClientStore(CacheStoreMode.Set, key, cacheItem, CacheOptions.AbsoluteExpiration,
+				            CacheOptions.SlidingExpiration);
 			}
 		}
 
