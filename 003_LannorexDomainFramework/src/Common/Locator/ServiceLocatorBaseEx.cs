@@ -263,10 +263,19 @@ namespace Lannorex.DomainFramework.Common.Locator
                     {
                         // The action runs while the lock is held, so other threads requesting any
                         // type wait until it finishes.
-                        initAction.Action.Invoke();
-                        // YetRun is set only after Invoke returns, so an action that throws runs
+                        // YetRun is set before Invoke so a nested request for the same type skips
+                        // the action; it is cleared if the action throws, so the action runs
                         // again on the next request.
                         initAction.YetRun = true;
+                        try
+                        {
+                            initAction.Action.Invoke();
+                        }
+                        catch
+                        {
+                            initAction.YetRun = false;
+                            throw;
+                        }
                     }
                 }
             }
@@ -289,8 +298,16 @@ namespace Lannorex.DomainFramework.Common.Locator
                     // most once successfully.
                     if (!initAction.YetRun)
                     {
-                        initAction.Action.Invoke();
                         initAction.YetRun = true;
+                        try
+                        {
+                            initAction.Action.Invoke();
+                        }
+                        catch
+                        {
+                            initAction.YetRun = false;
+                            throw;
+                        }
                     }
                 }
             }
