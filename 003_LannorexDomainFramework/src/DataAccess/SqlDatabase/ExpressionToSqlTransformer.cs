@@ -323,21 +323,24 @@ namespace Lannorex.DomainFramework.DataAccess.SqlDatabase
 			{
 
 				// The name joins the member chain, for example closure.filter.Name gives
-				// "@filterName". Two captures with the same chain share one parameter.
+				// "@filterName". Each use of a capture gets its own parameter.
 				string parameterName = GetParameterName(expression);
-				// On a duplicate name, only the first occurrence's getter and formatter stack are
-				// kept.
-				if (!sqlParameters.Any(p => p.Name == parameterName))
+				// On a duplicate name, a numeric suffix keeps each occurrence's getter and
+				// formatter stack.
+				string baseParameterName = parameterName;
+				int parameterSuffix = 1;
+				while (sqlParameters.Any(p => p.Name == parameterName))
 				{
-					sqlParameters.Add(new SqlParameterInfo
-					{
-						Name = parameterName,
-						GetterDelegate = BuildGetterDelegate(expression, acessorExpression, _parameter, formattersStack, parentExpressionType),
-					});
+					parameterName = baseParameterName + "_" + parameterSuffix++;
 				}
+				sqlParameters.Add(new SqlParameterInfo
+				{
+					Name = parameterName,
+					GetterDelegate = BuildGetterDelegate(expression, acessorExpression, _parameter, formattersStack, parentExpressionType),
+				});
 
-				// The name is recomputed here and equals the one registered above.
-				return GetParameterName(expression);
+				// The name equals the one registered above.
+				return parameterName;
 			}
 		}
 
