@@ -18,9 +18,11 @@ namespace Lannorex.DomainFramework.DataAccess.SqlDatabase.Formatters
 		/// <returns>Отформатированный объект.</returns>
 		public object FormatObject(object obj, ExpressionType? parentExpressionType)
 		{
-			// Inside = or != the column is already being compared, so it stays bare.
+			// Inside = or != the column is already being compared, and as a method call argument
+			// a value is required, so in both cases it stays bare.
 			bool isEquals =
-				(parentExpressionType == ExpressionType.Equal || parentExpressionType == ExpressionType.NotEqual);
+				(parentExpressionType == ExpressionType.Equal || parentExpressionType == ExpressionType.NotEqual
+					|| parentExpressionType == ExpressionType.Call);
 
 			// Elsewhere a bit column must become a predicate. For example, [t].[IsActive] becomes
 			// "([t].[IsActive] = 1)".
