@@ -28,7 +28,7 @@ namespace Lannorex.DomainFramework.DataAccess.SqlDatabase.Formatters
 			{
 				// Делаем то что нам необходимо, то есть изменяем правую сторону выражения при наличии в ней
 				// значения NULL.
-				expression = Regex.Replace((string)expression, @"=\s*[(]?\s*NULL\s*[)]?", "IS NULL");
+				expression = Regex.Replace((string)expression, @"=\s*(?:[(]\s*NULL\s*[)]|NULL)", "IS NULL");
 			}
 			// The text is matched anywhere in the fragment, for example "a = (NULL)" becomes "a IS
 			// NULL". A literal containing "= NULL" would also match.
