@@ -28,7 +28,7 @@ namespace Lannorex.DomainFramework.DataAccess.SqlDatabase.Formatters
 			{
 				// Делаем то что нам необходимо, то есть изменяем правую сторону выражения при наличии в ней
 				// значения NULL.
-				expression = Regex.Replace((string)expression, @"!=\s*[(]?\s*NULL\s*[)]?", "IS NOT NULL");
+				expression = Regex.Replace((string)expression, @"!=\s*(?:[(]\s*NULL\s*[)]|NULL)", "IS NOT NULL");
 			}
 			// This rewrite must run before EqualsFormattingService on the same text. Otherwise "!=
 			// NULL" would first become "!IS NULL".
