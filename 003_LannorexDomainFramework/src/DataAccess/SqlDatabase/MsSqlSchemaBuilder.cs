@@ -37,10 +37,9 @@ namespace Lannorex.DomainFramework.DataAccess.SqlDatabase
         /// <returns>Table columns list</returns>
         public virtual IList<SqlColumn> GetColumns(Type type, SqlConnection connection)
         {
-            // The cache key joins the connection string with the bare type name, so two entity
-            // types with the same name in different namespaces share one cached column list for a
-            // given connection.
-            var index = string.Format("{0}{1}", connection.ConnectionString, type.Name);
+            // The cache key joins the connection string with the full type name, so each entity
+            // type has its own cached column list for a given connection.
+            var index = string.Format("{0}{1}", connection.ConnectionString, type.FullName);
             // The factory may run more than once for the same key under concurrent calls; only one
             // result is kept, so it must have no side effects beyond the queries.
             return _entityColumns.GetOrAdd(index, key =>
@@ -102,9 +101,9 @@ namespace Lannorex.DomainFramework.DataAccess.SqlDatabase
         /// <returns>Parameters list which is needed to call stored procedure.</returns>
         public virtual IList<SqlProcedureParameter> GetStoredProcedureParameters(SqlConnection connection, SqlTransaction transaction, string sp)
         {
-            // Parameters are cached by procedure name only, so the first connection and
-            // transaction to ask decide the result for every later caller.
-            return _spParameters.GetOrAdd(sp, index =>
+            // Parameters are cached by connection string and procedure name, so the first caller
+            // on a given connection decides the result for every later caller on it.
+            return _spParameters.GetOrAdd(string.Format("{0}{1}", connection.ConnectionString, sp), index =>
             {
                 // The first result set lists every parameter; the second lists the columns of
                 // table-valued parameters in column order and attaches them to the matching
