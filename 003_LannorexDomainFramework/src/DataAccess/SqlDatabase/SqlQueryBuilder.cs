@@ -41,7 +41,7 @@ namespace Lannorex.DomainFramework.DataAccess.SqlDatabase
 				// also created with an empty alias, so column references in the WHERE clause stay
 				// unqualified.
 				var fromStatement = GenerateFromStatement<TEntity>(whereSqlInfo.RelatedProperties, connection, "", false);
-				var whereStatement = string.Format("DELETE FROM {0} WHERE {1}", fromStatement, whereSqlInfo.Query);
+				var whereStatement = expression == null ? string.Format("DELETE FROM {0}", fromStatement) : string.Format("DELETE FROM {0} WHERE {1}", fromStatement, whereSqlInfo.Query);
 				Trace.TraceInformation(whereStatement);
 				return new SqlQueryInfo { Query = whereStatement, Parameters = whereSqlInfo.Parameters };
 			});
@@ -93,6 +93,10 @@ namespace Lannorex.DomainFramework.DataAccess.SqlDatabase
 			var sb = new StringBuilder();
 
 			var updates = fieldTracker == null ? GenerateUpdateStatement<TEntity>(connection) : GenerateUpdateStatement<TEntity>(connection, fieldTracker.GetUpdatedFields());
+			if (updates.All(u => string.IsNullOrEmpty(u.Query)))
+			{
+				return null;
+			}
 			foreach (var update in updates)
 			{
 				// Every UPDATE statement in the batch uses the same primary-key WHERE clause, so
@@ -362,7 +366,8 @@ namespace Lannorex.DomainFramework.DataAccess.SqlDatabase
 						GenerateJoin<TEntity>(alias, item.Alias, item.PropertyName, item.PropertyType, connection));
 					// Nested related properties are joined recursively against their parent's
 					// alias, so deeper paths chain off the intermediate join.
-					result += (GenerateJoinStatement<TEntity>(item.RelatedProperties, item.Alias, connection));
+					result += (string)typeof(SqlQueryBuilder).GetMethod("GenerateJoinStatement", BindingFlags.NonPublic | BindingFlags.Static)
+						.MakeGenericMethod(item.PropertyType).Invoke(null, new object[] { item.RelatedProperties, item.Alias, connection });
 				}
 			}
 			return result;
