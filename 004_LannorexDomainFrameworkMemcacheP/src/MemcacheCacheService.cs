@@ -133,10 +133,10 @@ namespace Lannorex.DomainFramework.MemcacheProvider
                     break;
             }
 
-            // Absolute expiry is checked first. With no absolute expiry the item is stored without
-            // any expiry, even if a sliding span was given. Sliding expiry is used only when both
-            // values are set.
-            if (absoluteExpiration == System.Web.Caching.Cache.NoAbsoluteExpiration)
+            // With neither expiry the item is stored without any expiry. A sliding span, when given,
+            // takes precedence over the absolute expiry.
+            if (absoluteExpiration == System.Web.Caching.Cache.NoAbsoluteExpiration
+                && slidingExpiration == System.Web.Caching.Cache.NoSlidingExpiration)
             {
                 result = _client.Store(enyimStoreMode, cacheKey, cachedObject);
             }
