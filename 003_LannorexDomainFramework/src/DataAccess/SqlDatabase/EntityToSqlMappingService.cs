@@ -36,7 +36,7 @@ namespace Lannorex.DomainFramework.DataAccess.SqlDatabase
 		public string GetSqlNameByEntityName(System.Type type, string entityName, string alias)
 		{
 			//for supporting multiply bind data source under one data repository!
-			var key = string.Format("{0}{1}", _connection.ConnectionString, type.Name);
+			var key = string.Format("{0}{1}", _connection.ConnectionString, type.FullName);
 			// Columns are read the first time a type is seen and cached for the life of this
 			// instance.
 			if (!_entityColumns.ContainsKey(key)) 

@@ -33,7 +33,7 @@ namespace Lannorex.DomainFramework.DataAccess.SqlDatabase
 		{
 			// The filter expression is part of the key by its string form, so two filters that
 			// print the same text share one cached statement.
-			var key = String.Format("{0}{1}DELETE{2}", connection.ConnectionString, typeof(TEntity).Name, expression);
+			var key = String.Format("{0}{1}DELETE{2}", connection.ConnectionString, typeof(TEntity).FullName, expression);
 			return _queries.GetOrAdd(key, index =>
 			{
 				var whereSqlInfo = expression != null ? GetTransformer(connection).GetWhereSqlFromExpression(expression) : new SqlQueryInfo();
@@ -49,7 +49,7 @@ namespace Lannorex.DomainFramework.DataAccess.SqlDatabase
 
 		public static SqlQueryInfo BuildInsertQuery<TEntity>(SqlConnection connection)
 		{
-			var key = String.Format("{0}{1}INSERT", connection.ConnectionString, typeof(TEntity).Name);
+			var key = String.Format("{0}{1}INSERT", connection.ConnectionString, typeof(TEntity).FullName);
 			return _queries.GetOrAdd(key, index =>
 			{
 				var insertSqlInfo = GenerateInsertStatement<TEntity>(connection);
@@ -67,7 +67,7 @@ namespace Lannorex.DomainFramework.DataAccess.SqlDatabase
 
 		public static SqlQueryInfo BuildUpdateQuery<TEntity>(SqlConnection connection, IFieldTracker fieldTracker)
 		{
-			var key = String.Format("{0}{1}UPDATE", connection.ConnectionString, typeof(TEntity).Name);
+			var key = String.Format("{0}{1}UPDATE", connection.ConnectionString, typeof(TEntity).FullName);
 			// When a field tracker is given, the SET list depends on which fields changed, so the
 			// result is built fresh and never cached. When nothing changed, null is returned and
 			// no statement is produced.
@@ -125,7 +125,7 @@ namespace Lannorex.DomainFramework.DataAccess.SqlDatabase
 		{
 			// Both the filter and the column projection are part of the key, because either one
 			// changes the generated SQL.
-			var key = String.Format("{0}{1}FIND{2}{3}", connection.ConnectionString, typeof(TEntity).Name, expression, columnsExpression);
+			var key = String.Format("{0}{1}FIND{2}{3}", connection.ConnectionString, typeof(TEntity).FullName, expression, columnsExpression);
 			return _queries.GetOrAdd(key, index =>
 			{
 				var queryFormat = expression == null ? "SELECT {0} FROM {1}" : "SELECT {0} FROM {1} WHERE {2}";
