@@ -132,8 +132,10 @@ namespace Cms.Database.Tests
             var controller = new CmsContentTypeController();
             var model = Bind<CmsEntityMetaFieldLinkModel>(controller, "MetaFieldName", "", "EntityTypeParameter", "Content999", "MetaFieldType", "System.String, mscorlib");
 
-            Assert.IsType<ViewResult>(controller.EditMeta(model, 999, null));
+            var view = Assert.IsType<ViewResult>(controller.EditMeta(model, 999, null));
             Assert.Equal("Please enter name", controller.ModelState["MetaFieldName"].Errors.Single().ErrorMessage);
+            // The form is shown again with its list of value providers.
+            Assert.NotNull(((CmsEntityMetaFieldLinkModel)view.Model).ValuesProviders);
         }
 
         /// <summary>

@@ -35,9 +35,9 @@ namespace Cms.Database.Tests
         {
         }
 
-        private CmsMedia AddFolder(int? parentId = null)
+        private CmsMedia AddFolder(int? parentId = null, string name = null)
         {
-            var folder = new CmsAdminMediaSaveModel { FolderName = DatabaseFixture.Unique("folder"), ParentMediaId = parentId }.ConvertToMedia();
+            var folder = new CmsAdminMediaSaveModel { FolderName = name ?? DatabaseFixture.Unique("folder"), ParentMediaId = parentId }.ConvertToMedia();
             _media.Add(folder);
             return folder;
         }
@@ -71,6 +71,30 @@ namespace Cms.Database.Tests
             _media.Remove(sub.Id);
             Assert.Null(_files.FindOne(file.Id));
             Assert.Null(_media.FindOne(sub.Id));
+        }
+
+        [Fact]
+        public void Deleting_a_folder_removes_the_files_of_every_folder_under_it()
+        {
+            // The folders are listed by name: the deepest one, moved under the sub-folder, comes first.
+            var tree = DatabaseFixture.Unique("tree");
+            var deepest = AddFolder(null, tree + "a");
+            var folder = AddFolder(null, tree + "b");
+            var sub = AddFolder(folder.Id, tree + "c");
+            var moved = _media.FindOne(deepest.Id);
+            moved.ParentMediaId = sub.Id;
+            _media.Save(moved);
+            var file = _files.UploadToMediaFile("b.txt", 9, 3);
+            _contents.AddMany(new[] { new CmsAdminMediaContent { Name = "b", MetaCode = "b", FileId = file.Id } }, deepest.Id);
+            var stored = Path.Combine(new TestCmsContext().MapPath(CmsConfiguration.AssetUploadPath), file.LinkedFileName);
+            Directory.CreateDirectory(Path.GetDirectoryName(stored));
+            File.WriteAllText(stored, "b");
+
+            // CmsMediaController.Edit with Delete: the stored file goes with its record.
+            new CmsMediaController().Edit(new CmsAdminMediaSaveModel { Id = folder.Id, Delete = "Delete" });
+
+            Assert.Null(_files.FindOne(file.Id));
+            Assert.False(File.Exists(stored));
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using System.Collections.Specialized;
 using System.Linq;
 using System.Web.Mvc;
 using System.Web.Routing;
+using Lannorex.ContentManagementFramework.Administration.Controllers;
 using Lannorex.ContentManagementFramework.Administration.Models;
 using Lannorex.ContentManagementFramework.BizFacade;
 using Lannorex.ContentManagementFramework.BizFacade.Services;
@@ -52,6 +53,8 @@ namespace Cms.Database.Tests
             Assert.Contains(new CmsModuleService().FindAll(), p => p.Id == module.Id && p.ModuleName == module.ModuleName);
             var found = modules.FindOne(module.Id);
             Assert.Equal("NewsList", found.ModuleViewParameters.DigUpFromString<CmsMvcPartialModel>().PartialViewName);
+            // The edit form shows where the module is available.
+            Assert.Equal(found.SiteCategory, ((CmsModuleModel)((ViewResult)new CmsModuleController().Edit(module.Id)).Model).SiteCategory);
             found.ModuleDescription = "Latest news";
             modules.Save(found);
             Assert.Equal("Latest news", modules.FindOne(module.Id).ModuleDescription);

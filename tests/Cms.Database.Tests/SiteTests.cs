@@ -1,11 +1,13 @@
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using Lannorex.ContentManagementFramework.Administration.Controllers;
 using Lannorex.ContentManagementFramework.Administration.Models;
 using Lannorex.ContentManagementFramework.BizFacade;
 using Lannorex.ContentManagementFramework.BizFacade.Managers;
 using Lannorex.ContentManagementFramework.BizFacade.Services;
 using Lannorex.ContentManagementFramework.Domain;
+using Lannorex.ContentManagementFramework.Domain.Bases;
 using Lannorex.ContentManagementFramework.Domain.Special;
 using Lannorex.ContentManagementFramework.SystemFacade.Extensions;
 using Lannorex.ContentManagementFramework.Web.ApplicationRuntime;
@@ -74,6 +76,32 @@ namespace Cms.Database.Tests
             Assert.Equal(model.SiteName + "-edited", _sites.FindOne(site.Id).SiteName);
             Assert.Null(_sites.FindByHostname(oldUrl));
             Assert.Equal(new[] { model.SiteUrl }, _sites.FindOne(site.Id).Domains.Select(p => p.Hostname));
+        }
+
+        [Fact]
+        public void Editing_a_site_keeps_the_user_groups_of_the_site()
+        {
+            var site = new CmsSite { SiteName = DatabaseFixture.Unique("site"), SiteGroupId = 1 };
+            _sites.Add(site);
+            // CmsUserGroupController.Add on the new site.
+            CmsUserGroup group;
+            _db.Context.ContextSite = _sites.FindOne(site.Id);
+            try
+            {
+                using (var transaction = new BusinessServiceTransaction<CmsUserGroup>())
+                {
+                    group = new CmsMembershipService().CreateUserGroup(DatabaseFixture.Unique("editors"), false, SiteAwareCategory.Site);
+                    transaction.Commit();
+                }
+            }
+            finally
+            {
+                _db.Context.ContextSite = _sites.FindOne(1);
+            }
+
+            new Sites().Edit(new CmsAdminSiteModel { Id = site.Id, SiteName = site.SiteName, SiteGroupId = 1, SiteUrl = DatabaseFixture.Unique("www.") + ".example", SelectedUsers = new int[0] });
+
+            Assert.Contains(new CmsUserGroupService().FindAll(), p => p.Id == group.Id);
         }
 
         [Fact]
@@ -154,6 +182,18 @@ namespace Cms.Database.Tests
             Assert.Equal(node.NodeTitle, map.FindOne(node.Id).NodeTitle);
             map.Remove(node);
             Assert.DoesNotContain(map.FindAll(), p => p.Id == node.Id);
+        }
+
+        /// <summary>
+        /// The site controller with the services its Initialize gives it in a request.
+        /// </summary>
+        private class Sites : CmsSiteController
+        {
+            public Sites()
+            {
+                MembershipService = new CmsMembershipService();
+                SiteService = new CmsSiteService();
+            }
         }
     }
 }

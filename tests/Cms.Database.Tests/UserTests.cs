@@ -1,10 +1,13 @@
 using System.Linq;
+using System.Web.Mvc;
+using Lannorex.ContentManagementFramework.Administration.Controllers;
 using Lannorex.ContentManagementFramework.BizFacade.Services;
 using Lannorex.ContentManagementFramework.Domain;
 using Lannorex.ContentManagementFramework.Domain.Bases;
 using Lannorex.ContentManagementFramework.Domain.Special;
 using Lannorex.ContentManagementFramework.Web.ApplicationRuntime;
 using Lannorex.DomainFramework.BusinessService;
+using Telerik.Web.Mvc;
 using Xunit;
 
 namespace Cms.Database.Tests
@@ -44,6 +47,14 @@ namespace Cms.Database.Tests
 
             _membership.DeleteUserGroup(_groups.FindOne(group.Id));
             Assert.DoesNotContain(_groups.FindAll(), p => p.Id == group.Id);
+        }
+
+        [Fact]
+        public void The_user_grid_past_its_last_page_is_empty()
+        {
+            // CmsUserController._Index, as the grid asks for a page.
+            var grid = Assert.IsType<ViewResult>(new CmsUserController()._Index(new GridCommand { Page = 1000, PageSize = 10 }));
+            Assert.Equal(0, ((GridModel<CmsUser>)grid.Model).Total);
         }
 
         [Fact]

@@ -27,13 +27,13 @@ namespace DomainFramework.Tests
         }
 
         /// <summary>
-        /// Rejects articles without a title.
+        /// Rejects articles without a title, except when they are removed.
         /// </summary>
         public class ArticleValidation : IEntityValidationService<Article>
         {
             public ValidationResult Validate(Article entityObject, ValidationActionType actionType)
             {
-                return string.IsNullOrEmpty(entityObject.Title)
+                return actionType != ValidationActionType.Delete && string.IsNullOrEmpty(entityObject.Title)
                     ? new ValidationResult { IsValid = false, ValidationMessage = "Title is required" }
                     : new ValidationResult();
             }
@@ -87,6 +87,12 @@ namespace DomainFramework.Tests
             Assert.Equal(
                 new[] { "creating first", "created 1", "creating second", "created 2", "creating vetoed", "creating ", "creating hidden", "created 3", "updated 2", "deleted 1" },
                 events.ToArray());
+
+            // A removal is validated as a removal: an article whose title was cleared may go.
+            var last = facade.FindOne(2);
+            last.Title = "";
+            facade.Remove(last);
+            Assert.Empty(facade.FindAll());
         }
     }
 }

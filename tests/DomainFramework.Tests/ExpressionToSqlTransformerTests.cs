@@ -74,6 +74,13 @@ namespace DomainFramework.Tests
             // Parameter values are read from the expression itself; LIKE wildcards are escaped.
             Assert.Equal(@"50\%\_off", query.Parameters[0].GetterDelegate(expression));
             Assert.Equal(5, query.Parameters[1].GetterDelegate(expression));
+
+            // A capture used under two formatters gets a parameter for each: the equality takes the
+            // value as it is, the LIKE its escaped form.
+            Expression<Func<Product, bool>> twice = p => p.Name == name || p.Name.Contains(name);
+            query = transformer.GetWhereSqlFromExpression(twice);
+            Assert.Equal("(p.[Title] = @name) OR (p.[Title] LIKE '%' + @name_1 + '%' ESCAPE '\\')", query.Query);
+            Assert.Equal(new object[] { "50%_off", @"50\%\_off" }, query.Parameters.Select(p => p.GetterDelegate(twice)).ToArray());
         }
     }
 }
