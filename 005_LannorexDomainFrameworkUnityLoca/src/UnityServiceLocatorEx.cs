@@ -34,18 +34,14 @@ namespace Lannorex.DomainFramework.UnityLocator
 			_innerContainer.RegisterInstance(key, service);
 		}
 
-		/// <summary>
-		/// typeTo is passed as the "from" type and serviceType as the implementation, in that
-		/// order.
-		/// </summary>
-		public void Register(Type typeTo, Type serviceType)
+		public void Register(Type typeFrom, Type typeTo)
 		{
-			_innerContainer.RegisterType(typeTo, serviceType);
+			_innerContainer.RegisterType(typeFrom, typeTo);
 		}
 
-		public void Register(Type typeTo, Type serviceType, string key)
+		public void Register(Type typeFrom, Type typeTo, string key)
 		{
-			_innerContainer.RegisterType(typeTo, serviceType, key);
+			_innerContainer.RegisterType(typeFrom, typeTo, key);
 		}
 
 		public bool IsRegistered<TService>()

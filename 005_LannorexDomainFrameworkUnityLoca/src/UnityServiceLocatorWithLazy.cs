@@ -30,16 +30,16 @@ namespace Lannorex.DomainFramework.UnityLocator
         }
 
         /// <summary>
-        /// Arguments are passed on in the same order, implementation type first.
+        /// Arguments are passed on in the same order, implementation type last.
         /// </summary>
-        public override void Register(Type typeTo, Type serviceType)
+        public override void Register(Type typeFrom, Type typeTo)
         {
-            _unityServiceLocatorWrapper.Register(typeTo, serviceType);
+            _unityServiceLocatorWrapper.Register(typeFrom, typeTo);
         }
 
-        public override void Register(Type typeTo, Type serviceType, string key)
+        public override void Register(Type typeFrom, Type typeTo, string key)
         {
-            _unityServiceLocatorWrapper.Register(typeTo, serviceType, key);
+            _unityServiceLocatorWrapper.Register(typeFrom, typeTo, key);
         }
 
         public override bool IsRegistered<TService>()

@@ -106,11 +106,11 @@ namespace Lannorex.ContentManagementFramework.Web.ApplicationRuntime
             {
                 if ((height.HasValue || width.HasValue))
                 {
-                    bool newFileCreated;
+                    bool fileExists;
                     filePath = ImageResizer.GetOrResize(filePath, height.HasValue ? height.Value : int.MaxValue,
-                                                                  width.HasValue ? width.Value : int.MaxValue, crop, out newFileCreated);
+                                                                  width.HasValue ? width.Value : int.MaxValue, crop, out fileExists);
 
-                    if (newFileCreated)
+                    if (fileExists)
                     {
                         result = new CmsMediaFileActionResult(_httpContext, mediaId, filePath, downLoadedFileName, width, height, contentType) {BlockFromSearchEngines = blockFromSearchEngines} ;
                     }

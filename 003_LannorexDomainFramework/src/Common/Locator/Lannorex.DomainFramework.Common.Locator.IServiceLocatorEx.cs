@@ -14,11 +14,11 @@ namespace Lannorex.DomainFramework.Common.Locator
         void Register<TService>(string key, TService service);
 
         /// <summary>
-        /// Регистрирует тип реализации <paramref name="serviceType"/> для типа <paramref name="typeTo"/>.
+        /// Регистрирует тип реализации <paramref name="typeTo"/> для типа <paramref name="typeFrom"/>.
         /// </summary>
-        void Register(Type typeTo, Type serviceType);
+        void Register(Type typeFrom, Type typeTo);
 
-        void Register(Type typeTo, Type serviceType, string key);
+        void Register(Type typeFrom, Type typeTo, string key);
 
         bool IsRegistered<TService>();
 

@@ -35,12 +35,12 @@ namespace Lannorex.DomainFramework.Common.Locator
         /// <summary>
         /// <see cref="IServiceLocatorEx"/>
         /// </summary>
-        public abstract void Register(Type typeFrom, Type serviceType);
+        public abstract void Register(Type typeFrom, Type typeTo);
 
        /// <summary>
         /// <see cref="IServiceLocatorEx"/>
         /// </summary>
-        public abstract void Register(Type typeTo, Type serviceType, string key);
+        public abstract void Register(Type typeFrom, Type typeTo, string key);
 
         /// <summary>
         /// <see cref="IServiceLocatorEx"/>
