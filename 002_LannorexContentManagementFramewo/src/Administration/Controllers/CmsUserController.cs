@@ -81,7 +81,7 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
 				result = View(new GridModel<CmsUser>
 				{
 					Data = users.Select(p => p.LoggedInUser),
-					Total = users.FirstOrDefault() != null ? users.FirstOrDefault().TotalCount : 0
+					Total = users.Select(p => p.TotalCount).FirstOrDefault()
 				});
 			}
 			catch (Exception ex)

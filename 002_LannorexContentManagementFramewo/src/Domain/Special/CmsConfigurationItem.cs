@@ -77,7 +77,7 @@ namespace Lannorex.ContentManagementFramework.Domain.Special
         {
             // Two objects are equal when they are configuration items whose four text fields match.
             var other = obj as CmsConfigurationItem;
-            return other != null && Equals((IEntityObject<int>)this, other);
+            return other != null && Equals(this, other);
         }
 
         [ComVisibleAttribute(false)]
