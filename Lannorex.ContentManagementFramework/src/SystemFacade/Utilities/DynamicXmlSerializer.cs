@@ -14,8 +14,9 @@ namespace Lannorex.ContentManagementFramework.SystemFacade.Utilities
     #region Fields
 
     /// <summary>
-    /// Only these exact types, enum types and primitive types, or nullable forms of them, are written as element text. Every other
-    /// non-array property type is serialized recursively through ToXml.
+    /// Only these exact types, enum types and primitive types, or nullable forms of them, are
+    /// written as element text. Every other non-array property type is serialized recursively
+    /// through ToXml.
     /// </summary>
     private static readonly Type[] _writeTypes = new[] { typeof(string), typeof(int), typeof(long), typeof(decimal), typeof(DateTime), typeof(Enum), typeof(Guid) };
 

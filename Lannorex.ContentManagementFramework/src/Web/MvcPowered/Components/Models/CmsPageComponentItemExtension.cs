@@ -31,7 +31,7 @@ namespace Lannorex.ContentManagementFramework.Web.MvcPowered.Components.Models
 			if (pageCollection != null)
 			{
 				var fullCollection = pageCollection.Where(p => p != null).ToList();
-				if (fullCollection.Any(p => p != null))
+				if (fullCollection.Any())
 				{
 					// The top of the hierarchy is the smallest PageLevel present. If that level is
 					// 0, levels 0 and 1 are taken together as roots. Otherwise only pages at
