@@ -116,14 +116,18 @@ namespace Cms.Database.Tests
         public void A_required_field_left_empty_shows_the_content_form_again_and_stores_nothing()
         {
             var controller = new CmsContentController();
-            var meta = Bind<CmsEntityMetaModel>(controller, "Metas[0].Name", "Title", "Metas[0].Type", "System.String, mscorlib", "Metas[0].IsRequired", "True", "Metas[0].Value", "");
+            var field = AddLink(DatabaseFixture.Unique("Type"), false).EntityMetaField.MetaFieldName;
+            var meta = Bind<CmsEntityMetaModel>(controller, "Metas[0].Name", field, "Metas[0].Type", "System.String, mscorlib", "Metas[0].IsRequired", "True", "Metas[0].Value", "");
             var before = new CmsContentService().FindAll().Count();
 
             var view = Assert.IsType<ViewResult>(controller.Add(new CmsContentModel { ContentTypeId = 1, Metas = new List<CmsEntityMetaModel> { meta } }));
 
             Assert.Equal(1, view.Model);
-            Assert.Equal("Title is required", controller.ModelState["Metas[0].Value"].Errors.Single().ErrorMessage);
+            Assert.Equal(field + " is required", controller.ModelState["Metas[0].Value"].Errors.Single().ErrorMessage);
             Assert.Equal(before, new CmsContentService().FindAll().Count());
+
+            // The value of a field that no stored meta field has is not bound.
+            Assert.Null(Bind<CmsEntityMetaModel>(new CmsContentController(), "Metas[0].Name", DatabaseFixture.Unique("field"), "Metas[0].Type", "System.String, mscorlib", "Metas[0].Value", "x").Value);
         }
 
         [Fact]

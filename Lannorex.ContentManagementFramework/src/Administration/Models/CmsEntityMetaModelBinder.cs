@@ -1,5 +1,6 @@
 using System;
 using System.Web.Mvc;
+using Lannorex.ContentManagementFramework.BizFacade.Services;
 using Lannorex.ContentManagementFramework.SystemFacade.Globalization;
 
 namespace Lannorex.ContentManagementFramework.Administration.Models
@@ -23,9 +24,10 @@ namespace Lannorex.ContentManagementFramework.Administration.Models
 				             };
 
 			// Type must hold a name that Type.GetType resolves. Types outside mscorlib and this
-			// assembly need the assembly-qualified form.
-			var type = Type.GetType(entity.Type);
-			var binder = ModelBinders.Binders.GetBinder(type);
+			// assembly need the assembly-qualified form. Only the type of a stored meta field of
+			// that name is resolved and bound; any other leaves the value unbound.
+			var type = new CmsEntityMetaFieldService().FindByName(entity.Name, entity.Type) != null ? Type.GetType(entity.Type) : null;
+			var binder = type != null ? ModelBinders.Binders.GetBinder(type) : null;
 
 			// Если загрузчик был найден - работаем
 			if (binder != null)
