@@ -94,56 +94,64 @@ namespace Lannorex.ContentManagementFramework.SystemFacade.Common
             Guard.ArgumentNotEmpty(subject, "subject");
             Guard.ArgumentNotEmpty(body, "body");
 
-            var mailMessage = new MailMessage();
-            mailMessage.From = new MailAddress(from);
-
-            foreach (var address in to)
+            // The attachments hold their files open: they, the message and the client are
+            // released once the mail is sent, or the send throws. Mono's MailMessage does not
+            // dispose its attachments itself.
+            using (var mailMessage = new MailMessage())
+            using (mailMessage.Attachments)
             {
-                // Null or empty entries are skipped. A malformed address makes MailAddress throw
-                // FormatException before anything is sent.
-                if (!string.IsNullOrEmpty(address))
-                    mailMessage.To.Add(new MailAddress(address));
-            }
+                mailMessage.From = new MailAddress(from);
 
-            // Only one BCC address is taken, and an empty string means none.
-            if (!string.IsNullOrEmpty(bcc))
-            {
-                mailMessage.Bcc.Add(new MailAddress(bcc));
-            }
-
-            mailMessage.Subject = subject;
-            mailMessage.Body = body;
-            mailMessage.Priority = MailPriority.Normal;
-            mailMessage.BodyEncoding = Encoding.UTF8;
-            // The body goes out as HTML in UTF-8, so plain text with '<' or '&' must be escaped by
-            // the caller.
-            mailMessage.IsBodyHtml = true;
-
-            if (files != null && files.Count > 0)
-            {
-                foreach (var file in files)
+                foreach (var address in to)
                 {
-                    var cType = new ContentType();
-                    cType.MediaType = MediaTypeNames.Application.Octet;
-                    // The full path given is also used as the attachment name. A missing file
-                    // makes the Attachment constructor throw, and then nothing is sent.
-                    cType.Name = file;
-                    mailMessage.Attachments.Add(new Attachment(file, cType));
+                    // Null or empty entries are skipped. A malformed address makes MailAddress throw
+                    // FormatException before anything is sent.
+                    if (!string.IsNullOrEmpty(address))
+                        mailMessage.To.Add(new MailAddress(address));
+                }
+
+                // Only one BCC address is taken, and an empty string means none.
+                if (!string.IsNullOrEmpty(bcc))
+                {
+                    mailMessage.Bcc.Add(new MailAddress(bcc));
+                }
+
+                mailMessage.Subject = subject;
+                mailMessage.Body = body;
+                mailMessage.Priority = MailPriority.Normal;
+                mailMessage.BodyEncoding = Encoding.UTF8;
+                // The body goes out as HTML in UTF-8, so plain text with '<' or '&' must be escaped by
+                // the caller.
+                mailMessage.IsBodyHtml = true;
+
+                if (files != null && files.Count > 0)
+                {
+                    foreach (var file in files)
+                    {
+                        var cType = new ContentType();
+                        cType.MediaType = MediaTypeNames.Application.Octet;
+                        // The full path given is also used as the attachment name. A missing file
+                        // makes the Attachment constructor throw, and then nothing is sent.
+                        cType.Name = file;
+                        mailMessage.Attachments.Add(new Attachment(file, cType));
+                    }
+                }
+
+                // The parameterless SmtpClient reads host, port and credentials from the
+                // system.net/mailSettings section of the configuration file.
+                using (var mailSender = new SmtpClient())
+                {
+                    // Mono's SmtpClient takes only the network settings from the section: the delivery
+                    // method and pickup folder are read here.
+                    var smtpSection = ConfigurationManager.GetSection("system.net/mailSettings/smtp") as SmtpSection;
+                    if (smtpSection != null && smtpSection.DeliveryMethod == SmtpDeliveryMethod.SpecifiedPickupDirectory)
+                    {
+                        mailSender.DeliveryMethod = smtpSection.DeliveryMethod;
+                        mailSender.PickupDirectoryLocation = smtpSection.SpecifiedPickupDirectory.PickupDirectoryLocation;
+                    }
+                    mailSender.Send(mailMessage);
                 }
             }
-
-            // The parameterless SmtpClient reads host, port and credentials from the
-            // system.net/mailSettings section of the configuration file.
-            var mailSender = new SmtpClient();
-            // Mono's SmtpClient takes only the network settings from the section: the delivery
-            // method and pickup folder are read here.
-            var smtpSection = ConfigurationManager.GetSection("system.net/mailSettings/smtp") as SmtpSection;
-            if (smtpSection != null && smtpSection.DeliveryMethod == SmtpDeliveryMethod.SpecifiedPickupDirectory)
-            {
-                mailSender.DeliveryMethod = smtpSection.DeliveryMethod;
-                mailSender.PickupDirectoryLocation = smtpSection.SpecifiedPickupDirectory.PickupDirectoryLocation;
-            }
-            mailSender.Send(mailMessage);
         }
     }
 }
