@@ -222,6 +222,11 @@ namespace Cms.Database.Tests
             var browse = Task.Run(() => controller.Browse("/" + parent.FolderName + "/" + sub.FolderName + "/"));
             Assert.True(browse.Wait(TimeSpan.FromSeconds(30)));
             Assert.Equal(sub.FolderName, ((BrowseResult)browse.Result.Data).Path);
+
+            // A folder that no media record has, e.g. one deleted meanwhile: no files.
+            browse = Task.Run(() => controller.Browse("/" + DatabaseFixture.Unique("folder") + "/"));
+            Assert.True(browse.Wait(TimeSpan.FromSeconds(30)));
+            Assert.Empty(((BrowseResult)browse.Result.Data).Files);
         }
     }
 }

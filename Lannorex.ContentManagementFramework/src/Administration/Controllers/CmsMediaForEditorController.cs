@@ -84,6 +84,8 @@ namespace Lannorex.ContentManagementFramework.Administration.Controllers
                            })
                            : new List<FileEntry>();
                     }
+                    // A folder name that matches no media record lists no files.
+                    result.Files = result.Files ?? new List<FileEntry>();
                     result.Directories = new List<DirectoryEntry>();
                     // The folder name is kept as the path only when the folder has no image files.
                     // Otherwise the path is empty, because file names already carry their full
