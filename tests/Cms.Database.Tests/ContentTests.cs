@@ -77,6 +77,8 @@ namespace Cms.Database.Tests
             // CmsContent.Index: a page of the items, in the order they were added, and their number.
             Assert.Equal(new[] { "first", "second" }, GenericContentService.GetAll(type.Id).OrderBy(p => p["PublicContentId"]).Skip(0).Take(20).ToList().Select(p => p["ContentTitle"]));
             Assert.Equal(2, GenericContentService.GetAll(type.Id).Count());
+            // A view of one item still counts both.
+            Assert.Equal(2, _contents.FindForContentType(type.Id, 0, 1).TotalCount);
 
             // CmsContent.Edit: the model loads the item with its values; the post saves both, as a new revision.
             var model = new CmsContentModel(first.Id, 0);

@@ -47,13 +47,16 @@ namespace Lannorex.ContentManagementFramework.DataAccess.SqlAccess.Commands
                               .ToList();
 
                 // records comes from ToList, so this check always passes. An empty page gives a
-                // container with no contents, and TotalCount is the number of rows on this view.
+                // container with no contents. TotalCount is the number of items of the type on
+                // every view: the procedure with no view size returns them all.
                 if (records != null)
                 {
                     result = new CmsContentContainer
                                  {
                                      Contents = records.ToList(),
-                                     TotalCount = records.Count()
+                                     TotalCount = SqlUtility<CmsContent, int>.ExecuteReader(uow.Connection, uow.Transaction, "cms_sp_Content_Select_For_ContentType",
+                                         new { CommandParameter.SiteGroupId, CommandParameter.SiteId, CommandParameter.Id, CurrentView = 0, TotalOnTheView = 0 },
+                                         mapper).Count()
                                  };
                 }
             }
