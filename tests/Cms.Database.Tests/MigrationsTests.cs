@@ -35,6 +35,7 @@ namespace Cms.Database.Tests
             }
 
             Assert.Empty(exported.Except(applied));
+            Assert.Contains("ContentSave201303240912", applied);
         }
     }
 }

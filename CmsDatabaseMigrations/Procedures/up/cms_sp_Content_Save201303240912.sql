@@ -20,27 +20,33 @@ CREATE PROCEDURE dbo.cms_sp_Content_Save
 AS
 BEGIN
 	SET NOCOUNT ON
-	DECLARE @TypeParameter nvarchar(255)
-	UPDATE dbo.Contents
-	SET ContentTypeId = ISNULL(@ContentTypeId, ContentTypeId),
-		SiteId = @SiteId,
-		SiteGroupId = @SiteGroupId,
-		SystemLanguageId = @SystemLanguageId,
-		LastUpdatedBy = @LastUpdatedBy,
-		DateLastUpdated = ISNULL(@DateLastUpdated, GETDATE())
-	WHERE ContentId = @Id
-	SELECT @TypeParameter = N'Content' + CAST(ContentTypeId AS nvarchar(20)) FROM dbo.Contents WHERE ContentId = @Id
-	IF NOT EXISTS (SELECT 1 FROM dbo.EntityRevisions WHERE EntityId = @Id AND EntityTypeParameter = @TypeParameter)
-		INSERT INTO dbo.EntityRevisions (EntityId, EntityTypeParameter, IsDeleted, IsLatestRevision, IsLatestCompletedRevision, IsPublished)
-		VALUES (@Id, @TypeParameter, 0, 1, 1, 1)
-	UPDATE dbo.EntityRevisions
-	SET IsLatestRevision = ISNULL(@IsLatestRevision, IsLatestRevision),
-		IsLatestCompletedRevision = ISNULL(@IsLatestCompletedRevision, IsLatestCompletedRevision),
-		IsPublished = ISNULL(@IsPublished, IsPublished),
-		PublishStartDate = @PublishStartDate,
-		PublishEndDate = @PublishEndDate,
-		WorkflowId = ISNULL(@WorkflowId, WorkflowId)
-	WHERE EntityId = @Id AND EntityTypeParameter = @TypeParameter
-	RETURN @Id
+	-- Saving writes a new revision of the item (same PublicContentId) with copies of the meta values
+	-- of the saved revision, as cms_sp_PageSave does for pages, and returns the new revision's id in @Id.
+	DECLARE @TypeParameter nvarchar(255), @NewId int, @PublicContentId int, @Completed bit
+	SELECT @PublicContentId = PublicContentId, @TypeParameter = N'Content' + CAST(ContentTypeId AS nvarchar(20)) FROM dbo.Contents WHERE ContentId = @Id
+	IF @PublicContentId IS NULL RETURN 0
+	SET @Completed = ISNULL(@IsLatestCompletedRevision, 1)
+	INSERT INTO dbo.Contents (ContentTypeId, PublicContentId, SiteId, SiteGroupId, SystemLanguageId, CreatedBy, DateCreated, LastUpdatedBy, DateLastUpdated)
+	SELECT ISNULL(@ContentTypeId, c.ContentTypeId), c.PublicContentId, @SiteId, @SiteGroupId, @SystemLanguageId, c.CreatedBy, c.DateCreated,
+		@LastUpdatedBy, ISNULL(@DateLastUpdated, GETDATE())
+	FROM dbo.Contents c WHERE c.ContentId = @Id
+	SET @NewId = SCOPE_IDENTITY()
+	INSERT INTO dbo.EntityMetas (EntityMetaFieldLinkId, EntityId, EntityMetaValue)
+	SELECT em.EntityMetaFieldLinkId, @NewId, em.EntityMetaValue
+	FROM dbo.EntityMetas em
+	INNER JOIN dbo.EntityMetaFieldLinks l ON l.EntityMetaFieldLinkId = em.EntityMetaFieldLinkId AND l.EntityTypeParameter = @TypeParameter
+	WHERE em.EntityId = @Id
+	UPDATE er SET IsLatestRevision = 0
+	FROM dbo.EntityRevisions er INNER JOIN dbo.Contents c ON c.ContentId = er.EntityId
+	WHERE er.EntityTypeParameter = @TypeParameter AND c.PublicContentId = @PublicContentId
+	IF @Completed = 1
+		UPDATE er SET IsLatestCompletedRevision = 0
+		FROM dbo.EntityRevisions er INNER JOIN dbo.Contents c ON c.ContentId = er.EntityId
+		WHERE er.EntityTypeParameter = @TypeParameter AND c.PublicContentId = @PublicContentId
+	INSERT INTO dbo.EntityRevisions (EntityId, EntityTypeParameter, IsDeleted, IsLatestRevision, IsLatestCompletedRevision, IsPublished,
+		PublishStartDate, PublishEndDate, WorkflowId)
+	VALUES (@NewId, @TypeParameter, 0, 1, @Completed, ISNULL(@IsPublished, 1), @PublishStartDate, @PublishEndDate, @WorkflowId)
+	SET @Id = @NewId
+	RETURN @NewId
 END
 go
