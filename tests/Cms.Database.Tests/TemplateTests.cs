@@ -57,6 +57,12 @@ namespace Cms.Database.Tests
             }
             Assert.Equal(name + "-edited", templates.FindOne(added.Id).TemplateName);
 
+            // A template of another kind opens in Edit with its own kind.
+            var stored = templates.FindOne(added.Id);
+            stored.TemplateTypeKey = (int)CmsTemplateTypeKind.MvcForm;
+            templates.Save(stored);
+            Assert.Equal(CmsTemplateTypeKind.MvcForm, ((CmsAdminTemplateModel)((ViewResult)new CmsTemplateController().Edit(added.Id)).Model).TemplateType);
+
             // Delete (_Delete): allowed while no page uses the template.
             Assert.Empty(new CmsPageService().FindAllByTemplateId(added.Id));
             templates.Remove(added.Id);

@@ -63,8 +63,8 @@ namespace Lannorex.ContentManagementFramework.Administration.Models
 			TemplateName = template.TemplateName;
 			TemplateUrl = template.TemplateUrl;
 			IsDefault = template.IsDefault;
-			// The type key is always Template here, whatever the record holds.
-			TemplateTypeKey = (int)CmsTemplateTypeKind.MvcRazor;
+			// A stored template keeps its type; a new one, with none yet, is a Razor template.
+			TemplateTypeKey = template.TemplateTypeKey != (int)CmsTemplateTypeKind.NotDefined ? template.TemplateTypeKey : (int)CmsTemplateTypeKind.MvcRazor;
 			SiteGroupId = template.SiteGroupId;
 			SiteId = template.SiteId;
 			DefaultRegionId = template.DefaultRegionId;
