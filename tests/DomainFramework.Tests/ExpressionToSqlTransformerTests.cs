@@ -81,6 +81,9 @@ namespace DomainFramework.Tests
             query = transformer.GetWhereSqlFromExpression(twice);
             Assert.Equal("(p.[Title] = @name) OR (p.[Title] LIKE '%' + @name_1 + '%' ESCAPE '\\')", query.Query);
             Assert.Equal(new object[] { "50%_off", @"50\%\_off" }, query.Parameters.Select(p => p.GetterDelegate(twice)).ToArray());
+
+            // A method with no SQL form is refused, not left out of the condition.
+            Assert.Throws<NotSupportedException>(() => transformer.GetWhereSqlFromExpression<Product>(p => p.Name.ToUpper() == name));
         }
     }
 }

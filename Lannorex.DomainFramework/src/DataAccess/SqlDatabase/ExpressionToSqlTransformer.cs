@@ -356,9 +356,8 @@ namespace Lannorex.DomainFramework.DataAccess.SqlDatabase
 			// Проверяем не является ли шаблон пустым.
 			if (methodSqlTemplateInfo == null)
 			{
-				// A method without a template contributes an empty string instead of raising an
-				// error.
-				return "";
+				// A method without a template has no SQL form and stops the whole conversion.
+				throw new NotSupportedException(string.Format("Method \"{0}\" isn't supported", expression.Method));
 			}
 			// Генерируем выражение доступа.
 			Expression childExpressionAcessor = Expression.Convert(acessorExpression, typeof(MethodCallExpression));
